@@ -1,0 +1,7 @@
+public class PopupLeagueStart : Popup
+{
+	public void OnClick()
+	{
+		OnEventClose();
+	}
+}

@@ -1,0 +1,9 @@
+public class PopupQuestReset : Popup
+{
+    /// <summary>
+    /// PopupQuestList opens this popup with ProcessResetQuest as an argument.
+    /// </summary>
+    public void OnPressButtonReset()
+    {
+    }
+}

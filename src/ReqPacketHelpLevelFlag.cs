@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty body; the endpoint needs only the fields from ReqPacketBase.
+/// </summary>
+[System.Serializable]
+public class ReqPacketHelpLevelFlag : ReqPacketBase
+{
+}

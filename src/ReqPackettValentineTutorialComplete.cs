@@ -1,0 +1,8 @@
+/// <summary>
+/// Empty body for the Valentine tutorial completion.
+/// </summary>
+[System.Serializable]
+public class ReqPackettValentineTutorialComplete : ReqPacketBase
+{
+
+}
