@@ -1,0 +1,128 @@
+// The start: does the Unity player's part. It creates the first scene, runs the frame loop in
+// real time and reads typed lines on standard input, one command each:
+//   press Class.Method [args]   calls that handler on the active object that carries Class
+//   wait SECONDS                runs frames
+//   screen                      prints the open scene, the popup stack and each active Text
+//   quit                        ends (so does the end of input)
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Engine.RealTime = true;
+        StartFirstScene();
+
+        var lines = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) lines.Add(line);
+            lines.CompleteAdding();
+        }) { IsBackground = true }.Start();
+
+        while (true)
+        {
+            if (lines.TryTake(out var line, 0))
+            {
+                if (!Execute(line.Trim())) break;
+            }
+            else if (lines.IsCompleted) break;
+            else Engine.Frame();
+        }
+        Engine.Quit();
+    }
+
+    static void StartFirstScene()
+    {
+        var game = typeof(RestorePurchase).Assembly;
+        var scene = game.GetType("SceneTitle") ?? game.GetType("SceneLobby");
+        var go = new GameObject(scene == null ? "Scene" : scene.Name);
+        if (scene != null) go.AddComponent(scene);
+    }
+
+    /// <summary>Runs one command; false when the player should end.</summary>
+    public static bool Execute(string line)
+    {
+        if (line.Length == 0 || line.StartsWith("#")) return true;
+        var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        switch (parts[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                if (parts.Length < 2 || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds))
+                    Console.WriteLine("wait: give the seconds, e.g. wait 2");
+                else Engine.Run(seconds);
+                return true;
+            case "screen":
+                Screen();
+                return true;
+            case "press":
+                if (parts.Length < 2 || !parts[1].Contains('.')) Console.WriteLine("press: give Class.Method, e.g. press SceneLobby.OnPressQuest");
+                else Press(parts[1], parts.Skip(2).ToArray());
+                return true;
+            default:
+                Console.WriteLine("unknown command: " + parts[0] + " (press, wait, screen, quit)");
+                return true;
+        }
+    }
+
+    static void Press(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        string className = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        var component = Engine.AllObjects()
+            .Where(go => go.activeInHierarchy)
+            .SelectMany(go => go.GetComponents<MonoBehaviour>())
+            .FirstOrDefault(c => c.enabled && c.GetType().Name == className);
+        if (component == null)
+        {
+            Console.WriteLine("press: no active object carries " + className);
+            return;
+        }
+        var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+        if (method == null)
+        {
+            Console.WriteLine("press: " + className + " has no handler " + methodName + " taking " + args.Length + " argument(s)");
+            return;
+        }
+        try
+        {
+            var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            method.Invoke(component, values);
+        }
+        catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException ?? e); }
+        catch (Exception e) when (e is FormatException || e is ArgumentException) { Console.WriteLine("press: " + e.Message); }
+    }
+
+    static object Convert(string text, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, text, true);
+        return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    static void Screen()
+    {
+        var roots = Engine.AllObjects().Where(go => go.transform.parent == null && go.activeInHierarchy).ToArray();
+        Console.WriteLine("scene: " + string.Join(", ", roots.Select(r => r.name)));
+        foreach (var root in roots) Print(root.transform, 1);
+    }
+
+    static void Print(Transform t, int depth)
+    {
+        var go = t.gameObject;
+        if (!go.activeInHierarchy) return;
+        var text = go.GetComponents<Text>().FirstOrDefault();
+        string shown = text != null && text.text.Length > 0 ? ": \"" + text.text + "\"" : "";
+        Console.WriteLine(new string(' ', depth * 2) + go.name + shown);
+        foreach (Transform child in t) Print(child, depth + 1);
+    }
+}

@@ -1,0 +1,481 @@
+// Stand-in for the Unity engine's object model: Object, GameObject, Component, Behaviour,
+// MonoBehaviour, Transform and RectTransform. A destroyed object compares equal to null; the life
+// cycle messages (Awake, OnEnable, Start, Update, OnDisable, OnDestroy) are found by reflection and
+// run by the frame loop in Engine.cs; scene and prefab data are played by blank placeholders.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal bool destroyed;
+        string objectName;
+
+        public string name { get { return objectName ?? ""; } set { objectName = value; } }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
+
+        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
+
+        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+
+        public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
+
+        public static void DontDestroyOnLoad(Object obj) { }
+
+        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
+
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
+        {
+            if (original is GameObject go) return (T)(Object)Cloner.Clone(go, parent);
+            if (original is Component c)
+            {
+                var copy = Cloner.Clone(c.gameObject, parent);
+                return (T)(Object)copy.GetComponent(c.GetType());
+            }
+            var asset = (Object)Activator.CreateInstance(original.GetType());
+            asset.name = original.name + "(Clone)";
+            return (T)asset;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            foreach (var go in Engine.AllObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                var c = go.GetComponent(typeof(T));
+                if (c != null) return (T)(Object)c;
+            }
+            return null;
+        }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeSelfFlag = true;
+        internal bool isAsset;
+        internal bool isPlaceholder;
+        readonly RectTransform rectTransform;
+
+        public int layer;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, false) { }
+
+        internal GameObject(string name, bool asset)
+        {
+            this.name = name;
+            isAsset = asset;
+            rectTransform = new RectTransform();
+            rectTransform.gameObject = this;
+            components.Add(rectTransform);
+            Engine.Register(this);
+        }
+
+        public Transform transform { get { return rectTransform; } }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return activeSelfFlag; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (destroyed || isAsset || !activeSelfFlag) return false;
+                var p = rectTransform.parent;
+                return p == null || p.gameObject.activeInHierarchy;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (activeSelfFlag == value) return;
+            activeSelfFlag = value;
+            Engine.Refresh(this);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return rectTransform;
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.gameObject = this;
+            c.name = name;
+            components.Add(c);
+            if (c is MonoBehaviour mb)
+            {
+                Placeholders.Fill(mb);
+                Engine.Added(mb);
+            }
+            return c;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            if (isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+            return null;
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            foreach (var go in Subtree())
+            {
+                if (!includeInactive && !go.activeInHierarchy && go != this) continue;
+                foreach (var c in go.components) if (!c.destroyed && c is T t) return t;
+            }
+            if (isPlaceholder && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract) return (T)(object)AddComponent(typeof(T));
+            return default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var found = new List<T>();
+            foreach (var go in Subtree())
+            {
+                if (!includeInactive && !go.activeInHierarchy && go != this) continue;
+                foreach (var c in go.components) if (!c.destroyed && c is T t) found.Add(t);
+            }
+            return found.ToArray();
+        }
+
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+
+        internal IEnumerable<GameObject> Subtree()
+        {
+            yield return this;
+            foreach (var child in rectTransform.children.ToArray())
+                foreach (var go in child.gameObject.Subtree()) yield return go;
+        }
+
+        /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
+        public static GameObject Find(string name)
+        {
+            foreach (var go in Engine.AllObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (go.name == name) return go;
+                if (name.Contains('/') && PathOf(go.transform).EndsWith("/" + name.TrimStart('/'))) return go;
+            }
+            return null;
+        }
+
+        static string PathOf(Transform t) { return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name; }
+    }
+
+    public class Component : Object
+    {
+        GameObject owner;
+
+        public GameObject gameObject { get { return owner; } internal set { owner = value; } }
+        public Transform transform { get { return owner.transform; } }
+        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+
+        public T GetComponent<T>() { return owner.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return owner.GetComponent(type); }
+        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool enabledFlag = true;
+
+        public bool enabled
+        {
+            get { return enabledFlag; }
+            set
+            {
+                if (enabledFlag == value) return;
+                enabledFlag = value;
+                if (this is MonoBehaviour mb) Engine.EnabledChanged(mb);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return enabledFlag && gameObject.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, enabledCalled;
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var m = Messages.Find(GetType(), methodName);
+            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
+        }
+
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine, null, null); }
+        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, null, routine, null); }
+        public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, null, null, methodName); }
+        public void StopAllCoroutines() { Engine.StopCoroutine(this, null, null, null); }
+
+        public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentTransform;
+        internal readonly List<Transform> children = new List<Transform>();
+
+        public Vector3 localPosition;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+
+        public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentTransform) return;
+            var world = position;
+            if (parentTransform != null) parentTransform.children.Remove(this);
+            parentTransform = p;
+            if (p != null) p.children.Add(this);
+            if (worldPositionStays) position = world;
+            Engine.Reparented(gameObject);
+        }
+
+        public Vector3 position
+        {
+            get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
+            set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
+        }
+
+        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+        public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
+        public Vector3 lossyScale { get { return localScale; } }
+
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (var part in path.Split('/'))
+            {
+                current = current.children.FirstOrDefault(c => !c.destroyed && c.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+
+        public void SetAsLastSibling() { Move(parentTransform == null ? 0 : parentTransform.children.Count - 1); }
+        public void SetAsFirstSibling() { Move(0); }
+        public void SetSiblingIndex(int index) { Move(index); }
+        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
+
+        void Move(int index)
+        {
+            if (parentTransform == null) return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(Math.Max(0, Math.Min(index, parentTransform.children.Count)), this);
+        }
+
+        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
+
+        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+
+        public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
+    }
+
+    public class RectTransform : Transform
+    {
+        public enum Axis { Horizontal, Vertical }
+
+        public Vector2 sizeDelta = new Vector2(100, 100);
+        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        public Vector2 offsetMin;
+        public Vector2 offsetMax;
+        public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+
+        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y);
+            else sizeDelta = new Vector2(sizeDelta.x, size);
+        }
+    }
+
+    /// <summary>Instantiate: clones an object with its children and components, remapping references inside the copy.</summary>
+    static class Cloner
+    {
+        internal static GameObject Clone(GameObject original, Transform parent)
+        {
+            var map = new Dictionary<Object, Object>();
+            var copy = CopyTree(original, map, true);
+            foreach (var pair in map)
+                if (pair.Key is Component src && !(src is Transform)) CopyFields(src, (Component)pair.Value, map);
+            var active = copy.activeSelfFlag;
+            copy.activeSelfFlag = false;
+            copy.transform.SetParent(parent, false);
+            copy.activeSelfFlag = active;
+            foreach (var mb in copy.GetComponentsInChildren<MonoBehaviour>(true)) Engine.Added(mb, false);
+            Engine.Refresh(copy);
+            return copy;
+        }
+
+        static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map, bool root)
+        {
+            var go = new GameObject(root ? src.name + "(Clone)" : src.name);
+            go.isPlaceholder = src.isPlaceholder;
+            go.activeSelfFlag = src.activeSelfFlag;
+            go.layer = src.layer;
+            go.tag = src.tag;
+            map[src] = go;
+            var st = (RectTransform)src.transform;
+            var dt = (RectTransform)go.transform;
+            map[st] = dt;
+            dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;
+            dt.sizeDelta = st.sizeDelta; dt.offsetMin = st.offsetMin; dt.offsetMax = st.offsetMax;
+            foreach (var c in src.components)
+            {
+                if (c is Transform || c.destroyed) continue;
+                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                nc.gameObject = go;
+                nc.name = go.name;
+                go.components.Add(nc);
+                map[c] = nc;
+            }
+            foreach (var child in st.children)
+            {
+                var cg = CopyTree(child.gameObject, map, false);
+                cg.transform.parentTransform = dt;
+                dt.children.Add(cg.transform);
+            }
+            return go;
+        }
+
+        static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
+        {
+            if (src is Behaviour sb) ((Behaviour)dst).enabled = sb.enabled;
+            for (var t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly) continue;
+                    f.SetValue(dst, Remap(f.GetValue(src), map));
+                }
+            }
+        }
+
+        static object Remap(object value, Dictionary<Object, Object> map)
+        {
+            if (value is Object o) return o != null && map.TryGetValue(o, out var m) ? m : value;
+            if (value is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+            {
+                var copy = (Array)a.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
+                return copy;
+            }
+            return value;
+        }
+    }
+
+    /// <summary>
+    /// Plays the part of scene and prefab data: each serialized field of an engine object type that
+    /// is null when a component is added gets a blank placeholder, and each such array gets
+    /// ArrayLength blank elements. A field whose name says it holds a prefab gets an object that is
+    /// not in the scene (an asset), as a prefab is.
+    /// </summary>
+    static class Placeholders
+    {
+        public const int ArrayLength = 3;
+        const int MaxDepth = 4;
+        [ThreadStatic] static List<Type> filling;
+
+        internal static void Fill(MonoBehaviour owner)
+        {
+            filling = filling ?? new List<Type>();
+            if (filling.Count >= MaxDepth || filling.Contains(owner.GetType())) return;
+            filling.Add(owner.GetType());
+            try
+            {
+                for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+                {
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.IsInitOnly || f.IsNotSerialized) continue;
+                        if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                        if (f.GetCustomAttribute<HideInInspector>() != null) continue;
+                        var ft = f.FieldType;
+                        if (typeof(Object).IsAssignableFrom(ft))
+                        {
+                            if ((Object)f.GetValue(owner) == null) f.SetValue(owner, Make(ft, f.Name, owner));
+                        }
+                        else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()) && f.GetValue(owner) == null)
+                        {
+                            var et = ft.GetElementType();
+                            var arr = Array.CreateInstance(et, ArrayLength);
+                            for (int i = 0; i < ArrayLength; i++) arr.SetValue(Make(et, f.Name + i, owner), i);
+                            f.SetValue(owner, arr);
+                        }
+                    }
+                }
+            }
+            finally { filling.Remove(owner.GetType()); }
+        }
+
+        static Object Make(Type type, string name, MonoBehaviour owner)
+        {
+            if (type.IsAbstract || type == typeof(Object)) return null;
+            if (filling.Contains(type)) return null;
+            bool asset = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var go = new GameObject(name, asset) { isPlaceholder = true };
+                if (!asset) go.transform.SetParent(owner.transform, false);
+                if (type == typeof(GameObject)) return go;
+                return go.AddComponent(type);
+            }
+            var o = (Object)Activator.CreateInstance(type, true);
+            o.name = name;
+            return o;
+        }
+    }
+}
