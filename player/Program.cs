@@ -2,7 +2,7 @@
 // real time and reads typed lines on standard input, one command each:
 //   press Class.Method [args]   calls that handler on the active object that carries Class
 //   wait SECONDS                runs frames
-//   screen                      prints the open scene, the popup stack and each active Text
+//   screen                      prints the open scene, the popup stack and each active object with its Text
 //   quit                        ends (so does the end of input)
 using System;
 using System.Collections.Concurrent;
@@ -41,10 +41,7 @@ public static class Program
 
     static void StartFirstScene()
     {
-        var game = typeof(RestorePurchase).Assembly;
-        var scene = game.GetType("SceneTitle") ?? game.GetType("SceneLobby");
-        var go = new GameObject(scene == null ? "Scene" : scene.Name);
-        if (scene != null) go.AddComponent(scene);
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
     }
 
     /// <summary>Runs one command; false when the player should end.</summary>
@@ -111,9 +108,12 @@ public static class Program
 
     static void Screen()
     {
-        var roots = Engine.AllObjects().Where(go => go.transform.parent == null && go.activeInHierarchy).ToArray();
-        Console.WriteLine("scene: " + string.Join(", ", roots.Select(r => r.name)));
-        foreach (var root in roots) Print(root.transform, 1);
+        var scenes = MonoSingleton<SceneControlManager>.Instance;
+        Console.WriteLine("scene: " + (scenes.CurrentScene ? scenes.CurrentScene.GetType().Name : "(none)"));
+        var popups = MonoSingleton<PopupManager>.Instance.Popups.Select(p => p.popupType + " (" + p.GetType().Name + ")").ToArray();
+        Console.WriteLine("popups: " + (popups.Length == 0 ? "(none)" : string.Join(" > ", popups)));
+        foreach (var root in Engine.AllObjects().Where(go => go.transform.parent == null && go.activeInHierarchy).ToArray())
+            Print(root.transform, 1);
     }
 
     static void Print(Transform t, int depth)

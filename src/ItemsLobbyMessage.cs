@@ -1145,7 +1145,7 @@ public class ItemsLobbyMessage : MonoBehaviour
     {
         SoundSFX.Play(SFXIndex.ButtonClick);
 
-        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.NetStatus.Disconnected)
+        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 

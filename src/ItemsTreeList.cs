@@ -28,7 +28,7 @@ public class ItemsTreeList : MonoBehaviour {
 	public Sprite[]           coinImages;
 	private Vector3 basePosition = Vector3.zero;
 	
-    private PopupTreeList.UnlockType unlockType = PopupTreeList.UnlockType.NeedStarCandy;
+    private PopupTreeList.UnlockType unlockType = PopupTreeList.UnlockType.LockedByBuyStarCandy;
 	
 	private bool isJustDictionary;
 

@@ -96,7 +96,7 @@ public class LobbyIconStepSpin : LobbyIcon
 
         // With no network a connection-lost popup opens instead, and the UX test bookkeeping below
         // still runs.
-        if ( MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.NetworkStatus.NotAvailable )
+        if ( MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline )
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
         }

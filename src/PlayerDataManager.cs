@@ -1593,13 +1593,13 @@ public float GetInterstitialRemainTimeSec()
 		if (game != null)
 		{
 			dicPlayedLevelInfo.Clear();
-			foreach (PacketDataLevelInfo info in game)
+			foreach (PacketDataLevelInfo levelInfo in game)
 			{
 				// Entries above the current level and duplicate gids from the server are dropped.
 				// The first occurrence wins.
-				if (info.gid <= CurrentLevelNo && !dicPlayedLevelInfo.ContainsKey(info.gid))
+				if (levelInfo.gid <= CurrentLevelNo && !dicPlayedLevelInfo.ContainsKey(levelInfo.gid))
 				{
-					dicPlayedLevelInfo.Add(info.gid, info);
+					dicPlayedLevelInfo.Add(levelInfo.gid, levelInfo);
 				}
 			}
 			
@@ -1833,7 +1833,7 @@ public float GetInterstitialRemainTimeSec()
 				// dictionaries.
 				ResPacketUsersInfo allUserData = JsonReader.Deserialize<ResPacketUsersInfo>(res.originalJson);
 				
-				System.Collections.IDictionary r = allUserData.m_GAME_INFO.User.Spec.item;
+				System.Collections.IDictionary r = (System.Collections.IDictionary)allUserData.m_GAME_INFO.User.Spec.item;
 				
 				Dictionary<string, string> itemDict = new Dictionary<string, string>();
 				foreach (object item in r.Keys)
@@ -1844,7 +1844,7 @@ public float GetInterstitialRemainTimeSec()
 				dicPlayedBonusLevelInfo.Clear();
 				try
 				{
-					System.Collections.IDictionary rr = allUserData.m_GAME_INFO.User.bonus_game;
+					System.Collections.IDictionary rr = (System.Collections.IDictionary)allUserData.m_GAME_INFO.User.bonus_game;
 					if (rr != null) //bonus game 비어 있으면 null 반환
 					{
 						int key = 0;

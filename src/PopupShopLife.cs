@@ -166,7 +166,7 @@ public class PopupShopLife : Popup, IAppEventAdWatchingFunnel
 		//-----------------코인연결---------------------
 		//코인구매
 
-		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.Status.OFF)
+		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
 		{
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			return;
@@ -289,7 +289,7 @@ public class PopupShopLife : Popup, IAppEventAdWatchingFunnel
 	{
 		SoundSFX.Play(SFXIndex.ButtonClick);
 
-		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.Status.OFF)
+		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
 		{
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			return;
@@ -304,7 +304,7 @@ public class PopupShopLife : Popup, IAppEventAdWatchingFunnel
 
 	public void OnPressBuyFree()
 	{
-		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.Status.OFF)
+		if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
 		{
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
 			return;

@@ -122,7 +122,7 @@ public class PopupShopLife2 : Popup
     {
         SoundSFX.Play(SFXIndex.ButtonClick);
 
-        if (IRVManager.Instance.CurrentNetStatus == IRVManager.NetworkStatus.NotReachable)
+        if (IRVManager.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetNotReachable)
         {
             PopupManager.Instance.Open(PopupType.PopupConnectionLost);
             return;

@@ -10,6 +10,7 @@ public class PopupTreeList : Popup {
 		CommingSoon		= 0,
 		Unlocked		= 1,
 		LockedByBuyStarCandy	= 2,
+		Item	= 3,
 	}
 
 	public ItemsTreeList ObjBaseItem;

@@ -58,7 +58,7 @@ public class TutorialBlockerEvent : MonoBehaviour
 		IsTutorialPlaying = false;
 	}
 
-	public void StartBlockerEvent(TutorialBlockerType blockerType, completeHandler onComplete)
+	public void StartBlockerEvent(TutorialBlockerType blockerType, completeHandler onComplete = null)
 	{
 		// Re-entry guard. A second start while a tutorial runs is ignored, and its onComplete
 		// callback is never stored or invoked.
@@ -1582,7 +1582,7 @@ public class TutorialBlockerEvent : MonoBehaviour
 				case TutorialBlockerEventType.WaitGetCoinFree:
 					// With no ad network the coin tutorial is dropped and the tutorial ends.
 					// Otherwise the server grants the coins, and the reply advances the tutorial.
-					if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.NetStatus.Failed)
+					if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetNotReachable)
 					{
 						MonoSingleton<PopupManager>.Instance.CloseAllPopup();
 						MonoSingleton<UIManager>.Instance.SetCoinCurrencyMenuLayer(false);
@@ -1595,7 +1595,7 @@ public class TutorialBlockerEvent : MonoBehaviour
 					}
 					return;
 				case TutorialBlockerEventType.WaitGet5MoveFree:
-					if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.NetStatus.Failed)
+					if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetNotReachable)
 					{
 						MonoSingleton<UIManager>.Instance.SetCoinCurrencyMenuLayer(false);
 						Complete();
@@ -1610,7 +1610,7 @@ public class TutorialBlockerEvent : MonoBehaviour
 					}
 					break;
 				case TutorialBlockerEventType.WaitGetLifeFree:
-					if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == IRVManager.NetStatus.Failed)
+					if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetNotReachable)
 					{
 						MonoSingleton<UIManager>.Instance.SetCoinCurrencyMenuLayer(false);
 						Complete();

@@ -65,7 +65,7 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
         }
         // When the network is already known to be down, no request is sent and only the spinner is
         // hidden. The content stays inactive.
-        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == eNetStatus.FAIL)
+        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
         {
             if (this.objLoading)
             {
@@ -358,7 +358,7 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
     public void OnPressButtonLogin()
     {
         SoundSFX.Play(SFXIndex.ButtonClick, false, 0f, null);
-        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == eNetStatus.FAIL)
+        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost, true, null, null, null, false, false, false, false, false);
         }

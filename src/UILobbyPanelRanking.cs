@@ -223,7 +223,7 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
             num++;
         }
         data.app_users = builder.ToString();
-        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == eNetStatus.FAIL)
+        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
         {
             if (this.objLoading)
             {
@@ -258,7 +258,7 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
     public void OnPressButtonLogin()
     {
         SoundSFX.Play(SFXIndex.ButtonClick, false, 0f, null);
-        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == eNetStatus.FAIL)
+        if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)
         {
             MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost, true, null, null, null, false, false, false, false, false);
         }

@@ -14,7 +14,7 @@ public class UILobbyProfileFrame : MonoBehaviour
     /// Downloads the image only while logged in to Facebook. Otherwise the current texture stays as
     /// it is.
     /// </summary>
-    public void SetData(string uid, string url, int positionIndex)
+    public void SetData(string uid, string url, int positionIndex = 0)
     {
         this.PositionIndex = positionIndex;
         if (MonoSingleton<FacebookManager>.Instance.IsLogin)

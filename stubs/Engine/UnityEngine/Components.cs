@@ -29,6 +29,7 @@ namespace UnityEngine
         public string CurrentState { get; private set; }
         public void Play(string stateName, int layer) { CurrentState = stateName; }
         public void Play(string stateName) { CurrentState = stateName; }
+        public void Play(int stateNameHash, int layer) { CurrentState = stateNameHash.ToString(); }
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
         public void SetTrigger(string name) { CurrentState = name; }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's frame loop, which the start (player/) and the tests drive: each
-// Frame advances Time by a fixed step, runs Start and Update, due Invokes, coroutines, tweens and
+// Frame advances Time by a fixed step, runs Start, FixedUpdate and Update, due Invokes, coroutines, tweens and
 // LateUpdate, then the destroys of that frame. Also Time and the coroutine yield instructions.
 using System;
 using System.Collections;
@@ -42,6 +42,8 @@ namespace UnityEngine
                 mb.started = true;
                 if (Messages.Send(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
             }
+            foreach (var mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.started && mb.enabledCalled) Messages.Send(mb, "FixedUpdate");
             foreach (var mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.started && mb.enabledCalled) Messages.Send(mb, "Update");
             RunInvokes();

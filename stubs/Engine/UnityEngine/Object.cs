@@ -64,8 +64,7 @@ namespace UnityEngine
             foreach (var go in Engine.AllObjects())
             {
                 if (!go.activeInHierarchy) continue;
-                var c = go.GetComponent(typeof(T));
-                if (c != null) return (T)(Object)c;
+                foreach (var c in go.components) if (!c.destroyed && c is T t) return t;
             }
             return null;
         }

@@ -71,6 +71,7 @@ namespace UnityEngine
     {
         public static int width = 1080;
         public static int height = 1920;
+        public static bool autorotate = true;
     }
 
     public static class SystemInfo

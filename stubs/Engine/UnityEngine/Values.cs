@@ -48,6 +48,10 @@ namespace UnityEngine
         public float x, y, z, w;
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Vector4 zero { get { return new Vector4(0, 0, 0, 0); } }
+        public static bool operator ==(Vector4 a, Vector4 b) { return a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w; }
+        public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
+        public override bool Equals(object o) { return o is Vector4 v && v == this; }
+        public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode(); }
     }
 
     /// <summary>Rotation kept as Euler angles in degrees, which is all that the scripts read back.</summary>

@@ -1,0 +1,6 @@
+/// <summary>The characters whose effects the animations play.</summary>
+public enum CharacterName
+{
+    Gretel,
+    Witch,
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+/// <summary>
+/// In-app purchases through Unity IAP: the products by their order in the store, the purchase of
+/// one with its success and failure callbacks, and the receipt that the game server verifies
+/// before it grants anything.
+/// </summary>
+public class IAPManager : MonoSingleton<IAPManager>
+{
+    public const string ProductIdPrefix = "com.dorteria.sr.product";
+    public const int ProductCount = 60;
+
+    /// <summary>1 while the player's subscription is active in the store, else 0.</summary>
+    public static int subscriptionStatus;
+
+    public IStoreController m_Controller;
+
+    Action<PurchaseEventArgs> onSuccess;
+    Action<PurchaseFailureReason> onFailure;
+
+    public override void Awake()
+    {
+        base.Awake();
+        List<KeyValuePair<string, decimal>> products = new List<KeyValuePair<string, decimal>>();
+        for (int i = 0; i < ProductCount; i++)
+        {
+            products.Add(new KeyValuePair<string, decimal>(ProductIdPrefix + i, 0.99m + i % 10));
+        }
+        StandInStore store = new StandInStore(products);
+        store.Purchased += OnPurchased;
+        store.PurchaseFailed += OnPurchaseFailed;
+        m_Controller = store;
+    }
+
+    public Product GetProduct(int orderIndex)
+    {
+        return m_Controller.products.WithID(ProductIdPrefix + orderIndex);
+    }
+
+    /// <summary>Starts the purchase of the product; false when the product can't be bought now.</summary>
+    public bool BuyProduct(int orderIndex, Action<PurchaseEventArgs> success, Action<PurchaseFailureReason> failure)
+    {
+        Product product = GetProduct(orderIndex);
+        if (product == null || !product.availableToPurchase || onSuccess != null)
+        {
+            return false;
+        }
+        onSuccess = success;
+        onFailure = failure;
+        m_Controller.InitiatePurchase(product);
+        return true;
+    }
+
+    public bool BuySubscription(int subscriptionIndex, Action<PurchaseEventArgs> success, Action<PurchaseFailureReason> failure)
+    {
+        return BuyProduct(subscriptionIndex, success, failure);
+    }
+
+    void OnPurchased(PurchaseEventArgs e)
+    {
+        Action<PurchaseEventArgs> callback = onSuccess;
+        onSuccess = null;
+        onFailure = null;
+        if (callback != null)
+        {
+            callback(e);
+        }
+    }
+
+    void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
+    {
+        Action<PurchaseFailureReason> callback = onFailure;
+        onSuccess = null;
+        onFailure = null;
+        if (callback != null)
+        {
+            callback(reason);
+        }
+    }
+
+    /// <summary>The store's price text without the spaces some stores put in it.</summary>
+    public string GetPrettyLocalizedPriceString(string localizedPriceString)
+    {
+        return localizedPriceString == null ? string.Empty : localizedPriceString.Replace(" ", string.Empty);
+    }
+
+    /// <summary>Copies the store's receipt of the purchase into the request, for the server to verify.</summary>
+    public static void ConvertUnityIAPReceiptToDorteriaServerReceiptData(PurchaseEventArgs e, ReqPacketIAPReceipt req)
+    {
+        Product product = e.purchasedProduct;
+        req.product_id = product.definition.id;
+        req.transaction_id = product.transactionID;
+        req.receipt = product.receipt;
+        req.price = (float)product.metadata.localizedPrice;
+        req.currency = product.metadata.isoCurrencyCode;
+    }
+
+    /// <summary>Reports the purchase to the attribution log.</summary>
+    public static void IAPTuneEvent(PurchaseEventArgs e, int itemIndex, string productType)
+    {
+        Debug.Log("[Tune] purchase " + productType + " item " + itemIndex + " " + e.purchasedProduct.metadata.localizedPrice + " " + e.purchasedProduct.metadata.isoCurrencyCode);
+    }
+}

@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+/// <summary>
+/// The lobby map and its icons: where each icon stands, which are shown, the level balls and the
+/// friends' profiles on the map, the message badge, and the lobby icon UX test. It lives in the
+/// lobby scene.
+/// </summary>
+public class LobbyManager : MonoSingleton<LobbyManager>
+{
+    /// <summary>The sub menu on the lobby's right (message center, ranking).</summary>
+    public class RightSubMenu : MonoBehaviour
+    {
+        public GameObject ObjPanel;
+
+        public void OnPressClose()
+        {
+            ObjPanel.SetActive(false);
+        }
+    }
+
+    public const string LAST_RATING_TICK = "LAST_RATING_TICK";
+    public const string RATING_RETRY_COUNT = "RATING_RETRY_COUNT";
+    public const string UXTestKey = "LobbyIconUXTest";
+    public const int LEVEL_COUNT_BY_EPISODE = MapData.LEVEL_NORMAL_COUNT_PER_EPISODE;
+
+    public static bool CanRewardHardLevel;
+    public static bool WaitStageClearLobbyEffect;
+
+    public Camera LobbyCamera;
+    public RectTransform MapContent;
+    public Text TextMessageAlarmCount;
+    public RightSubMenu lobbyRightSubMenu;
+    public GameObject ObjCrossPromotionIcon;
+    public GameObject[] listLobbyIcons;
+    public UILevelBallButton[] levelBalls;
+    public GameObject PrefabProfileFrame;
+
+    public LobbyIconLife iconLife;
+    public LobbyIconQuest iconQuest;
+    public LobbyIconStepSpin iconStepSpin;
+    public LobbyIconSweetGarden iconSweetGarden;
+    public LobbyIconOneCoinChallenge iconOneCoinChallenge;
+    public LobbyIconRemoveAd iconRemoveAd;
+    public LobbyIconSeasonEventSpin iconEventSpin;
+    public LobbyIconSeasonEventPack iconSeasonEventPack;
+    public LobbyIconAmazonChallenge iconAmazonChallenge;
+
+    readonly List<LobbyIconType> removedUXTestIcons = new List<LobbyIconType>();
+    readonly List<string> lovelyFriendProfiles = new List<string>();
+
+    public override void Awake()
+    {
+        base.Awake();
+        SceneClass scene = MonoSingleton<SceneControlManager>.Instance.CurrentScene;
+        if (scene is SceneLobby)
+        {
+            transform.SetParent(scene.transform, false);
+        }
+    }
+
+    void Update()
+    {
+        int count = MonoSingleton<PlayerDataManager>.Instance.MessageCount;
+        TextMessageAlarmCount.text = count.ToString();
+        TextMessageAlarmCount.transform.parent.gameObject.SetActive(count > 0);
+    }
+
+    LobbyIcon GetIcon(LobbyIconType type)
+    {
+        switch (type)
+        {
+            case LobbyIconType.Quest: return iconQuest;
+            case LobbyIconType.StepSpin: return iconStepSpin;
+            case LobbyIconType.SweetGarden: return iconSweetGarden;
+            case LobbyIconType.OnecoinChallenge: return iconOneCoinChallenge;
+            case LobbyIconType.RemoveAd: return iconRemoveAd;
+            default: return iconEventSpin;
+        }
+    }
+
+    public void ShowLobbyIcon(LobbyIconType type, bool isShow)
+    {
+        GetIcon(type).gameObject.SetActive(isShow);
+    }
+
+    /// <summary>0 for the upper left column of icons (the first three types), 1 for the lower one.</summary>
+    public int GetLobbyIconLocation(LobbyIconType type)
+    {
+        return (int)type < 3 ? 0 : 1;
+    }
+
+    /// <summary>The icon's place, from 1, among the shown icons of its column.</summary>
+    public int GetIconLocationOrder(LobbyIconType type)
+    {
+        int order = 0;
+        for (LobbyIconType other = 0; other <= type; other++)
+        {
+            if (GetLobbyIconLocation(other) == GetLobbyIconLocation(type) && GetIcon(other).gameObject.activeSelf)
+            {
+                order++;
+            }
+        }
+        return order;
+    }
+
+    /// <summary>Whether this player is in the test group whose lobby icons do not animate until pressed.</summary>
+    public bool IsLobbyIconUXTest()
+    {
+        return PlayerPrefs.GetInt(UXTestKey, 0) == 1;
+    }
+
+    public void RemoveUXTestIcon(LobbyIconType type)
+    {
+        if (!removedUXTestIcons.Contains(type))
+        {
+            removedUXTestIcons.Add(type);
+        }
+    }
+
+    /// <summary>During the test, the icons already pressed animate again; the others stay still.</summary>
+    public void LobbyIconUXTest()
+    {
+        if (!IsLobbyIconUXTest())
+        {
+            return;
+        }
+        foreach (LobbyIconType type in removedUXTestIcons)
+        {
+            GetIcon(type).SetOnNoticeAndAnimation();
+        }
+    }
+
+    public void RefreshCrossPromotionIcon()
+    {
+        ObjCrossPromotionIcon.SetActive(MonoSingleton<ServerDataTable>.Instance.EnableDorteriaCrossPromotion);
+    }
+
+    public void SetStepSpinImage()
+    {
+        iconStepSpin.SetStepSpinImage();
+    }
+
+    public void AfterStepSpinClose()
+    {
+        iconStepSpin.AfterStepSpinClose();
+    }
+
+    /// <summary>After the daily spin, the update notice opens when the version check found a newer version.</summary>
+    public void OpenUpdateBannerAfterDailySpin()
+    {
+        if (SceneTitle.IsNewVersionReleased)
+        {
+            PopupUpdateNews popup = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupUpdateNews) as PopupUpdateNews;
+            popup.SetPopup(UpdateType.RecommendUpdate);
+        }
+    }
+
+    /// <summary>The ball of a level on the map; levels past the balls wrap onto them.</summary>
+    public UILevelBallButton GetLevelBall(int index)
+    {
+        return levelBalls[Mathf.Clamp(index, 0, levelBalls.Length - 1)];
+    }
+
+    public void PressCurrentLevelball()
+    {
+        UILevelBallButton ball = GetLevelBall((MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 1) % levelBalls.Length);
+        ball.gid = MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo;
+        ball.OnPressButton();
+    }
+
+    /// <summary>Scrolls the map so that the ball of the level is in the middle.</summary>
+    public void MapScrollToLevelBallPosition(float duration, int level)
+    {
+        float y = -GetLevelBall((level - 1) % levelBalls.Length).transform.localPosition.y;
+        MapContent.DOLocalMove(new Vector3(MapContent.localPosition.x, y, 0), duration);
+    }
+
+    /// <summary>The stage clear effect of an episode has played; the lobby goes on.</summary>
+    public void EndProcessStageClearEffect(int episode)
+    {
+        WaitStageClearLobbyEffect = false;
+    }
+
+    /// <summary>Puts a new lovely friend's profile on the map, once.</summary>
+    public void AddLovelyFriendProfile(PacketDataFriend friend)
+    {
+        if (lovelyFriendProfiles.Contains(friend.uid))
+        {
+            return;
+        }
+        lovelyFriendProfiles.Add(friend.uid);
+        GameObject frame = Instantiate(PrefabProfileFrame, MapContent);
+        frame.GetComponent<UILobbyProfileFrame>().SetData_LovelyFriend(friend, lovelyFriendProfiles.Count - 1);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>The kind of level being played.</summary>
+public enum MapGameType
+{
+    Normal,
+    OneCoinClear,
+}

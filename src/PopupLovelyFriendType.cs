@@ -1,0 +1,7 @@
+/// <summary>The tabs of the lovely-friend popup.</summary>
+public enum PopupLovelyFriendType
+{
+    Request,
+    Receive,
+    Friend,
+}

@@ -1,0 +1,8 @@
+/// <summary>The store the build is published on.</summary>
+public enum StoreMarket
+{
+    GooglePlay,
+    AppStore,
+    AmazonStore,
+    OneStore,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>The list of the leagues beside the league ranking.</summary>
+public class ViewLeagueList : MonoBehaviour
+{
+}
