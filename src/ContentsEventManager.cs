@@ -17,7 +17,7 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager>
 
     PacketDataOneCoinChallenge occ;
     public PacketDataCohortSale cohortSaleInfo;
-    public SceneOneCoinChallenge OCCScene;
+    [NonSerialized] public SceneOneCoinChallenge OCCScene;
 
     public bool IsOpeningPopupRewardMid;
     public int IngameCoupon;

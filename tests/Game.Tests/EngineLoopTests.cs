@@ -1,11 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-[Collection("engine")]
-public class EngineLoopTests
+public class EngineLoopTests : GameTest
 {
-    public EngineLoopTests() { Engine.Reset(); }
-
     [Fact]
     public void RestorePurchaseRemovesItselfOnItsFirstFrame()
     {

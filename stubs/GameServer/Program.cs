@@ -1,0 +1,341 @@
+// Stand-in for the game's server: a small HTTP program on 127.0.0.1 that answers the *.php
+// endpoints that the client posts to (the request packet as JSON in the form field "data"). Each
+// reply is computed from the request and the player's state, kept in memory per device; the
+// spec tables, options and new-player values are read from ServerData.json beside it. The
+// session's signed key is encrypted with the protocol key of GlobalSetting.json, which the client
+// shares.
+//   dotnet run --project stubs/GameServer -- [port]        (port 8480 by default)
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+public class Player
+{
+    public string uid;
+    public string signedKey;
+    public int coin;
+    public int gid = 1;
+    public int maxLife = 5;
+    public int starPoint;
+    public int playingGid;
+    public readonly Dictionary<int, JObject> levels = new Dictionary<int, JObject>();
+    public readonly Dictionary<string, int> appEvents = new Dictionary<string, int>();
+}
+
+public class GameServer
+{
+    readonly JObject data;
+    readonly byte[] key;
+    readonly ConcurrentDictionary<string, Player> players = new ConcurrentDictionary<string, Player>();
+    readonly Dictionary<string, Func<Player, JObject, JObject>> commands;
+    readonly HttpListener listener = new HttpListener();
+    int nextUid = 1000;
+
+    public GameServer(int port, string dataFile, string settingsFile)
+    {
+        data = JObject.Parse(File.ReadAllText(dataFile));
+        key = SHA256.HashData(Encoding.UTF8.GetBytes((string)JObject.Parse(File.ReadAllText(settingsFile))["ProtocolKey"]));
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        commands = new Dictionary<string, Func<Player, JObject, JObject>>
+        {
+            { "m_json_gameinfo.php", GameInfo },
+            { "m_json_game_start.php", GameStart },
+            { "m_json_game_end.php", GameEnd },
+            { "m_json_game_sync.php", GameSync },
+            { "m_json_game_rank.php", GameRank },
+            { "m_json_use_item.php", UseItem },
+            { "m_json_add_star.php", AddStar },
+            { "m_json_add_special_time.php", (p, req) => Reply("m_ADD_SPECIAL_TIME", Success()) },
+            { "m_json_ad_check.php", (p, req) => Reply("m_AD_CHECK", Success()) },
+            { "m_json_app_event.php", AppEvent },
+        };
+    }
+
+    public void Start()
+    {
+        listener.Start();
+        new Thread(() =>
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (HttpListenerException) { return; }
+                catch (ObjectDisposedException) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Serve(context));
+            }
+        }) { IsBackground = true }.Start();
+    }
+
+    public void Stop() { listener.Close(); }
+
+    void Serve(HttpListenerContext context)
+    {
+        string path = context.Request.Url.AbsolutePath.TrimStart('/');
+        string body;
+        int status = 200;
+        try
+        {
+            if (context.Request.HttpMethod == "GET")
+            {
+                if (path == "") body = "ok";
+                else if (path == "spec/spec_table.json") body = data["spec"].ToString(Formatting.None);
+                else { status = 404; body = "not found"; }
+            }
+            else
+            {
+                string form = new StreamReader(context.Request.InputStream).ReadToEnd();
+                JObject req = JObject.Parse(ReadField(form, "data"));
+                JObject reply = Handle(path, req);
+                if (reply == null) { status = 404; body = "unknown command"; }
+                else body = reply.ToString(Formatting.None);
+            }
+        }
+        catch (Exception e) when (e is JsonException || e is KeyNotFoundException || e is FormatException)
+        {
+            status = 400;
+            body = e.Message;
+        }
+        Console.WriteLine("[GameServer] " + context.Request.HttpMethod + " /" + path + " -> " + status);
+        byte[] bytes = Encoding.UTF8.GetBytes(body);
+        context.Response.StatusCode = status;
+        context.Response.ContentType = "application/json";
+        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        context.Response.Close();
+    }
+
+    static string ReadField(string form, string name)
+    {
+        foreach (string pair in form.Split('&'))
+        {
+            int eq = pair.IndexOf('=');
+            if (eq > 0 && Uri.UnescapeDataString(pair.Substring(0, eq)) == name)
+                return Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+        }
+        throw new FormatException("the form has no field " + name);
+    }
+
+    /// <summary>The reply to a command; null for a command this server does not know.</summary>
+    public JObject Handle(string path, JObject req)
+    {
+        string device = (string)req["device_id"] ?? "";
+        JObject reply;
+        if (path == "m_json_version.php") reply = Version();
+        else if (path == "m_json_mobile_auth.php") reply = Auth(device);
+        else if (!commands.TryGetValue(path, out var command)) return null;
+        else if (!players.TryGetValue(device, out var player) || player.signedKey != (string)req["signed_key"])
+            reply = new JObject { ["crypt_fail"] = 1 };
+        else lock (player) reply = command(player, req);
+        reply["network_result"] = 0;
+        reply["order"] = req["order"];
+        return reply;
+    }
+
+    static JObject Success() { return new JObject { ["result"] = "success", ["error"] = 0 }; }
+
+    static JObject Fail(int error) { return new JObject { ["result"] = "fail", ["error"] = error }; }
+
+    static JObject Reply(string name, JObject payload) { return new JObject { [name] = payload }; }
+
+    JObject Version()
+    {
+        JObject version = Success();
+        version["version"] = data["version"];
+        version["force_update"] = data["force_update"];
+        version["go_url"] = "";
+        version["is_check"] = 0;
+        version["state"] = true;
+        return Reply("m_VERSION_CHECK", version);
+    }
+
+    /// <summary>Logs a device in: a new device becomes a new player; each login starts a session with a new signed key.</summary>
+    JObject Auth(string device)
+    {
+        bool isNew = false;
+        Player player = players.GetOrAdd(device, d =>
+        {
+            isNew = true;
+            return new Player { uid = "u" + Interlocked.Increment(ref nextUid), coin = (int)data["new_player"]["coin"], maxLife = (int)data["new_player"]["max_life"] };
+        });
+        string sessionKey = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
+        player.signedKey = Uri.EscapeDataString(Encrypt(player.uid + ":" + sessionKey));
+        JObject auth = Success();
+        auth["signed_key"] = player.signedKey;
+        auth["app_event"] = new JObject { ["newmember"] = isNew ? 1 : 0 };
+        return Reply("m_AUTH", auth);
+    }
+
+    string Encrypt(string plain)
+    {
+        using (Aes aes = Aes.Create())
+        {
+            aes.Key = key;
+            aes.GenerateIV();
+            byte[] cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(plain), aes.IV);
+            return Convert.ToBase64String(aes.IV.Concat(cipher).ToArray());
+        }
+    }
+
+    static JObject MyInfo(Player p)
+    {
+        return new JObject
+        {
+            ["uid"] = p.uid,
+            ["coin"] = p.coin,
+            ["gid"] = p.gid,
+            ["level_zone"] = (p.gid - 1) / 15 + 1,
+            ["max_life"] = p.maxLife,
+            ["star_point"] = p.starPoint,
+        };
+    }
+
+    JObject GameInfo(Player p, JObject req)
+    {
+        JObject spec = new JObject
+        {
+            ["tail_option"] = new JArray(((JObject)data["options"]).Properties().Select(o => new JObject { ["option_id"] = o.Name, ["option_value"] = o.Value.ToString() })),
+            ["event_list"] = data["event_list"],
+            ["subscription_idx"] = 1,
+            ["title_loader_bundle_name"] = "title_loader_default",
+        };
+        JObject user = new JObject
+        {
+            ["Info"] = MyInfo(p),
+            ["Game"] = new JArray(p.levels.Values),
+            ["Spec"] = new JObject { ["item"] = data["booster_items"] },
+            ["tutorial"] = new JObject { ["life"] = 1, ["move"] = 1 },
+            ["friend_list"] = new JArray(),
+            ["App_Friends"] = new JArray(),
+        };
+        JObject info = Success();
+        info["Spec"] = spec;
+        info["User"] = user;
+        return Reply("m_GAME_INFO", info);
+    }
+
+    JObject LevelRecord(Player p, int gid)
+    {
+        if (!p.levels.TryGetValue(gid, out var level))
+            p.levels[gid] = level = new JObject { ["gid"] = gid, ["best_score"] = 0, ["star_point"] = 0, ["try_count"] = 0, ["success_count"] = 0, ["fail_count"] = 0 };
+        return level;
+    }
+
+    /// <summary>Starts a level the player has reached; a later level is refused.</summary>
+    JObject GameStart(Player p, JObject req)
+    {
+        int gid = (int)req["gid"];
+        if (gid < 1 || gid > p.gid) return Reply("m_GAME_START", Fail(2));
+        p.playingGid = gid;
+        JObject level = LevelRecord(p, gid);
+        level["try_count"] = (int)level["try_count"] + 1;
+        JObject start = Success();
+        start["myinfo"] = MyInfo(p);
+        start["og"] = new JObject(level.Properties().Where(x => x.Name != "gid"));
+        return Reply("m_GAME_START", start);
+    }
+
+    /// <summary>Ends the started level: result 1 clears it (the next level opens), anything else fails it.</summary>
+    JObject GameEnd(Player p, JObject req)
+    {
+        int gid = (int)req["gid"];
+        if (gid != p.playingGid) return Reply("m_GAME_END", Fail(3));
+        p.playingGid = 0;
+        ApplyLevelEnd(p, gid, (int)req["result"] == 1, (int)req["score"], 0);
+        JObject end = Success();
+        end["myinfo"] = MyInfo(p);
+        return Reply("m_GAME_END", end);
+    }
+
+    void ApplyLevelEnd(Player p, int gid, bool cleared, int score, int star)
+    {
+        JObject level = LevelRecord(p, gid);
+        level["best_score"] = Math.Max((int)level["best_score"], score);
+        if (cleared)
+        {
+            level["success_count"] = (int)level["success_count"] + 1;
+            int oldStar = (int)level["star_point"];
+            level["star_point"] = Math.Max(oldStar, star);
+            p.starPoint += Math.Max(0, star - oldStar);
+            if (gid == p.gid) p.gid++;
+        }
+        else level["fail_count"] = (int)level["fail_count"] + 1;
+    }
+
+    /// <summary>Applies the levels played offline: game_data is the list of their ends and used items.</summary>
+    JObject GameSync(Player p, JObject req)
+    {
+        foreach (JObject entry in JArray.Parse((string)req["game_data"] ?? "[]").OfType<JObject>())
+        {
+            if (entry["result"] != null) ApplyLevelEnd(p, (int)entry["gid"], (int)entry["result"] == 1, (int)entry["score"], (int?)entry["star_point"] ?? 0);
+        }
+        return Reply("m_GAME_ON_SYNC", Success());
+    }
+
+    /// <summary>The best scores of a level among the player and the friends it names; only this server's players have scores.</summary>
+    JObject GameRank(Player p, JObject req)
+    {
+        int gid = (int)req["gid"];
+        HashSet<string> names = new HashSet<string>(((string)req["app_users"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)) { p.uid };
+        JArray rank = new JArray(players.Values.Where(o => names.Contains(o.uid) && o.levels.ContainsKey(gid))
+            .Select(o => new JObject { ["uid"] = o.uid, ["score"] = o.levels[gid]["best_score"] })
+            .OrderByDescending(r => (int)r["score"]));
+        JObject result = Success();
+        result["rank"] = rank;
+        return Reply("m_GAME_RANK", result);
+    }
+
+    /// <summary>Uses a booster in the level, paid in coins at the shop price of the item.</summary>
+    JObject UseItem(Player p, JObject req)
+    {
+        int iid = (int)req["target_id"];
+        JToken item = data["spec"]["item_shop"].FirstOrDefault(i => (int)i["iid"] == iid);
+        if (item == null) return Reply("m_USE_ITEM", Fail(4));
+        int price = (int)item["normal_price"];
+        if (p.coin < price) return Reply("m_USE_ITEM", Fail(5));
+        p.coin -= price;
+        JObject result = Success();
+        result["myinfo"] = MyInfo(p);
+        return Reply("m_USE_ITEM", result);
+    }
+
+    JObject AddStar(Player p, JObject req)
+    {
+        JObject level = LevelRecord(p, (int)req["gid"]);
+        int star = (int)req["star_point"];
+        p.starPoint += Math.Max(0, star - (int)level["star_point"]);
+        level["star_point"] = Math.Max((int)level["star_point"], star);
+        return Reply("m_ADD_STAR", Success());
+    }
+
+    /// <summary>The player's server-side event counters: get reads one, set counts one more.</summary>
+    JObject AppEvent(Player p, JObject req)
+    {
+        string eventType = (string)req["event_type"];
+        p.appEvents.TryGetValue(eventType, out int count);
+        if ((string)req["method_type"] == "set") p.appEvents[eventType] = ++count;
+        JObject result = Success();
+        result["app_event"] = new JObject { ["event_type"] = eventType, ["count"] = count };
+        return Reply("m_APP_EVENT", result);
+    }
+
+    public static void Main(string[] args)
+    {
+        int port = args.Length > 0 ? int.Parse(args[0]) : 8480;
+        string dir = AppContext.BaseDirectory;
+        GameServer server = new GameServer(port, Path.Combine(dir, "ServerData.json"), Path.Combine(dir, "GlobalSetting.json"));
+        server.Start();
+        Console.WriteLine("[GameServer] listening on http://127.0.0.1:" + port + "/ (Ctrl+C stops it)");
+        var stop = new ManualResetEvent(false);
+        Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+        stop.WaitOne();
+        server.Stop();
+    }
+}

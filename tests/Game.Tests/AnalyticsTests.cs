@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using Xunit;
+
+public class AnalyticsTests : GameTest
+{
+    [Fact]
+    public void AnEventCounterSetOnTheServerIsReadBack()
+    {
+        StartServer();
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
+        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+
+        NetRequestAppEventManager.SendAppEventSet(NetRequestAppEventType.Lovely_Friend_Introduce_Pupup_Open);
+        RunUntil(() => NetRequestAppEventManager.GetAppEvent(NetRequestAppEventType.Lovely_Friend_Introduce_Pupup_Open) == 1);
+    }
+
+    [Fact]
+    public void ACoinRewardLogsTheBalancesBeforeAndAfterIt()
+    {
+        var player = MonoSingleton<PlayerDataManager>.Instance;
+        player.SetCoin(150);
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            player.RewardServerItem(ServerItemIndex.Coin, 50, AppEventManager.ItemEarnedBy.Rating_Reward, 12);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        string line = Array.Find(log.ToString().Split('\n'), l => l.Contains("COIN_EARNED_M"));
+        Assert.NotNull(line);
+        Assert.Contains("COIN_EARNED_M 50 {", line);
+        Assert.Contains("PLAYER_COIN_BALANCE_BEFORE_EVENT=100", line);
+        Assert.Contains("PLAYER_COIN_BALANCE_AFTER_EVENT=150", line);
+        Assert.Contains("EARNED_BY=Rating Reward", line);
+        Assert.Contains("LEVEL_NUMBER=12", line);
+    }
+}

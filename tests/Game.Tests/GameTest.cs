@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Each test starts from an empty engine and its own preferences folder; Server starts the game server's stand-in on a free loopback port.</summary>
+[Collection("engine")]
+public abstract class GameTest : IDisposable
+{
+    readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    GameServer server;
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(dataDir);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
+        Engine.Reset();
+        GlobalSetting.ConfigData.ServerUrl = "http://127.0.0.1:" + FreePort() + "/";
+    }
+
+    protected static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    /// <summary>Starts the server stand-in on the port of the client's server URL.</summary>
+    protected void StartServer()
+    {
+        string dir = AppContext.BaseDirectory;
+        server = new GameServer(new Uri(GlobalSetting.ConfigData.ServerUrl).Port, Path.Combine(dir, "ServerData.json"), Path.Combine(dir, "GlobalSetting.json"));
+        server.Start();
+    }
+
+    protected static void RunUntil(Func<bool> condition)
+    {
+        Assert.True(Engine.RunUntil(condition, 20f), "the condition did not come true in time");
+    }
+
+    public void Dispose()
+    {
+        server?.Stop();
+        Engine.Reset();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+}

@@ -1,0 +1,56 @@
+using UnityEngine;
+using Xunit;
+
+public class NetworkTests : GameTest
+{
+    [Fact]
+    public void TheTitleLogsInSyncsThePlayerAndLoadsTheLobby()
+    {
+        StartServer();
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
+        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+
+        var player = MonoSingleton<PlayerDataManager>.Instance;
+        Assert.True(SceneTitle.IsGameServerLogined);
+        Assert.Equal(500, player.Coin);
+        Assert.Equal(5, player.MaxLifeCount);
+        Assert.StartsWith("u", player.myInfo.uid);
+        Assert.False(string.IsNullOrEmpty(player.UserSignedKey));
+        Assert.NotEmpty(MonoSingleton<ServerDataTable>.Instance.m_dicTableItemShop);
+    }
+
+    [Fact]
+    public void AFailedRequestHandsNullToItsHandler()
+    {
+        bool answered = false;
+        ResPacketVersionCheck reply = new ResPacketVersionCheck();
+        NetRequestVersionCheck.Request(res => { reply = res; answered = true; });
+        RunUntil(() => answered);
+        Assert.Null(reply);
+    }
+
+    [Fact]
+    public void TheTitleRetriesFromTheConnectionLostPopup()
+    {
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
+        var popups = MonoSingleton<PopupManager>.Instance;
+        RunUntil(() => popups.CurrentPopupType == PopupType.PopupConnectionLost);
+
+        StartServer();
+        ((PopupCombination)popups.CurrentPopup).OnEventOK();
+        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+        Assert.Equal(PopupType.PopupNone, popups.CurrentPopupType);
+    }
+
+    [Fact]
+    public void ARequestWithoutTheSessionKeyIsRefused()
+    {
+        StartServer();
+        bool answered = false;
+        ResPacketUsersInfo reply = null;
+        NetRequestUsersInfo.Request(new ReqPacketUsersInfo(), res => { reply = res; answered = true; });
+        RunUntil(() => answered);
+        Assert.Equal(1, reply.crypt_fail);
+        Assert.False(MonoSingleton<PlayerDataManager>.Instance.SetUserInfo(reply));
+    }
+}
