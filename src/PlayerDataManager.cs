@@ -2144,7 +2144,7 @@ public float GetInterstitialRemainTimeSec()
 			IsDoingABTestBlockImageV5 = true;
 
 			ObscuredPrefs.SetInt ("ABTestBlockImage", ABTestBlockImageIndex);
-			ObscuredPrefs.SetBool ("DoingABTestBlockImageV4", IsDoingABTestBlockImageV5);
+			ObscuredPrefs.SetBool ("DoingABTestBlockImageV5", IsDoingABTestBlockImageV5);
 		} 
 	}
 

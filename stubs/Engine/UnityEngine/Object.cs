@@ -424,7 +424,7 @@ namespace UnityEngine
     /// </summary>
     static class Placeholders
     {
-        public const int ArrayLength = 3;
+        public const int ArrayLength = 16;
         const int MaxDepth = 4;
         [ThreadStatic] static List<Type> filling;
 
