@@ -11,9 +11,6 @@ public class AdNetworkManager : MonoSingleton<AdNetworkManager>
 
     public Dictionary<AdRewardType, AdServerOptionData> dicServerOptionData = new Dictionary<AdRewardType, AdServerOptionData>();
 
-    bool started;
-    bool bannerShown;
-
     public override void Awake()
     {
         base.Awake();
@@ -26,12 +23,11 @@ public class AdNetworkManager : MonoSingleton<AdNetworkManager>
     /// <summary>Starts the ad network now, as after the COPPA age check.</summary>
     public void ForceStart()
     {
-        started = true;
         Debug.Log("[Ads] started");
     }
 
+    /// <summary>No banner is ever shown here, so there is none to hide.</summary>
     public void HideBanner()
     {
-        bannerShown = false;
     }
 }

@@ -248,9 +248,14 @@ public partial class AppEventManager : MonoSingleton<AppEventManager>
         SendAppEvent("LEVEL_START_M", null, param);
     }
 
+    /// <summary>A level's result for the difficulty balance; the wins in a row are kept across sessions in the local analytics store.</summary>
     public void SendAppEventBalanceSuccessRate(int gid, bool isDifficultyLevel, int reducingMoveCount, bool isCleared, int sequenceWinCount, int addedMoveCount)
     {
+        AnalyticsLocalDataManager store = MonoSingleton<AnalyticsLocalDataManager>.Instance;
+        store.Data.successiveWinCount = isCleared ? store.Data.successiveWinCount + 1 : 0;
+        store.Save();
         Dictionary<string, object> param = LevelParams(gid);
+        param["SUCCESSIVE_WIN_COUNT"] = store.Data.successiveWinCount;
         param["IS_DIFFICULTY_LEVEL"] = AppEventCommonParameters.GetYesOrNo(isDifficultyLevel);
         param["REDUCED_MOVE_COUNT"] = reducingMoveCount;
         param["IS_CLEARED"] = AppEventCommonParameters.GetYesOrNo(isCleared);

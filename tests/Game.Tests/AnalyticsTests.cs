@@ -7,9 +7,7 @@ public class AnalyticsTests : GameTest
     [Fact]
     public void AnEventCounterSetOnTheServerIsReadBack()
     {
-        StartServer();
-        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
-        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+        LogIn();
 
         NetRequestAppEventManager.SendAppEventSet(NetRequestAppEventType.Lovely_Friend_Introduce_Pupup_Open);
         RunUntil(() => NetRequestAppEventManager.GetAppEvent(NetRequestAppEventType.Lovely_Friend_Introduce_Pupup_Open) == 1);

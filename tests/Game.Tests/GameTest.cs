@@ -37,6 +37,14 @@ public abstract class GameTest : IDisposable
         server.Start();
     }
 
+    /// <summary>Starts the server and runs the title until the lobby is loaded.</summary>
+    protected void LogIn()
+    {
+        StartServer();
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
+        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+    }
+
     protected static void RunUntil(Func<bool> condition)
     {
         Assert.True(Engine.RunUntil(condition, 20f), "the condition did not come true in time");

@@ -6,9 +6,7 @@ public class NetworkTests : GameTest
     [Fact]
     public void TheTitleLogsInSyncsThePlayerAndLoadsTheLobby()
     {
-        StartServer();
-        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
-        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+        LogIn();
 
         var player = MonoSingleton<PlayerDataManager>.Instance;
         Assert.True(SceneTitle.IsGameServerLogined);
@@ -22,9 +20,7 @@ public class NetworkTests : GameTest
     [Fact]
     public void ALevelClearedOnTheServerOpensTheNextOne()
     {
-        StartServer();
-        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
-        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+        LogIn();
 
         ResPacketGameStart start = null;
         NetRequestGameStart.Request(2, res => start = res);

@@ -16,7 +16,6 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         public static string TestUserName
@@ -26,7 +25,6 @@ namespace Facebook.Unity
 
         public static void Init(Action onInitComplete)
         {
-            IsInitialized = true;
             onInitComplete?.Invoke();
         }
 
@@ -36,8 +34,6 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = new AccessToken { UserId = id, TokenString = "standin-token-" + id };
             onResult?.Invoke(true);
         }
-
-        public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 
         public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters)
         {

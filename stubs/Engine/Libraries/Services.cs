@@ -6,11 +6,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>AppsFlyer's predefined event names.</summary>
+/// <summary>AppsFlyer's predefined event names (the game adds its own in AFInAppEventsCustom).</summary>
 public class AFInAppEvents
 {
-    public const string LEVEL_ACHIEVED = "af_level_achieved";
-    public const string PURCHASE = "af_purchase";
 }
 
 public static class AppsFlyer

@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-        public float orthographicSize = 5f;
 
         /// <summary>Screen is 0..1 in both axes across a world of Screen.width by Screen.height units centred on the camera.</summary>
         public Vector3 ViewportToWorldPoint(Vector3 p) { return transform.position + new Vector3((p.x - 0.5f) * Screen.width, (p.y - 0.5f) * Screen.height, p.z); }
@@ -20,7 +19,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public class Animator : Behaviour
@@ -31,9 +29,7 @@ namespace UnityEngine
         public void Play(string stateName) { CurrentState = stateName; }
         public void Play(int stateNameHash, int layer) { CurrentState = stateNameHash.ToString(); }
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
         public void SetTrigger(string name) { CurrentState = name; }
-        public void SetBool(string name, bool value) { ints[name] = value ? 1 : 0; }
     }
 
     public class AudioSource : Behaviour
@@ -61,7 +57,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
     /// <summary>An HTTP GET, or a POST of a form, done on a background task; a coroutine that yields it resumes when it is done.</summary>
@@ -108,7 +103,6 @@ namespace UnityEngine
         public Texture2D texture { get { return new Texture2D { name = url }; } }
 
         public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 
         public void Dispose() { }
     }

@@ -202,11 +202,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == (object)owner && i.method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())
@@ -314,9 +309,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float timeScale = 1f;
-        public static int frameCount { get { return Engine.FrameCount; } }
 
         internal static void Advance(float step)
         {
@@ -400,10 +392,4 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 }

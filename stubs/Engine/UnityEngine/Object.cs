@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
 
-        public static void DontDestroyOnLoad(Object obj) { }
-
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
@@ -79,7 +77,6 @@ namespace UnityEngine
         readonly RectTransform rectTransform;
 
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
 
@@ -198,7 +195,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
         public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -224,7 +220,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -245,12 +240,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { Engine.StopCoroutine(this, null, null, null); }
 
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -283,14 +272,10 @@ namespace UnityEngine
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
 
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
-        public Vector3 lossyScale { get { return localScale; } }
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 
         public Transform Find(string path)
         {
@@ -304,9 +289,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() { Move(parentTransform == null ? 0 : parentTransform.children.Count - 1); }
-        public void SetAsFirstSibling() { Move(0); }
-        public void SetSiblingIndex(int index) { Move(index); }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 
         void Move(int index)
         {
@@ -314,8 +296,6 @@ namespace UnityEngine
             parentTransform.children.Remove(this);
             parentTransform.children.Insert(Math.Max(0, Math.Min(index, parentTransform.children.Count)), this);
         }
-
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
@@ -330,9 +310,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector2 offsetMin;
         public Vector2 offsetMax;
-        public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
-
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
@@ -365,7 +342,6 @@ namespace UnityEngine
             go.isPlaceholder = src.isPlaceholder;
             go.activeSelfFlag = src.activeSelfFlag;
             go.layer = src.layer;
-            go.tag = src.tag;
             map[src] = go;
             var st = (RectTransform)src.transform;
             var dt = (RectTransform)go.transform;

@@ -16,13 +16,11 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public Font font;
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
         public void SetNativeSize() { }
     }
 
@@ -42,17 +40,15 @@ namespace UnityEngine.UI
     public class Toggle : Selectable
     {
         public bool isOn;
-        public ToggleGroup group;
     }
 
     public class ToggleGroup : Behaviour { }
 
     public class Slider : Selectable
     {
-        public float minValue;
         public float maxValue = 1f;
         float current;
-        public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
+        public float value { get { return current; } set { current = Mathf.Clamp(value, 0f, maxValue); } }
     }
 
     public class ScrollRect : Behaviour
@@ -68,11 +64,7 @@ namespace UnityEngine.UI
         public float scaleFactor = 1f;
     }
 
-    public class GridLayoutGroup : Behaviour
-    {
-        public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
-    }
+    public class GridLayoutGroup : Behaviour { }
 }
 
 namespace UnityEngine.EventSystems
