@@ -28,6 +28,7 @@ public class Player
     public int playingGid;
     public readonly Dictionary<int, JObject> levels = new Dictionary<int, JObject>();
     public readonly Dictionary<string, int> appEvents = new Dictionary<string, int>();
+    public readonly JObject extra = new JObject { ["is_tree_tutorial"] = 0, ["last_pay_lid"] = 0, ["league"] = 1, ["coppa_status"] = 0, ["is_agree_friend"] = 0 };
 }
 
 public class GameServer
@@ -56,6 +57,7 @@ public class GameServer
             { "m_json_add_special_time.php", (p, req) => Reply("m_ADD_SPECIAL_TIME", Success()) },
             { "m_json_ad_check.php", (p, req) => Reply("m_AD_CHECK", Success()) },
             { "m_json_app_event.php", AppEvent },
+            { "m_json_set_user_extra_info.php", SetUserExtraInfo },
         };
     }
 
@@ -194,6 +196,7 @@ public class GameServer
             ["level_zone"] = (p.gid - 1) / 15 + 1,
             ["max_life"] = p.maxLife,
             ["star_point"] = p.starPoint,
+            ["extra"] = p.extra.DeepClone(),
         };
     }
 
@@ -313,6 +316,17 @@ public class GameServer
         p.starPoint += Math.Max(0, star - (int)level["star_point"]);
         level["star_point"] = Math.Max((int)level["star_point"], star);
         return Reply("m_ADD_STAR", Success());
+    }
+
+    /// <summary>Sets one of the player's extra fields (coppa_status, is_agree_friend, ...); an unknown field is refused.</summary>
+    JObject SetUserExtraInfo(Player p, JObject req)
+    {
+        string field = (string)req["field"];
+        if (field == null || p.extra[field] == null) return Reply("m_SET_USER_EXTRA_INFO", Fail(6));
+        p.extra[field] = (int)req["value"];
+        JObject result = Success();
+        result["user_extra"] = p.extra.DeepClone();
+        return Reply("m_SET_USER_EXTRA_INFO", result);
     }
 
     /// <summary>The player's server-side event counters: get reads one, set counts one more.</summary>

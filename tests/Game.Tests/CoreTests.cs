@@ -26,6 +26,32 @@ public class CoreTests : GameTest
         Assert.Equal(PopupType.PopupNone, popups.CurrentPopupType);
         Assert.True(firstClosed);
         Assert.True(first == null);
+
+        Assert.IsType<PopupRemoveAd>(popups.Open(PopupType.PopupAdRemove));
+    }
+
+    [Fact]
+    public void ServerOptionsSetTheirFieldsAndAreKeptForTheNextStart()
+    {
+        var options = new PacketDataGameInfoSubSpec
+        {
+            tail_option = new[]
+            {
+                new PacketDataOption { option_id = "QuestStartLevel", option_value = "30" },
+                new PacketDataOption { option_id = "EnableDorteriaCrossPromotion", option_value = "1" },
+                new PacketDataOption { option_id = "NoSuchOption", option_value = "1" },
+            },
+        };
+        var table = MonoSingleton<ServerDataTable>.Instance;
+        table.UpdateRealTimeOptionTable(options, false);
+        Assert.Equal(30, table.QuestStartLevel);
+        Assert.True(table.EnableDorteriaCrossPromotion);
+
+        Engine.Reset();
+        var restarted = MonoSingleton<ServerDataTable>.Instance;
+        Assert.Equal(12, restarted.QuestStartLevel);
+        restarted.LoadTableSpecOption();
+        Assert.Equal(30, restarted.QuestStartLevel);
     }
 
     [Fact]

@@ -41,6 +41,32 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
+    public void AnExtraFieldSetOnTheServerComesBackWithTheNextSync()
+    {
+        LogIn();
+        var player = MonoSingleton<PlayerDataManager>.Instance;
+        Assert.Equal(0, player.userExtraInfo.coppa_status);
+        NetRequestSetUserExtraInfo.Request("coppa_status", 2);
+        player.RefreshServerPlayerInfoData();
+        RunUntil(() => player.userExtraInfo.coppa_status == 2);
+    }
+
+    [Fact]
+    public void ALevelStartedWithoutTheServerIsPlayedOfflineAndKeptForSync()
+    {
+        var network = MonoSingleton<NetworkManager>.Instance;
+        bool started = false;
+        NetRequestGameStart.Request(4, res => started = res == null);
+        RunUntil(() => started);
+        Assert.True(network.IsOfflineGameStart);
+
+        bool ended = false;
+        NetRequestGameEnd.Request(new ReqPacketGameEnd { gid = 4, result = 1 }, 2, res => ended = res == null);
+        Assert.True(ended);
+        Assert.Equal(4, UnityEngine.PlayerPrefs.GetInt("OfflineLevel", 0));
+    }
+
+    [Fact]
     public void AFailedRequestHandsNullToItsHandler()
     {
         bool answered = false;
