@@ -110,8 +110,6 @@ namespace UnityEngine
 
         internal static void EnabledChanged(MonoBehaviour mb) { Sync(mb); }
 
-        internal static void Reparented(GameObject go) { Refresh(go); }
-
         /// <summary>Brings each behaviour under the object in line with its activity: Awake on first activation, OnEnable/OnDisable on each change.</summary>
         internal static void Refresh(GameObject go)
         {
@@ -344,7 +342,6 @@ namespace UnityEngine
             wait = y;
             resumeFrame = Engine.FrameCount + 1;
             if (y is WaitForSeconds ws) resumeAt = Time.time + ws.seconds;
-            else if (y is WaitForSecondsRealtime wr) resumeAt = Time.realtimeSinceStartup + wr.waitTime;
         }
 
         internal bool Ready()
@@ -352,7 +349,6 @@ namespace UnityEngine
             switch (wait)
             {
                 case WaitForSeconds _: return Time.time + 0.0001f >= resumeAt;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup + 0.0001f >= resumeAt;
                 case WaitForEndOfFrame _: return true;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case Coroutine other: return other.done;
@@ -379,9 +375,8 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        public float waitTime;
         readonly float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
+        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup + 0.0001f < until; } }
     }
 

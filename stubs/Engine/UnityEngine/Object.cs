@@ -263,7 +263,7 @@ namespace UnityEngine
             parentTransform = p;
             if (p != null) p.children.Add(this);
             if (worldPositionStays) position = world;
-            Engine.Reparented(gameObject);
+            Engine.Refresh(gameObject);
         }
 
         public Vector3 position
