@@ -120,6 +120,11 @@ public static class Program
     {
         var go = t.gameObject;
         if (!go.activeInHierarchy) return;
+        if (go.name == Placeholders.SlotName)
+        {
+            foreach (Transform child in t) Print(child, depth);
+            return;
+        }
         var text = go.GetComponents<Text>().FirstOrDefault();
         string shown = text != null && text.text.Length > 0 ? ": \"" + text.text + "\"" : "";
         if (t.localPosition != Vector3.zero) shown += " @ " + t.localPosition;

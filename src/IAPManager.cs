@@ -11,7 +11,8 @@ using UnityEngine.Purchasing;
 public class IAPManager : MonoSingleton<IAPManager>
 {
     public const string ProductIdPrefix = "com.dorteria.sr.product";
-    public const int ProductCount = 60;
+    public const int ProductCount = 70;
+    const int SubscriptionOrderBase = 61;
 
     /// <summary>1 while the player's subscription is active in the store, else 0.</summary>
     public static int subscriptionStatus;
@@ -54,9 +55,10 @@ public class IAPManager : MonoSingleton<IAPManager>
         return true;
     }
 
+    /// <summary>Subscription tiers 1 to 5 are the store's products 62 to 66.</summary>
     public bool BuySubscription(int subscriptionIndex, Action<PurchaseEventArgs> success, Action<PurchaseFailureReason> failure)
     {
-        return BuyProduct(subscriptionIndex, success, failure);
+        return BuyProduct(SubscriptionOrderBase + subscriptionIndex, success, failure);
     }
 
     void OnPurchased(PurchaseEventArgs e)

@@ -398,9 +398,11 @@ namespace UnityEngine
     /// ArrayLength blank elements. A field whose name says it holds a prefab gets an object that is
     /// not in the scene (an asset), as a prefab is.
     /// </summary>
-    static class Placeholders
+    public static class Placeholders
     {
         public const int ArrayLength = 16;
+        /// <summary>The name of the blank parent that each scene placeholder sits in.</summary>
+        public const string SlotName = "";
         const int MaxDepth = 4;
         [ThreadStatic] static List<Type> filling;
 
@@ -444,7 +446,14 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var go = new GameObject(name, asset) { isPlaceholder = true };
-                if (!asset) go.transform.SetParent(owner.transform, false);
+                if (!asset)
+                {
+                    // A scene object sits in a blank slot of its own, so that code that reaches its
+                    // parent (as scripts do for the item frame around an icon) reaches the slot.
+                    var slot = new GameObject(SlotName) { isPlaceholder = true };
+                    slot.transform.SetParent(owner.transform, false);
+                    go.transform.SetParent(slot.transform, false);
+                }
                 if (type == typeof(GameObject)) return go;
                 return go.AddComponent(type);
             }
