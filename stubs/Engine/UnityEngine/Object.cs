@@ -395,7 +395,8 @@ namespace UnityEngine
     /// <summary>
     /// Plays the part of scene and prefab data: each serialized field of an engine object type that
     /// is null when a component is added gets a blank placeholder, and each such array gets
-    /// ArrayLength blank elements. A field whose name says it holds a prefab gets an object that is
+    /// ArrayLength blank elements (an array that the script sized itself keeps its length and has
+    /// its empty elements filled). A field whose name says it holds a prefab gets an object that is
     /// not in the scene (an asset), as a prefab is.
     /// </summary>
     public static class Placeholders
@@ -425,11 +426,12 @@ namespace UnityEngine
                         {
                             if ((Object)f.GetValue(owner) == null) f.SetValue(owner, Make(ft, f.Name, owner));
                         }
-                        else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()) && f.GetValue(owner) == null)
+                        else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                         {
                             var et = ft.GetElementType();
-                            var arr = Array.CreateInstance(et, ArrayLength);
-                            for (int i = 0; i < ArrayLength; i++) arr.SetValue(Make(et, f.Name + i, owner), i);
+                            var arr = (Array)f.GetValue(owner) ?? Array.CreateInstance(et, ArrayLength);
+                            for (int i = 0; i < arr.Length; i++)
+                                if ((Object)arr.GetValue(i) == null) arr.SetValue(Make(et, f.Name + i, owner), i);
                             f.SetValue(owner, arr);
                         }
                     }
