@@ -310,13 +310,8 @@ public class ServerDataTable : MonoSingleton<ServerDataTable>
 
     void SetOption(string id, string value)
     {
-        if (string.Equals(id, "LockedEpisodeNum", StringComparison.OrdinalIgnoreCase))
-        {
-            int.TryParse(value, out LockedEpisodeNum);
-            return;
-        }
-        FieldInfo field = GetType().GetField(id, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
-        if (field == null)
+        FieldInfo field = GetType().GetField(id, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.IgnoreCase);
+        if (field == null || field.IsLiteral || field.IsInitOnly)
         {
             return;
         }

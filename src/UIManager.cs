@@ -70,8 +70,6 @@ public class UIManager : MonoSingleton<UIManager>
     /// <summary>Raised when the device turns to another orientation.</summary>
     public event Action<ScreenOrientation> eventOrientation;
 
-    int loadingCount;
-
     public static bool IsNotchScreen()
     {
         return (float)Screen.height / Screen.width > 2f;
@@ -98,13 +96,11 @@ public class UIManager : MonoSingleton<UIManager>
 
     public void ShowLoading()
     {
-        loadingCount++;
         ObjLoading.SetActive(true);
     }
 
     public void HideLoading()
     {
-        loadingCount = 0;
         ObjLoading.SetActive(false);
     }
 
