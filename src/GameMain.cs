@@ -15,11 +15,13 @@ public class GameMain
     public int[] UsedBoosterCountForSync = new int[14];
     public int BoosterCountNotUsed;
     public List<PacketDataSyncUseItem> ListLocalSyncData = new List<PacketDataSyncUseItem>();
+    /// <summary>Set once the level is cleared or lost; it can no longer cost a life by being left.</summary>
+    public bool IsLevelEnd;
 
-    /// <summary>A life is lost when the level is left after its first move.</summary>
+    /// <summary>A life is lost when a normal level is left unfinished after its first move (MoveCount is the moves left).</summary>
     public bool IsDecreaseLife()
     {
-        return MapData.main != null && MoveCount < MapData.main.moveCount;
+        return MapData.main != null && MapData.main.mapGameType == MapGameType.Normal && !IsLevelEnd && MoveCount < MapData.main.moveCount;
     }
 
     public PopupType GetGameOverPoupupType()

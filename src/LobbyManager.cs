@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,10 +60,24 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         {
             transform.SetParent(scene.transform, false);
         }
+        UILobbyPanelMap.IsInitialize = false;
+    }
+
+    void Start()
+    {
+        if (WaitStageClearLobbyEffect)
+        {
+            StartCoroutine(ProcessStageClearEffect());
+        }
     }
 
     void Update()
     {
+        if (!UILobbyPanelMap.IsInitialize)
+        {
+            RefreshLevelBalls();
+            UILobbyPanelMap.IsInitialize = true;
+        }
         int count = MonoSingleton<PlayerDataManager>.Instance.MessageCount;
         TextMessageAlarmCount.text = count.ToString();
         TextMessageAlarmCount.transform.parent.gameObject.SetActive(count > 0);
@@ -164,6 +179,21 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         return levelBalls[Mathf.Clamp(index, 0, levelBalls.Length - 1)];
     }
 
+    /// <summary>
+    /// The balls show the levels of the page that holds the current level (as GetLevelBall wraps
+    /// them), with the stars the player has on each; the levels past the current one are locked.
+    /// </summary>
+    void RefreshLevelBalls()
+    {
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        int firstGid = (player.CurrentLevelNo - 1) / levelBalls.Length * levelBalls.Length + 1;
+        for (int i = 0; i < levelBalls.Length; i++)
+        {
+            int gid = firstGid + i;
+            levelBalls[i].SetLevelBall(gid, player.GetLevelStarPoint(gid), gid > player.CurrentLevelNo);
+        }
+    }
+
     public void PressCurrentLevelball()
     {
         UILevelBallButton ball = GetLevelBall((MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo - 1) % levelBalls.Length);
@@ -176,6 +206,15 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     {
         float y = -GetLevelBall((level - 1) % levelBalls.Length).transform.localPosition.y;
         MapContent.DOLocalMove(new Vector3(MapContent.localPosition.x, y, 0), duration);
+    }
+
+    /// <summary>After a level's first clear the map moves on to the newly opened ball, then the effect ends.</summary>
+    IEnumerator ProcessStageClearEffect()
+    {
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        MapScrollToLevelBallPosition(1f, player.CurrentLevelNo);
+        yield return new WaitForSeconds(1f);
+        EndProcessStageClearEffect(player.CurrentEpisode);
     }
 
     /// <summary>The stage clear effect of an episode has played; the lobby goes on.</summary>

@@ -20,7 +20,33 @@ public class PreBoosterSetter : MonoBehaviour
         {
             TextCount.text = "0";
         }
+
+        /// <summary>Selects the booster for the level when the player has one, or drops it.</summary>
+        public void OnPressButton()
+        {
+            UseBooster(!isUsing && MonoSingleton<PlayerDataManager>.Instance.BoosterCount[(int)boosterType] > 0);
+        }
     }
 
-    public PreBoosterUI[] preBoosterUI;
+    /// <summary>One toggle for each of PlayerDataManager.enablePreBoosterIndexes, in its order.</summary>
+    public PreBoosterUI[] preBoosterUI = new PreBoosterUI[3];
+
+    void Awake()
+    {
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        for (int i = 0; i < preBoosterUI.Length; i++)
+        {
+            preBoosterUI[i].boosterType = player.enablePreBoosterIndexes[i];
+            preBoosterUI[i].TextCount.text = ((int)player.BoosterCount[(int)preBoosterUI[i].boosterType]).ToString();
+        }
+    }
+
+    /// <summary>Marks the chosen pre-boosters for the level that starts.</summary>
+    public void MarkPreBoosters()
+    {
+        for (int i = 0; i < preBoosterUI.Length; i++)
+        {
+            MonoSingleton<PlayerDataManager>.Instance.markPreBooster[i] = preBoosterUI[i].isUsing;
+        }
+    }
 }

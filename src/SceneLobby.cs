@@ -89,6 +89,7 @@ public class SceneLobby : SceneClass {
         {
             SceneOpenCloudRight.transform.DOLocalMoveX(Screen.width / 2 + 245, tweenTime).SetEase(Ease.InCubic).SetDelay(0.1f);
         }
+        Invoke("InvokedSceneOpenCloudTweenEnd", tweenTime + 0.1f);
 
         // Waits one frame so the cloud tweens have started before the heavier lobby work below.
         yield return null;

@@ -1,15 +1,29 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>A level ball of a map: its level number, the level it starts, and whether it is locked.</summary>
+/// <summary>A level ball of a map: its level number, its stars, the level it starts, and whether it is locked.</summary>
 public class UILevelBallButton : MonoBehaviour
 {
     public Text TextLevel;
+    public Text TextStar;
     public GameObject ObjLock;
 
     public int level;
     public int gid;
     public bool isLock;
+    public MapGameType mapGameType = MapGameType.Normal;
+
+    /// <summary>A ball of the lobby map: the level is its gid, with the stars the player has on it.</summary>
+    public void SetLevelBall(int gid, int star, bool isLock)
+    {
+        this.level = gid;
+        this.gid = gid;
+        this.isLock = isLock;
+        mapGameType = MapGameType.Normal;
+        TextLevel.text = gid.ToString();
+        TextStar.text = star.ToString();
+        ObjLock.SetActive(isLock);
+    }
 
     /// <summary>A ball of the one-coin-challenge map.</summary>
     public void SetLevelBallOCC(int level, int gid, bool isLock)
@@ -17,11 +31,12 @@ public class UILevelBallButton : MonoBehaviour
         this.level = level;
         this.gid = gid;
         this.isLock = isLock;
+        mapGameType = MapGameType.OneCoinClear;
         TextLevel.text = level.ToString();
         ObjLock.SetActive(isLock);
     }
 
-    /// <summary>Starts the ball's level, unless it is locked.</summary>
+    /// <summary>Opens the start of the ball's level, unless it is locked.</summary>
     public void OnPressButton()
     {
         if (isLock)
@@ -29,7 +44,7 @@ public class UILevelBallButton : MonoBehaviour
             return;
         }
         SoundSFX.Play(SFXIndex.ButtonClick);
-        MapData.main = new MapData(gid) { mapGameType = MapGameType.OneCoinClear };
+        MapData.main = new MapData(gid) { mapGameType = mapGameType };
         MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGameStart);
     }
 }

@@ -1,14 +1,84 @@
 using UnityEngine;
+using UnityEngine.UI;
 
-/// <summary>The start of a level: Play starts the level of MapData.main.</summary>
+/// <summary>
+/// The start of a level: shows the level of MapData.main and its pre-boosters; Play starts the
+/// level on the server and loads the game scene. Without a life the heart shop opens instead.
+/// Opened over the game scene (a retry), closing it without playing goes back to the lobby.
+/// </summary>
 public class PopupGameStart : Popup
 {
     public GameObject buttonPlay;
+    public Text TextLevel;
+
+    bool isStarting;
+
+    void Awake()
+    {
+        if (!GetComponent<PreBoosterSetter>())
+        {
+            gameObject.AddComponent<PreBoosterSetter>();
+        }
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        TextLevel.text = MapData.main.gid.ToString();
+    }
 
     public void OnEventButtonGamePlay()
     {
         SoundSFX.Play(SFXIndex.ButtonClick);
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        if (player.LifeCount <= 0 && !player.IsUnlimitLife())
+        {
+            OnEventClose();
+            MonoSingleton<UIManager>.Instance.OpenLifePopup();
+            return;
+        }
+        GetComponent<PreBoosterSetter>().MarkPreBoosters();
+        MonoSingleton<UIManager>.Instance.ShowLoading();
+        NetRequestGameStart.Request(MapData.main.gid, OnNetworkCompleteGameStart);
+    }
+
+    /// <summary>A refused start keeps the popup; without the server the level is played offline.</summary>
+    void OnNetworkCompleteGameStart(ResPacketGameStart res)
+    {
+        MonoSingleton<UIManager>.Instance.HideLoading();
+        if (res != null && res.IsError())
+        {
+            return;
+        }
+        if (res != null)
+        {
+            PacketDataGameStart start = res.m_GAME_START;
+            MonoSingleton<PlayerDataManager>.Instance.myInfo = start.myinfo;
+            MonoSingleton<PlayerDataManager>.Instance.SetCoin(start.myinfo.coin);
+            AppEventManager.m_TempBox.prevGamePlayCount = Mathf.Max(0, start.og.try_count);
+            AppEventManager.m_TempBox.prevGameClearCount = start.og.success_count;
+            AppEventManager.m_TempBox.prevGameFailCount = start.og.fail_count;
+            AppEventManager.m_TempBox.prevGameStar = start.og.star_point;
+            AppEventManager.m_TempBox.prevGameBestScore = start.og.best_score;
+        }
+        AppEventManager.m_TempBox.sessionGamePlayCount++;
+        MonoSingleton<AppEventManager>.Instance.SendAppEventLevelStart(MapData.main.gid,
+            AppEventManager.m_TempBox.prevGamePlayCount,
+            AppEventManager.m_TempBox.prevGameClearCount,
+            AppEventManager.m_TempBox.prevGameFailCount,
+            AppEventManager.m_TempBox.prevGameStar,
+            AppEventManager.m_TempBox.prevGameBestScore);
+        isStarting = true;
         OnEventClose();
         MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Game, SceneChangeEffect.LoadingTip);
+    }
+
+    public override void OnEventClose()
+    {
+        base.OnEventClose();
+        if (!isStarting && MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Game)
+        {
+            MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
+        }
     }
 }
