@@ -87,6 +87,19 @@ public class NetworkManager : MonoSingleton<NetworkManager>
         command.Fail();
     }
 
+    /// <summary>The levels played offline, as the game sync sends them; empty when there are none.</summary>
+    public string GetOfflineSyncData()
+    {
+        return PlayerPrefs.GetString(OfflineSyncDataKey, string.Empty);
+    }
+
+    /// <summary>The server has taken the levels played offline.</summary>
+    public void ClearOfflineSyncData()
+    {
+        PlayerPrefs.SetString(OfflineSyncDataKey, string.Empty);
+        PlayerPrefs.SetInt(OfflineLevelKey, 0);
+    }
+
     /// <summary>Keeps the level played offline and what it changed, to be synced when the server answers again.</summary>
     public void SaveOfflineSyncData()
     {

@@ -5,9 +5,10 @@ using UnityEngine.UI;
 /// <summary>
 /// Stand-in for the game scene, which SceneType.Game loads. The puzzle board is in none of these
 /// scripts and is not written: this scene plays the frame around it. It shows the level of
-/// MapData.main, its moves and the boosters in play (GameMain.main, CPanelGameUI), and three
+/// MapData.main, its moves and the boosters in play (GameMain.main, CPanelGameUI), and its
 /// handlers stand for what the board reports: OnBoardMove (a move made), OnBoardCleared (the
-/// level cleared with its score and stars) and OnBoardOutOfMoves (the moves ran out).
+/// level cleared with its score and stars), OnBoardUseBooster (a booster used) and
+/// OnBoardOutOfMoves (the moves ran out).
 /// </summary>
 public class SceneGame : SceneClass
 {
@@ -108,6 +109,37 @@ public class SceneGame : SceneClass
             PacketAddStar.Request(gid, star);
         }
         StartCoroutine(ShowClearMessage());
+    }
+
+    /// <summary>The board uses a booster: one the player has, else one bought with coins on the server (refused when the coins are short).</summary>
+    public void OnBoardUseBooster(Booster.BoosterType type)
+    {
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        if (player.BoosterCount[(int)type] > 0)
+        {
+            player.BoosterCount[(int)type] = player.BoosterCount[(int)type] - 1;
+            player.SaveBoosterData();
+            CountUsedBooster(type);
+            return;
+        }
+        ReqPacketUseItem req = new ReqPacketUseItem();
+        req.gid = MapData.main.gid;
+        req.target_id = MonoSingleton<ServerDataTable>.Instance.GetBoosterItemIndex(type);
+        NetRequestUseItem.Request(req, res =>
+        {
+            if (res != null && res.m_USE_ITEM != null && !res.IsError())
+            {
+                player.SetCoin(res.m_USE_ITEM.myinfo.coin);
+                CountUsedBooster(type);
+            }
+        });
+    }
+
+    void CountUsedBooster(Booster.BoosterType type)
+    {
+        GameMain.main.UsedBoosterCount[(int)type]++;
+        GameMain.main.UsedBoosterCountForSync[(int)type]++;
+        panelGameUI.UpdateTextBoosterCount();
     }
 
     /// <summary>The moves ran out: the game over popup offers more moves, a retry or the lobby.</summary>

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The first scene: checks the version, downloads the server's spec tables, logs in to the game
-/// server (the signed key of the session), syncs the player, then loads the lobby. With the server
+/// server (the signed key of the session), sends the levels played offline, syncs the player,
+/// then loads the lobby. With the server
 /// unreachable the connection-lost popup opens, and its OK tries again.
 /// </summary>
 public class SceneTitle : SceneClass
@@ -73,6 +74,20 @@ public class SceneTitle : SceneClass
         MonoSingleton<PlayerDataManager>.Instance.SetUserSignedKey(auth.m_AUTH.signed_key);
 
         SetStatus("Syncing");
+        string offlineGames = MonoSingleton<NetworkManager>.Instance.GetOfflineSyncData();
+        if (offlineGames.Length > 0)
+        {
+            answered = false;
+            NetRequestGameSync.Request(new ReqPacketGameSync { game_data = offlineGames }, res =>
+            {
+                if (res != null && res.m_GAME_ON_SYNC != null && !res.IsError())
+                {
+                    MonoSingleton<NetworkManager>.Instance.ClearOfflineSyncData();
+                }
+                answered = true;
+            });
+            yield return new WaitUntil(() => answered);
+        }
         ResPacketUsersInfo info = null;
         answered = false;
         NetRequestUsersInfo.Request(new ReqPacketUsersInfo { app_users = string.Empty }, res => { info = res; answered = true; });

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +11,7 @@ public class PopupGameStart : Popup
 {
     public GameObject buttonPlay;
     public Text TextLevel;
+    public Text TextRank;
 
     bool isStarting;
 
@@ -25,6 +27,22 @@ public class PopupGameStart : Popup
     {
         base.Start();
         TextLevel.text = MapData.main.gid.ToString();
+        NetRequestGameRank.Request(MapData.main.gid, OnNetworkCompleteGameRank);
+    }
+
+    /// <summary>The best scores of the level among the player and the friends, highest first.</summary>
+    void OnNetworkCompleteGameRank(ResPacketGameRank res)
+    {
+        if (res == null || res.m_GAME_RANK == null || res.m_GAME_RANK.rank == null)
+        {
+            return;
+        }
+        List<string> lines = new List<string>();
+        foreach (PacketDataRankInfo rank in res.m_GAME_RANK.rank)
+        {
+            lines.Add(lines.Count + 1 + ". " + rank.uid + " " + rank.score);
+        }
+        TextRank.text = string.Join("\n", lines.ToArray());
     }
 
     public void OnEventButtonGamePlay()

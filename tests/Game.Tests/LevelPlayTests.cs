@@ -80,6 +80,22 @@ public class LevelPlayTests : GameTest
     }
 
     [Fact]
+    public void ABoosterInStockIsUsedFreeAndOtherwiseBoughtWithCoins()
+    {
+        LogIn();
+        Player.IncreaseBoosterData(Booster.BoosterType.Hammer, 1, AppEventManager.ItemEarnedBy.Level_Clear_Reward);
+        var game = StartCurrentLevel();
+
+        game.OnBoardUseBooster(Booster.BoosterType.Hammer);
+        Assert.Equal(0, (int)Player.BoosterCount[(int)Booster.BoosterType.Hammer]);
+        Assert.Equal(500, Player.Coin);
+
+        game.OnBoardUseBooster(Booster.BoosterType.Hammer);
+        RunUntil(() => Player.Coin == 410);
+        Assert.Equal(2, GameMain.main.UsedBoosterCount[(int)Booster.BoosterType.Hammer]);
+    }
+
+    [Fact]
     public void WithoutALifePlayOpensTheHeartShop()
     {
         LogIn();

@@ -52,18 +52,24 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
-    public void ALevelStartedWithoutTheServerIsPlayedOfflineAndKeptForSync()
+    public void ALevelPlayedWithoutTheServerIsSyncedAtTheNextLogin()
     {
         var network = MonoSingleton<NetworkManager>.Instance;
         bool started = false;
-        NetRequestGameStart.Request(4, res => started = res == null);
+        NetRequestGameStart.Request(1, res => started = res == null);
         RunUntil(() => started);
         Assert.True(network.IsOfflineGameStart);
 
         bool ended = false;
-        NetRequestGameEnd.Request(new ReqPacketGameEnd { gid = 4, result = 1 }, 2, res => ended = res == null);
+        GameMain.main = new GameMain();
+        NetRequestGameEnd.Request(new ReqPacketGameEnd { gid = 1, result = 1 }, 2, res => ended = res == null);
         Assert.True(ended);
-        Assert.Equal(4, UnityEngine.PlayerPrefs.GetInt("OfflineLevel", 0));
+        Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("OfflineLevel", 0));
+
+        LogIn();
+        Assert.Equal(2, MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo);
+        Assert.Equal(2, MonoSingleton<PlayerDataManager>.Instance.GetLevelStarPoint(1));
+        Assert.Equal("", network.GetOfflineSyncData());
     }
 
     [Fact]
