@@ -1,9 +1,11 @@
-public class PopupQuestReset : Popup
+public class PopupQuestReset : PopupCombination
 {
     /// <summary>
-    /// PopupQuestList opens this popup with ProcessResetQuest as an argument.
+    /// PopupQuestList opens this popup with ProcessResetQuest as its yes callback: the button runs
+    /// it and closes the popup.
     /// </summary>
     public void OnPressButtonReset()
     {
+        OnEventOK();
     }
 }

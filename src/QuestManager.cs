@@ -93,14 +93,25 @@ public class QuestManager : MonoSingleton<QuestManager>
     public bool IsRecvAllClearReward;
     public int lastResetTimestamp;
 
+    /// <summary>Coins are kept on the server: the reward adds them there, and the balance it answers becomes the player's.</summary>
     static void GiveReward(ServerItemIndex itemIndex, int count)
     {
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
-        if (itemIndex == ServerItemIndex.Coin)
+        if (itemIndex != ServerItemIndex.Coin)
         {
-            player.SetCoin(player.Coin + count);
+            player.RewardServerItem(itemIndex, count, AppEventManager.ItemEarnedBy.Other_Reward);
+            return;
         }
-        player.RewardServerItem(itemIndex, count, AppEventManager.ItemEarnedBy.Other_Reward);
+        List<NetRewardItemList> rewards = new List<NetRewardItemList>();
+        rewards.Add(new NetRewardItemList { gid = player.CurrentLevelNo, reward_item_idx = (int)itemIndex, reward_count = count });
+        NetRequestRewardItem.Request(rewards, res =>
+        {
+            if (res != null && res.m_REWARD != null && !res.IsError())
+            {
+                player.SetCoin(res.m_REWARD.myinfo.coin);
+                player.RewardServerItem(itemIndex, count, AppEventManager.ItemEarnedBy.Other_Reward);
+            }
+        });
     }
 
     public static Sprite GetSprite(QuestType type)

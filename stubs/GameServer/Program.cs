@@ -58,6 +58,7 @@ public class GameServer
             { "m_json_ad_check.php", (p, req) => Reply("m_AD_CHECK", Success()) },
             { "m_json_app_event.php", AppEvent },
             { "m_json_set_user_extra_info.php", SetUserExtraInfo },
+            { "m_json_reward.php", RewardItem },
         };
     }
 
@@ -316,6 +317,17 @@ public class GameServer
         p.starPoint += Math.Max(0, star - (int)level["star_point"]);
         level["star_point"] = Math.Max((int)level["star_point"], star);
         return Reply("m_ADD_STAR", Success());
+    }
+
+    /// <summary>Grants the rewards of reward_list; the server keeps only the coins, the client the other items.</summary>
+    JObject RewardItem(Player p, JObject req)
+    {
+        JArray rewards = JArray.Parse((string)req["reward_list"] ?? "[]");
+        if (rewards.Any(r => (int)r["reward_count"] <= 0)) return Reply("m_REWARD", Fail(7));
+        p.coin += rewards.Where(r => (int)r["reward_item_idx"] == 1).Sum(r => (int)r["reward_count"]);
+        JObject result = Success();
+        result["myinfo"] = MyInfo(p);
+        return Reply("m_REWARD", result);
     }
 
     /// <summary>Sets one of the player's extra fields (coppa_status, is_agree_friend, ...); an unknown field is refused.</summary>
