@@ -66,7 +66,8 @@ public class PopupManager : MonoSingleton<PopupManager>
     /// Opens a popup on top of the others. showAnimation scales it in; closeEvent runs when it
     /// closes; yesEvent and noEvent go to a PopupCombination's OK and negative buttons;
     /// lockBackClose keeps the back key and the blocker from closing it; the three blocker flags
-    /// choose the image behind it.
+    /// choose the image behind it. The popup below is hidden until this one closes, unless
+    /// overOtherPopups shows this one over it.
     /// </summary>
     public Popup Open(PopupType type, bool showAnimation = true, Action closeEvent = null, Action yesEvent = null, Action noEvent = null,
         bool lockBackClose = false, bool blackBlocker = false, bool whiteBlocker = false, bool noBlocker = false, bool overOtherPopups = false)
@@ -90,7 +91,12 @@ public class PopupManager : MonoSingleton<PopupManager>
         }
         blockingImage = blackBlocker ? BlockingImage.Black : whiteBlocker ? BlockingImage.White : BlockingImage.Darken;
         popupObject.AddComponent<Image>().enabled = !noBlocker;
+        Popup below = CurrentPopup;
         stack.Add(popup);
+        if (below && !overOtherPopups)
+        {
+            below.gameObject.SetActive(false);
+        }
         popupObject.SetActive(true);
         if (showAnimation)
         {
@@ -137,10 +143,11 @@ public class PopupManager : MonoSingleton<PopupManager>
     /// <summary>Takes the popup off the stack, destroys it and runs its close callback.</summary>
     public void Close(Popup popup)
     {
-        Close(popup, true);
+        Close(popup, true, true);
     }
 
-    void Close(Popup popup, bool callCloseEvent)
+    /// <summary>showBelow shows again the popup that this one hid.</summary>
+    void Close(Popup popup, bool callCloseEvent, bool showBelow)
     {
         if (!stack.Remove(popup))
         {
@@ -150,6 +157,11 @@ public class PopupManager : MonoSingleton<PopupManager>
         popup.closeEvent = null;
         Destroy(popup.gameObject);
         currentPopupBlocked = false;
+        Popup below = CurrentPopup;
+        if (showBelow && below && !below.gameObject.activeSelf)
+        {
+            below.gameObject.SetActive(true);
+        }
         if (callCloseEvent && callback != null)
         {
             callback();
@@ -160,7 +172,7 @@ public class PopupManager : MonoSingleton<PopupManager>
     {
         for (Popup popup = CurrentPopup; popup != null; popup = CurrentPopup)
         {
-            Close(popup, callCloseEvent);
+            Close(popup, callCloseEvent, false);
         }
     }
 

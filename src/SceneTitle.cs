@@ -98,6 +98,9 @@ public class SceneTitle : SceneClass
             yield break;
         }
 
+        // A new session starts the step spin over once the last one is long enough past.
+        MonoSingleton<PlayerDataManager>.Instance.LoadStepSpinData();
+        MonoSingleton<PlayerDataManager>.Instance.CheckAndInitStepSpin();
         MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby, SceneChangeEffect.Color);
     }
 

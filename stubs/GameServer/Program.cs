@@ -27,6 +27,7 @@ public class Player
     public int starPoint;
     public int playingGid;
     public readonly Dictionary<int, JObject> levels = new Dictionary<int, JObject>();
+    public DateTime stepSpinReadyAt;
     public readonly Dictionary<string, int> appEvents = new Dictionary<string, int>();
     public readonly JObject extra = new JObject { ["is_tree_tutorial"] = 0, ["last_pay_lid"] = 0, ["league"] = 1, ["coppa_status"] = 0, ["is_agree_friend"] = 0 };
 }
@@ -59,6 +60,7 @@ public class GameServer
             { "m_json_app_event.php", AppEvent },
             { "m_json_set_user_extra_info.php", SetUserExtraInfo },
             { "m_json_reward.php", RewardItem },
+            { "m_json_step_spin.php", StepSpin },
         };
     }
 
@@ -324,10 +326,48 @@ public class GameServer
     {
         JArray rewards = JArray.Parse((string)req["reward_list"] ?? "[]");
         if (rewards.Any(r => (int)r["reward_count"] <= 0)) return Reply("m_REWARD", Fail(7));
-        p.coin += rewards.Where(r => (int)r["reward_item_idx"] == 1).Sum(r => (int)r["reward_count"]);
+        foreach (JToken r in rewards) Grant(p, (int)r["reward_item_idx"], (int)r["reward_count"]);
         JObject result = Success();
         result["myinfo"] = MyInfo(p);
         return Reply("m_REWARD", result);
+    }
+
+    /// <summary>Draws one row by its weight field (a chance); null when the rows have no weight.</summary>
+    static JToken Draw(IEnumerable<JToken> rows, string weight)
+    {
+        List<JToken> list = rows.ToList();
+        int total = list.Sum(r => (int?)r[weight] ?? 0);
+        if (total <= 0) return null;
+        int pick = Random.Shared.Next(total);
+        foreach (JToken row in list)
+        {
+            pick -= (int?)row[weight] ?? 0;
+            if (pick < 0) return row;
+        }
+        return null;
+    }
+
+    /// <summary>Adds a reward to what the server keeps of the player: the coins; the other items are kept by the client.</summary>
+    static void Grant(Player p, int item, int count)
+    {
+        if (item == 1) p.coin += count;
+    }
+
+    /// <summary>Spins the step spin at the requested step: a reward drawn by reward_chance among the step's rows; a spin before the wait that the last one started is refused.</summary>
+    JObject StepSpin(Player p, JObject req)
+    {
+        int step = (int)req["step"];
+        if (DateTime.UtcNow < p.stepSpinReadyAt) return Reply("m_STEP_SPIN", Fail(8));
+        JToken reward = Draw(data["spec"]["step_spin_reward"].Where(r => (int)r["step"] == step), "reward_chance");
+        if (reward == null) return Reply("m_STEP_SPIN", Fail(9));
+        Grant(p, (int)reward["item_idx"], (int)reward["reward_count"]);
+        int next = (int)reward["reward_kind"] == 1 ? step % 100 + 101 : step % 100 + 1;
+        JToken nextRow = data["spec"]["step_spin_reward"].FirstOrDefault(r => (int)r["step"] == next);
+        p.stepSpinReadyAt = DateTime.UtcNow.AddSeconds(nextRow == null ? 0 : (int)nextRow["wait_time"]);
+        JObject result = Success();
+        result["step_spin_reward"] = reward.DeepClone();
+        result["myinfo"] = MyInfo(p);
+        return Reply("m_STEP_SPIN", result);
     }
 
     /// <summary>Sets one of the player's extra fields (coppa_status, is_agree_friend, ...); an unknown field is refused.</summary>
