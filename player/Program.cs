@@ -1,6 +1,7 @@
 // The start: does the Unity player's part. It creates the first scene, runs the frame loop in
 // real time and reads typed lines on standard input, one command each:
 //   press Class.Method [args]   calls that handler on the active object that carries Class
+//                               (Class[N].Method: on the N-th such object, from 0)
 //   wait SECONDS                runs frames
 //   screen                      prints the open scene, the popup stack and each active object with its Text
 //   quit                        ends (so does the end of input)
@@ -75,10 +76,15 @@ public static class Program
     {
         int dot = target.LastIndexOf('.');
         string className = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        // Class[N] names the N-th such object, counted from 0 in the order the objects were made.
+        int index = 0, bracket = className.IndexOf('[');
+        if (bracket > 0 && className.EndsWith("]") && int.TryParse(className.Substring(bracket + 1, className.Length - bracket - 2), out index))
+            className = className.Substring(0, bracket);
         var component = Engine.AllObjects()
             .Where(go => go.activeInHierarchy)
             .SelectMany(go => go.GetComponents<MonoBehaviour>())
-            .FirstOrDefault(c => c.enabled && c.GetType().Name == className);
+            .Where(c => c.enabled && c.GetType().Name == className)
+            .Skip(index).FirstOrDefault();
         if (component == null)
         {
             Console.WriteLine("press: no active object carries " + className);
