@@ -65,6 +65,7 @@ public class LobbyManager : MonoSingleton<LobbyManager>
 
     void Start()
     {
+        RefreshSeasonEventIcons();
         if (WaitStageClearLobbyEffect)
         {
             StartCoroutine(ProcessStageClearEffect());
@@ -177,6 +178,23 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     public UILevelBallButton GetLevelBall(int index)
     {
         return levelBalls[Mathf.Clamp(index, 0, levelBalls.Length - 1)];
+    }
+
+    /// <summary>The season event icons show while an event runs, in its looks: Valentine (4), the common events (5 to 9), Black Friday (1), Christmas (2).</summary>
+    void RefreshSeasonEventIcons()
+    {
+        int season = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventDataIndex();
+        bool isCommon = season >= 5 && season <= 9;
+        iconEventSpin.gameObject.SetActive(season == SeasonEventData.ValentineEvent || isCommon);
+        if (iconEventSpin.gameObject.activeSelf)
+        {
+            iconEventSpin.Refresh(isCommon ? LobbyIconSeasonEventSpinType.CommonSeasonal : LobbyIconSeasonEventSpinType.Valentine);
+        }
+        iconSeasonEventPack.gameObject.SetActive(season >= 1);
+        if (iconSeasonEventPack.gameObject.activeSelf)
+        {
+            iconSeasonEventPack.Refresh(isCommon ? LobbyIconSeasonEventPackType.CommonSeasonal : season == (int)ServerTableIndex.Christmas ? LobbyIconSeasonEventPackType.Christmas : season == (int)ServerTableIndex.BlackFriday ? LobbyIconSeasonEventPackType.BlackFriday : LobbyIconSeasonEventPackType.None);
+        }
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-public class Player
+public partial class Player
 {
     public string uid;
     public string signedKey;
@@ -32,7 +32,7 @@ public class Player
     public readonly JObject extra = new JObject { ["is_tree_tutorial"] = 0, ["last_pay_lid"] = 0, ["league"] = 1, ["coppa_status"] = 0, ["is_agree_friend"] = 0 };
 }
 
-public class GameServer
+public partial class GameServer
 {
     readonly JObject data;
     readonly byte[] key;
@@ -61,6 +61,18 @@ public class GameServer
             { "m_json_set_user_extra_info.php", SetUserExtraInfo },
             { "m_json_reward.php", RewardItem },
             { "m_json_step_spin.php", StepSpin },
+            { "event/seasonal/m_json_event_spin.php", SeasonalSpin },
+            { "event/valentine/m_json_event_spin.php", ValentineSpin },
+            { "event/valentine/m_json_event_tutorial.php", ValentineTutorial },
+            { "event/black_friday/m_json_event_spin.php", BlackFridaySpin },
+            { "event/christmas/m_json_event_spin.php", ChristmasSpin },
+            { "event/christmas/m_json_event_deco_gacha.php", DecoGacha },
+            { "event/christmas/m_json_event_gift_box.php", GiftBox },
+            { "event/christmas/m_json_event_open_gift_box.php", OpenGiftBox },
+            { "m_json_gift_box.php", GachaGetReward },
+            { "m_json_gift_box_result.php", GachaResult },
+            { "m_json_daily_reward.php", DailyReward },
+            { "m_json_daily_spin.php", DailySpin },
         };
     }
 
@@ -208,7 +220,9 @@ public class GameServer
         JObject spec = new JObject
         {
             ["tail_option"] = new JArray(((JObject)data["options"]).Properties().Select(o => new JObject { ["option_id"] = o.Name, ["option_value"] = o.Value.ToString() })),
-            ["event_list"] = data["event_list"],
+            ["event_list"] = EventList(p),
+            ["daily_reward"] = data["daily_reward"],
+            ["daily_spin_reward"] = data["daily_spin_reward"],
             ["subscription_idx"] = 1,
             ["title_loader_bundle_name"] = "title_loader_default",
         };
@@ -332,16 +346,16 @@ public class GameServer
         return Reply("m_REWARD", result);
     }
 
-    /// <summary>Draws one row by its weight field (a chance); null when the rows have no weight.</summary>
+    /// <summary>Draws one row by its weight field (a chance; rows without one weigh alike); null when there is none.</summary>
     static JToken Draw(IEnumerable<JToken> rows, string weight)
     {
         List<JToken> list = rows.ToList();
-        int total = list.Sum(r => (int?)r[weight] ?? 0);
+        int total = list.Sum(r => (int?)r[weight] ?? 1);
         if (total <= 0) return null;
         int pick = Random.Shared.Next(total);
         foreach (JToken row in list)
         {
-            pick -= (int?)row[weight] ?? 0;
+            pick -= (int?)row[weight] ?? 1;
             if (pick < 0) return row;
         }
         return null;

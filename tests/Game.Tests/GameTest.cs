@@ -29,18 +29,25 @@ public abstract class GameTest : IDisposable
         return port;
     }
 
-    /// <summary>Starts the server stand-in on the port of the client's server URL.</summary>
-    protected void StartServer()
+    /// <summary>Starts the server stand-in on the port of the client's server URL; editData changes its data file first.</summary>
+    protected void StartServer(Action<Newtonsoft.Json.Linq.JObject> editData = null)
     {
-        string dir = AppContext.BaseDirectory;
-        server = new GameServer(new Uri(GlobalSetting.ConfigData.ServerUrl).Port, Path.Combine(dir, "ServerData.json"), Path.Combine(dir, "GlobalSetting.json"));
+        string dir = AppContext.BaseDirectory, dataFile = Path.Combine(dir, "ServerData.json");
+        if (editData != null)
+        {
+            var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(dataFile));
+            editData(data);
+            dataFile = Path.Combine(dataDir, "ServerData.json");
+            File.WriteAllText(dataFile, data.ToString());
+        }
+        server = new GameServer(new Uri(GlobalSetting.ConfigData.ServerUrl).Port, dataFile, Path.Combine(dir, "GlobalSetting.json"));
         server.Start();
     }
 
     /// <summary>Starts the server and runs the title until the lobby is loaded.</summary>
-    protected void LogIn()
+    protected void LogIn(Action<Newtonsoft.Json.Linq.JObject> editData = null)
     {
-        StartServer();
+        StartServer(editData);
         MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
         RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
     }
