@@ -66,6 +66,8 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     void Start()
     {
         RefreshSeasonEventIcons();
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        player.NetworkLeagueResult(player.CheckAndOpenLeagueResultPopup);
         if (WaitStageClearLobbyEffect)
         {
             StartCoroutine(ProcessStageClearEffect());
@@ -178,6 +180,14 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     public UILevelBallButton GetLevelBall(int index)
     {
         return levelBalls[Mathf.Clamp(index, 0, levelBalls.Length - 1)];
+    }
+
+    /// <summary>The league button: the ranking opens through the week's result, as on the lobby's show.</summary>
+    public void OnPressLeagueRanking()
+    {
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        PlayerDataManager.isPressedByLeaguRankButton = true;
+        player.NetworkLeagueResult(player.CheckAndOpenLeagueResultPopup);
     }
 
     /// <summary>The season event icons show while an event runs, in its looks: Valentine (4), the common events (5 to 9), Black Friday (1), Christmas (2).</summary>

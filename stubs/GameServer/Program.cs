@@ -73,6 +73,10 @@ public partial class GameServer
             { "m_json_gift_box_result.php", GachaResult },
             { "m_json_daily_reward.php", DailyReward },
             { "m_json_daily_spin.php", DailySpin },
+            { "m_json_league_info.php", LeagueInfo },
+            { "m_json_league_result.php", LeagueResult },
+            { "m_json_league_reward.php", LeagueReward },
+            { "m_json_league_set_cookie.php", LeagueSetCookie },
         };
     }
 
