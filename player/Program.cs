@@ -1,4 +1,5 @@
-// The start: does the Unity player's part. It creates the first scene, runs the frame loop in
+// The start: does the Unity player's part. It creates the first scene (the title, or with
+// --maptool the map tool's scene of the map-tool build), runs the frame loop in
 // real time and reads typed lines on standard input, one command each:
 //   press Class.Method [args]   calls that handler on the active object that carries Class
 //                               (Class[N].Method: on the N-th such object, from 0)
@@ -18,7 +19,7 @@ public static class Program
     public static void Main(string[] args)
     {
         Engine.RealTime = true;
-        StartFirstScene();
+        StartFirstScene(args.Contains("--maptool"));
 
         var lines = new BlockingCollection<string>();
         new Thread(() =>
@@ -40,9 +41,11 @@ public static class Program
         Engine.Quit();
     }
 
-    static void StartFirstScene()
+    /// <summary>The game starts on the title; the map-tool build starts on the map tool's scene, which registers itself.</summary>
+    static void StartFirstScene(bool mapTool)
     {
-        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
+        if (mapTool) new GameObject("SceneMapTool").AddComponent<SceneMapTool>();
+        else MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
     }
 
     /// <summary>Runs one command; false when the player should end.</summary>

@@ -68,6 +68,11 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         RefreshSeasonEventIcons();
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
         player.NetworkLeagueResult(player.CheckAndOpenLeagueResultPopup);
+        if (PlayerPrefs.GetInt(LAST_RATING_TICK, 0) == 0 && player.CanOpenRatingPopup(player.CurrentLevelNo))
+        {
+            PopupRating.type = RatingType.NEW_POPUP;
+            MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupRating);
+        }
         if (WaitStageClearLobbyEffect)
         {
             StartCoroutine(ProcessStageClearEffect());
@@ -76,6 +81,20 @@ public class LobbyManager : MonoSingleton<LobbyManager>
 
     void Update()
     {
+        // The rating popup's answer has been taken: it closes, and the coins it granted are shown.
+        if (PopupRating.needPopupRatingCLose)
+        {
+            PopupRating.needPopupRatingCLose = false;
+            PopupRating rating = MonoSingleton<PopupManager>.Instance.CurrentPopup as PopupRating;
+            if (rating)
+            {
+                MonoSingleton<PopupManager>.Instance.Close(rating);
+            }
+            if (PopupRating.isRewardOn)
+            {
+                MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupRatingReward);
+            }
+        }
         if (!UILobbyPanelMap.IsInitialize)
         {
             RefreshLevelBalls();

@@ -24,7 +24,8 @@ public partial class GameServer
     /// <summary>The week's members, ranked by cookies (the player before an equal other).</summary>
     List<JObject> LeagueMembers(Player p)
     {
-        List<JObject> members = LeagueData["members"].Select((m, i) => new JObject { ["uid"] = "league" + (i + 1), ["cookie"] = m["cookie"], ["is_fb_login"] = 1, ["name"] = m["name"] }).ToList();
+        // The others are guests: a guest's uid is the number of its built-in profile picture.
+        List<JObject> members = LeagueData["members"].Select((m, i) => new JObject { ["uid"] = (i + 1).ToString(), ["cookie"] = m["cookie"], ["is_fb_login"] = 0, ["name"] = m["name"] }).ToList();
         members.Add(new JObject { ["uid"] = p.uid, ["cookie"] = p.cookie, ["is_fb_login"] = 0, ["name"] = "" });
         return members.OrderByDescending(m => (int)m["cookie"]).ThenBy(m => (string)m["uid"] == p.uid ? 0 : 1).ToList();
     }

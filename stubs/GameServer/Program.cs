@@ -28,6 +28,7 @@ public partial class Player
     public int playingGid;
     public readonly Dictionary<int, JObject> levels = new Dictionary<int, JObject>();
     public DateTime stepSpinReadyAt;
+    public bool ratingRewarded;
     public readonly Dictionary<string, int> appEvents = new Dictionary<string, int>();
     public readonly JObject extra = new JObject { ["is_tree_tutorial"] = 0, ["last_pay_lid"] = 0, ["league"] = 1, ["coppa_status"] = 0, ["is_agree_friend"] = 0 };
 }
@@ -77,6 +78,7 @@ public partial class GameServer
             { "m_json_league_result.php", LeagueResult },
             { "m_json_league_reward.php", LeagueReward },
             { "m_json_league_set_cookie.php", LeagueSetCookie },
+            { "m_json_control.php", Control },
         };
     }
 
@@ -127,10 +129,17 @@ public partial class GameServer
         }
         Console.WriteLine("[GameServer] " + context.Request.HttpMethod + " /" + path + " -> " + status);
         byte[] bytes = Encoding.UTF8.GetBytes(body);
-        context.Response.StatusCode = status;
-        context.Response.ContentType = "application/json";
-        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-        context.Response.Close();
+        try
+        {
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+        catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException)
+        {
+            // The server was stopped while it answered: the client no longer waits for the reply.
+        }
     }
 
     static string ReadField(string form, string name)
@@ -151,6 +160,7 @@ public partial class GameServer
         JObject reply;
         if (path == "m_json_version.php") reply = Version();
         else if (path == "m_json_mobile_auth.php") reply = Auth(device);
+        else if (path == "json_auth_save_game.php" || path == "json_auth_save_map.php") lock (mapTool) reply = SaveMapTool(path, req);
         else if (!commands.TryGetValue(path, out var command)) return null;
         else if (!players.TryGetValue(device, out var player) || player.signedKey != (string)req["signed_key"])
             reply = new JObject { ["crypt_fail"] = 1 };
@@ -386,6 +396,49 @@ public partial class GameServer
         result["step_spin_reward"] = reward.DeepClone();
         result["myinfo"] = MyInfo(p);
         return Reply("m_STEP_SPIN", result);
+    }
+
+    /// <summary>What the map tool saved: the levels' game data and the episodes' maps, by A/B variant.</summary>
+    readonly Dictionary<string, JObject> mapTool = new Dictionary<string, JObject>();
+
+    /// <summary>
+    /// The map tool's saves, for a designer signed in with Facebook: a level's game data by gid, an
+    /// episode's map by episode, or, with neither, the clearing of every map. mid names what was kept.
+    /// </summary>
+    JObject SaveMapTool(string path, JObject req)
+    {
+        if (string.IsNullOrEmpty((string)req["access_token"])) return new JObject { ["mid"] = "" };
+        string variant = (string)req["ab_test"] ?? "a";
+        if (!mapTool.TryGetValue(variant, out JObject saved)) mapTool[variant] = saved = new JObject { ["game"] = new JObject(), ["map"] = new JObject() };
+        string mid;
+        if (path == "json_auth_save_game.php") saved["game"][mid = "game-" + variant + "-" + (int)req["gid"]] = req["game_data"];
+        else if (req["episode"] != null) saved["map"][mid = "map-" + variant + "-" + (int)req["episode"]] = req["map_data"];
+        else { saved["map"] = new JObject(); mid = "cleared-" + variant; }
+        return new JObject { ["mid"] = mid };
+    }
+
+    /// <summary>What the map tool has saved under mid; null when nothing is.</summary>
+    public string GetMapToolSave(string mid)
+    {
+        lock (mapTool) return mapTool.Values.Select(v => (string)(v["game"][mid] ?? v["map"][mid])).FirstOrDefault(d => d != null);
+    }
+
+    /// <summary>The control commands, by their func; an unknown one is refused.</summary>
+    JObject Control(Player p, JObject req)
+    {
+        switch ((string)req["func"])
+        {
+            case "RateRewardFreeCoin":
+                // The coins for answering the rating prompt, once.
+                if (p.ratingRewarded) return Reply("m_RATE_REWARD_FREE_COIN", Fail(14));
+                p.ratingRewarded = true;
+                p.coin += (int)data["options"]["rateRewardFreeCoin"];
+                JObject result = Success();
+                result["myinfo"] = MyInfo(p);
+                return Reply("m_RATE_REWARD_FREE_COIN", result);
+            default:
+                return Reply("m_CONTROL", Fail(15));
+        }
     }
 
     /// <summary>Sets one of the player's extra fields (coppa_status, is_agree_friend, ...); an unknown field is refused.</summary>

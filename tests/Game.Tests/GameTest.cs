@@ -12,6 +12,8 @@ public abstract class GameTest : IDisposable
     readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     GameServer server;
 
+    protected GameServer Server => server;
+
     protected GameTest()
     {
         Directory.CreateDirectory(dataDir);

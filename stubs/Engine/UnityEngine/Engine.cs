@@ -85,7 +85,9 @@ namespace UnityEngine
         /// <summary>Destroys every object at once and rewinds Time, so that a test starts from nothing.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            // An OnDestroy may make a new object (a singleton that it reaches): that one goes too.
+            for (int pass = 0; pass < 4 && objects.Any(o => !o.destroyed); pass++)
+                foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             DG.Tweening.DOTween.KillAll();
             Time.Rewind();

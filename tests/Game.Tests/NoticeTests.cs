@@ -1,0 +1,80 @@
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NoticeTests : GameTest
+{
+    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
+    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
+
+    [Fact]
+    public void AForcedUpdateStopsTheTitleAtTheUpdatePopup()
+    {
+        StartServer(data => data["force_update"] = "Y");
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
+        RunUntil(() => Popups.CurrentPopupType == PopupType.PopupUpdateNews);
+        Engine.Run(2f);
+        Assert.Equal(SceneType.Title, MonoSingleton<SceneControlManager>.Instance.CurrentSceneType);
+    }
+
+    [Fact]
+    public void TheRatingPromptAtItsLevelGrantsTheRatingCoinsOnce()
+    {
+        LogIn();
+        Engine.Run(0.5f);
+        Player.CurrentLevelNo = 10;
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
+        RunUntil(() => Popups.CurrentPopupType == PopupType.PopupRating);
+
+        ((PopupRating)Popups.CurrentPopup).OnEventNegative();
+        RunUntil(() => Popups.CurrentPopupType == PopupType.PopupRatingReward);
+        Assert.Equal(550, Player.Coin);
+
+        ResPacketRatingReward again = null;
+        NetRequestControl.RequestRatingReward(res => again = res);
+        RunUntil(() => again != null);
+        Assert.Equal("fail", again.m_RATE_REWARD_FREE_COIN.result);
+
+        Popups.CloseAllPopup(false);
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
+        Engine.Run(1f);
+        Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
+    }
+
+    [Fact]
+    public void TheGdprNoticeShowsOnceToAFirstPlayerInTheUnion()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            var gdpr = MonoSingleton<Dorteria.GDPR.PopupDorteriaGDPR>.Instance;
+            gdpr.CheckGDPR(false, "google", "1.0.0");
+            Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
+            gdpr.CheckGDPR(true, "google", "1.0.0");
+            ((PopupCombination)Popups.CurrentPopup).OnEventOK();
+            gdpr.CheckGDPR(true, "google", "1.0.0");
+            Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void AMapSavedByTheSignedInMapToolIsHeldByTheServer()
+    {
+        StartServer();
+        var tool = new GameObject("SceneMapTool").AddComponent<SceneMapTool>();
+        Engine.Frame();
+        tool.OnPressFacebookLogin();
+        RunUntil(() => tool.ObjProfileGroup.activeSelf);
+        Assert.True(dorteria.sr.maptool.MapToolManager.Instance.topMenu.ButtonSave.interactable);
+
+        ResPacketSaveMapData saved = null;
+        string map = JsonUtility.ToJson(new LevelBallJSON());
+        NetRequestSaveMapData.Request(new ReqPacketSaveMapData { episode = 2, map_data = map }, res => saved = res);
+        RunUntil(() => saved != null);
+        Assert.Equal("map-a-2", saved.mid);
+        Assert.Equal(map, Server.GetMapToolSave(saved.mid));
+    }
+}
