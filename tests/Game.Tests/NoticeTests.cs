@@ -77,4 +77,12 @@ public class NoticeTests : GameTest
         Assert.Equal("map-a-2", saved.mid);
         Assert.Equal(map, Server.GetMapToolSave(saved.mid));
     }
+
+    [Fact]
+    public void TheDebugRevisionLogShowsTheBuildsRevisionAndLog()
+    {
+        var log = (PopupDebugRevisionLog)Popups.Open(PopupType.PopupDebugRevisionLog);
+        Engine.Frame();
+        Assert.StartsWith("Current Version : 1\nr1 ", log.TextDesc.text);
+    }
 }
