@@ -70,6 +70,7 @@ public class SceneGame : SceneClass
     public override void OnSceneHideEnd()
     {
         GameMain.main = null;
+        enabled = false;
     }
 
     /// <summary>A move made on the board; from the first one, leaving the level unfinished costs a life.</summary>

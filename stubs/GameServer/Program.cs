@@ -79,6 +79,11 @@ public partial class GameServer
             { "m_json_league_reward.php", LeagueReward },
             { "m_json_league_set_cookie.php", LeagueSetCookie },
             { "m_json_control.php", Control },
+            { "m_json_exchange_item.php", ExchangeItem },
+            { "m_json_buy_coin.php", BuyCoin },
+            { "m_json_subscription_reward.php", SubscriptionReward },
+            { "m_json_coin_sale.php", CoinSale },
+            { "event/black_friday/m_json_exchange_coupon.php", ExchangeCoupon },
         };
     }
 
@@ -225,6 +230,7 @@ public partial class GameServer
             ["level_zone"] = (p.gid - 1) / 15 + 1,
             ["max_life"] = p.maxLife,
             ["star_point"] = p.starPoint,
+            ["pay_cnt"] = p.payCount,
             ["extra"] = p.extra.DeepClone(),
         };
     }
@@ -238,6 +244,8 @@ public partial class GameServer
             ["daily_reward"] = data["daily_reward"],
             ["daily_spin_reward"] = data["daily_spin_reward"],
             ["subscription_idx"] = 1,
+            ["starter_pack_idx"] = 18,
+            ["life_pack_idx"] = 26,
             ["title_loader_bundle_name"] = "title_loader_default",
         };
         JObject user = new JObject
@@ -245,7 +253,8 @@ public partial class GameServer
             ["Info"] = MyInfo(p),
             ["Game"] = new JArray(p.levels.Values),
             ["Spec"] = new JObject { ["item"] = data["booster_items"] },
-            ["tutorial"] = new JObject { ["life"] = 1, ["move"] = 1 },
+            ["tutorial"] = new JObject { ["life"] = p.freeLifeUsed ? 1 : 0, ["move"] = 1 },
+            ["subscription"] = SubscriptionOf(p),
             ["friend_list"] = new JArray(),
             ["App_Friends"] = new JArray(),
         };
@@ -436,6 +445,18 @@ public partial class GameServer
                 JObject result = Success();
                 result["myinfo"] = MyInfo(p);
                 return Reply("m_RATE_REWARD_FREE_COIN", result);
+            case "buyPackage":
+                return BuyPackage(p, req);
+            case "buySubscription":
+                return BuySubscription(p, req);
+            case "TutorialFreeCoin":
+                // The coins of the coin shop's tutorial, once.
+                if (p.tutorialCoinTaken) return Reply("m_TUTORIAL_FREE_COIN", Fail(14));
+                p.tutorialCoinTaken = true;
+                p.coin += (int)data["options"]["tutorialFreeCoin"];
+                JObject coin = Success();
+                coin["myinfo"] = MyInfo(p);
+                return Reply("m_TUTORIAL_FREE_COIN", coin);
             default:
                 return Reply("m_CONTROL", Fail(15));
         }

@@ -55,7 +55,7 @@ public partial class GameServer
             ["user_tutorial_yn"] = p.seasonalTutorial,
             ["user_deco_list"] = p.decoList.DeepClone(),
         };
-        foreach (string table in new[] { "sale_info_1", "sale_info_2", "spin_info", "spin_price", "spin_price_gauge", "deco_gacha_price", "gift_box_info" })
+        foreach (string table in new[] { "sale_info_1", "sale_info_2", "store_info", "spin_info", "spin_price", "spin_price_gauge", "deco_gacha_price", "gift_box_info" })
             info[table] = Season[table].DeepClone();
         return new JArray(new JObject { ["event_type"] = Season["event_type"], ["event_name"] = Season["event_name"], ["etc_info"] = "", ["event_info"] = info });
     }
