@@ -22,6 +22,7 @@ public class ButtonPlantStatus : MonoBehaviour {
     public GameObject[] ObjsWaterStatus = new GameObject[6];
     public GameObject[] ObjsStarCandyStatus = new GameObject[6];
     public Status CurrentStatus = Status.Enabled;
+    Coroutine waitEndCoroutine;
 
     public void SetStatus(int value, bool isWater, Status status) {
         // Repeating End is ignored so its one-second countdown to Max is not restarted.
@@ -35,9 +36,11 @@ public class ButtonPlantStatus : MonoBehaviour {
 
         CurrentStatus = status;
 
-        // Stops any pending transition from the previous status. This works only because the
-        // coroutine was started with an IEnumerator of that name.
-        StopCoroutine("waitEndAnimation");
+        // Stops any pending transition from the previous status, through the coroutine that
+        // started it.
+        if (waitEndCoroutine != null) {
+            StopCoroutine(waitEndCoroutine);
+        }
         for (int i = 0; i < ObjsStatus.Length; i++) {
 
             ObjsStatus[i].SetActive((int)status == i);
@@ -69,7 +72,7 @@ public class ButtonPlantStatus : MonoBehaviour {
         }
 
         if(gameObject.activeSelf) {
-            StartCoroutine(waitEndAnimation(value, isWater, status));
+            waitEndCoroutine = StartCoroutine(waitEndAnimation(value, isWater, status));
         }
     }
 

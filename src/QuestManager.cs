@@ -94,12 +94,12 @@ public class QuestManager : MonoSingleton<QuestManager>
     public int lastResetTimestamp;
 
     /// <summary>Coins are kept on the server: the reward adds them there, and the balance it answers becomes the player's.</summary>
-    static void GiveReward(ServerItemIndex itemIndex, int count)
+    public static void GiveReward(ServerItemIndex itemIndex, int count, AppEventManager.ItemEarnedBy earnedBy = AppEventManager.ItemEarnedBy.Other_Reward)
     {
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
         if (itemIndex != ServerItemIndex.Coin)
         {
-            player.RewardServerItem(itemIndex, count, AppEventManager.ItemEarnedBy.Other_Reward);
+            player.RewardServerItem(itemIndex, count, earnedBy);
             return;
         }
         List<NetRewardItemList> rewards = new List<NetRewardItemList>();
@@ -109,7 +109,7 @@ public class QuestManager : MonoSingleton<QuestManager>
             if (res != null && res.m_REWARD != null && !res.IsError())
             {
                 player.SetCoin(res.m_REWARD.myinfo.coin);
-                player.RewardServerItem(itemIndex, count, AppEventManager.ItemEarnedBy.Other_Reward);
+                player.RewardServerItem(itemIndex, count, earnedBy);
             }
         });
     }

@@ -80,6 +80,7 @@ public partial class GameServer
             { "m_json_league_set_cookie.php", LeagueSetCookie },
             { "m_json_control.php", Control },
             { "m_json_exchange_item.php", ExchangeItem },
+            { "m_json_tree_candy_open.php", TreeCandyOpen },
             { "m_json_buy_coin.php", BuyCoin },
             { "m_json_subscription_reward.php", SubscriptionReward },
             { "m_json_coin_sale.php", CoinSale },
@@ -246,6 +247,9 @@ public partial class GameServer
             ["subscription_idx"] = 1,
             ["starter_pack_idx"] = 18,
             ["life_pack_idx"] = 26,
+            ["water_pack_idx"] = 41,
+            ["star_pack_idx"] = 42,
+            ["tree_pack_idx"] = 43,
             ["title_loader_bundle_name"] = "title_loader_default",
         };
         JObject user = new JObject
@@ -430,6 +434,16 @@ public partial class GameServer
     public string GetMapToolSave(string mid)
     {
         lock (mapTool) return mapTool.Values.Select(v => (string)(v["game"][mid] ?? v["map"][mid])).FirstOrDefault(d => d != null);
+    }
+
+    /// <summary>Opens a ripe fruit's candy of the tree step id, paid in coins at the step's open cost.</summary>
+    JObject TreeCandyOpen(Player p, JObject req)
+    {
+        JToken step = data["spec"]["tree"].FirstOrDefault(t => (int)t["id"] == (int)req["id"] && (int)t["grow_step"] > 0);
+        if (step == null || !Pay(ref p.coin, (int?)step["open_cost"] ?? 0)) return Reply("m_TREE_CANDY_OPEN", Fail(17));
+        JObject result = Success();
+        result["myinfo"] = MyInfo(p);
+        return Reply("m_TREE_CANDY_OPEN", result);
     }
 
     /// <summary>The control commands, by their func; an unknown one is refused.</summary>
