@@ -40,10 +40,29 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager>
         get { return IsOpeningOCCDungeon(); }
     }
 
-    /// <summary>The running challenge as the server describes it; null while none runs.</summary>
+    bool occInfoRequested;
+
+    /// <summary>
+    /// The running challenge as the server describes it; null while none runs. It is asked of the
+    /// server (the challenge's start without a level) where it is first needed after the login.
+    /// </summary>
     public PacketDataOneCoinChallenge occInfo
     {
-        get { return occ; }
+        get
+        {
+            if (occ == null && !occInfoRequested && SceneTitle.IsGameServerLogined)
+            {
+                occInfoRequested = true;
+                NetRequestOneCoinChallengeStart.Request(0, 0, res =>
+                {
+                    if (res != null && !res.IsError())
+                    {
+                        occInfo = res.m_GAME_ONECOIN_START;
+                    }
+                });
+            }
+            return occ;
+        }
         set
         {
             occ = value;
@@ -145,6 +164,64 @@ public class ContentsEventManager : MonoSingleton<ContentsEventManager>
     public bool IsLockedLevel(int level)
     {
         return level > OCCGetCurrentLevel();
+    }
+
+    /// <summary>A token found on a level's board counts toward the entrance fee while the challenge runs and its dungeon is shut.</summary>
+    public void AddToken()
+    {
+        if (!IsStartedOneCoinChallengeEvent() || IsOpeningOCCDungeon() || DoesClearOneCoinChallenge())
+        {
+            return;
+        }
+        AppEventManager.m_TempBox.GetTokenCountInLevel++;
+        PlayerPrefs.SetInt(TokenKey, GetOCCTokenCount() + 1);
+        if (GetOCCTokenCount() == EntranceFee)
+        {
+            MonoSingleton<AppEventManager>.Instance.SendAppEventOneCoinGetTokenComplete();
+        }
+    }
+
+    /// <summary>
+    /// A cleared challenge level opens the next; the middle level brings the middle reward, the last
+    /// the final reward and closes the dungeon. The server grants the coins with the level's end;
+    /// true when the challenge is cleared.
+    /// </summary>
+    public bool OCCClearProcess(int gid)
+    {
+        int level = GetOCCLevel(gid);
+        if (level == 0 || level != OCCGetCurrentLevel())
+        {
+            return false;
+        }
+        AppEventManager.m_TempBox.ClearCountPerLevel[level - 1]++;
+        PlayerPrefs.SetInt(LevelKey, level + 1);
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        if (level == MonoSingleton<ServerDataTable>.Instance.OCCMidRewardLevel && isThereMidReward)
+        {
+            IsOpeningPopupRewardMid = true;
+            player.RewardServerItem((ServerItemIndex)occInfo.middle_reward_kind, occInfo.middle_reward_count, AppEventManager.ItemEarnedBy.Other_Reward);
+        }
+        if (GetOCCGid(level) != 0)
+        {
+            return false;
+        }
+        PlayerPrefs.SetInt(ClearKey, 1);
+        PlayerPrefs.SetInt(DungeonOpenKey, 0);
+        int[] kinds = { occInfo.reward_kind_1, occInfo.reward_kind_2, occInfo.reward_kind_3, occInfo.reward_kind_4 };
+        int[] counts = { occInfo.reward_count_1, occInfo.reward_count_2, occInfo.reward_count_3, occInfo.reward_count_4 };
+        for (int i = 0; i < kinds.Length; i++)
+        {
+            if (kinds[i] != 0)
+            {
+                player.RewardServerItem((ServerItemIndex)kinds[i], counts[i], AppEventManager.ItemEarnedBy.Other_Reward);
+            }
+        }
+        MonoSingleton<AppEventManager>.Instance.SendAppEventOneCoinClearDungeon();
+        if (MonoSingleton<AmazonMissionManager>.Instance.IsChallenging())
+        {
+            MonoSingleton<AmazonMissionManager>.Instance.SetMissionComplete(MomentType.ClearOneCoinChallenge);
+        }
+        return true;
     }
 
     /// <summary>A failed (or abandoned) challenge level closes the dungeon; the tokens are spent.</summary>

@@ -24,8 +24,9 @@ public class GameMain
         return MapData.main != null && MapData.main.mapGameType == MapGameType.Normal && !IsLevelEnd && MoveCount < MapData.main.moveCount;
     }
 
+    /// <summary>A lost challenge level ends the challenge's run; any other shows the game over.</summary>
     public PopupType GetGameOverPoupupType()
     {
-        return PopupType.PopupGameOver;
+        return MapData.main != null && MapData.main.mapGameType == MapGameType.OneCoinClear ? PopupType.PopupOneCoinChallengeFail : PopupType.PopupGameOver;
     }
 }

@@ -3,4 +3,5 @@ public enum MapGameType
 {
     Normal,
     OneCoinClear,
+    DailyBonus,
 }

@@ -7,8 +7,9 @@ using UnityEngine.UI;
 /// scripts and is not written: this scene plays the frame around it. It shows the level of
 /// MapData.main, its moves and the boosters in play (GameMain.main, CPanelGameUI), and its
 /// handlers stand for what the board reports: OnBoardMove (a move made), OnBoardCleared (the
-/// level cleared with its score and stars), OnBoardUseBooster (a booster used) and
-/// OnBoardOutOfMoves (the moves ran out).
+/// level cleared with its score and stars), OnBoardUseBooster (a booster used),
+/// OnBoardTokenFound (a one-coin-challenge token picked up) and OnBoardOutOfMoves (the moves ran
+/// out).
 /// </summary>
 public class SceneGame : SceneClass
 {
@@ -86,6 +87,12 @@ public class SceneGame : SceneClass
             PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.IsDecreasingLife), 1);
             PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.LastPlayedGid), MapData.main.gid);
         }
+        else if (MapData.main.mapGameType == MapGameType.OneCoinClear && !GameMain.main.IsLevelEnd)
+        {
+            // A challenge level left unfinished fails the challenge at the next start.
+            PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.IsResetOneCoinChallenge), 1);
+            PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.LastPlayedGid), MapData.main.gid);
+        }
         if (GameMain.main.MoveCount == 0)
         {
             OnBoardOutOfMoves();
@@ -101,6 +108,26 @@ public class SceneGame : SceneClass
         }
         int gid = MapData.main.gid;
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        if (MapData.main.mapGameType == MapGameType.OneCoinClear)
+        {
+            NetRequestGameEnd.Request(EndLevel(1, score), star, OnNetworkCompleteGameEnd);
+            ContentsEventManager occ = MonoSingleton<ContentsEventManager>.Instance;
+            MonoSingleton<AppEventManager>.Instance.SendAppEventOneCoinLevelSucceed(occ.GetOCCLevel(gid), true, GameMain.main.MoveCount);
+            if (occ.OCCClearProcess(gid))
+            {
+                // The challenge is cleared: its final reward shows, then the lobby.
+                PopupOneCoinChallengeReward reward = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupOneCoinChallengeReward, true, () => MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby)) as PopupOneCoinChallengeReward;
+                reward.SetData(true);
+                return;
+            }
+            StartCoroutine(ShowClearMessage());
+            return;
+        }
+        if (MapData.main.mapGameType == MapGameType.DailyBonus)
+        {
+            EndDailyBonusLevel(EndLevel(1, score), star);
+            return;
+        }
         player.IncreaseSequenceWinCountForReducingMove(gid);
         player.UpdateLevelScore(gid, score, star);
         bool online = !MonoSingleton<NetworkManager>.Instance.IsOfflineGameStart;
@@ -143,7 +170,13 @@ public class SceneGame : SceneClass
         panelGameUI.UpdateTextBoosterCount();
     }
 
-    /// <summary>The moves ran out: the game over popup offers more moves, a retry or the lobby.</summary>
+    /// <summary>The board picks up a one-coin-challenge token.</summary>
+    public void OnBoardTokenFound()
+    {
+        MonoSingleton<ContentsEventManager>.Instance.AddToken();
+    }
+
+    /// <summary>The moves ran out: the game over popup offers more moves, a retry or the lobby; a challenge level or the daily bonus level ends.</summary>
     public void OnBoardOutOfMoves()
     {
         if (GameMain.main.IsLevelEnd)
@@ -151,7 +184,35 @@ public class SceneGame : SceneClass
             return;
         }
         GameMain.main.MoveCount = 0;
-        MonoSingleton<PopupManager>.Instance.Open(GameMain.main.GetGameOverPoupupType(), false);
+        if (MapData.main.mapGameType == MapGameType.DailyBonus)
+        {
+            EndDailyBonusLevel(EndLevel(0, 0), 0);
+            return;
+        }
+        Popup popup = MonoSingleton<PopupManager>.Instance.Open(GameMain.main.GetGameOverPoupupType(), false);
+        if (popup is PopupOneCoinChallengeFail)
+        {
+            // A lost challenge level ends the challenge's run.
+            int gid = MapData.main.gid;
+            NetRequestGameEnd.Request(EndLevel(0, 0), 0, OnNetworkCompleteGameEnd);
+            MonoSingleton<AppEventManager>.Instance.SendAppEventOneCoinLevelSucceed(MonoSingleton<ContentsEventManager>.Instance.GetOCCLevel(gid), false, 0);
+            ((PopupOneCoinChallengeFail)popup).SetPopup(true);
+            MonoSingleton<ContentsEventManager>.Instance.OCCFailProcess(gid, false);
+        }
+    }
+
+    /// <summary>The daily bonus level ends: its gifts (the stars, none when lost) are kept in the week's history, and the week shows.</summary>
+    void EndDailyBonusLevel(ReqPacketGameEnd req, int gifts)
+    {
+        PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+        NetRequestDailyBonusLevelEnd.Request(req);
+        player.SaveDailyBonusLevelPlayDateToToday();
+        player.SaveDailyBonusLevelHistory(Mathf.Min(gifts, PopupDailyBonusLevelReward.MaxRewardBox));
+        if (gifts > 0 && MonoSingleton<AmazonMissionManager>.Instance.IsChallenging())
+        {
+            MonoSingleton<AmazonMissionManager>.Instance.SetMissionComplete(MomentType.ClearDailyBonusLevel);
+        }
+        MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupDailyBonusLevelEnd, true, () => MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby));
     }
 
     /// <summary>The level is lost: the server and the win streak hear of it and a life is lost; a retry opens the level's start again, else the lobby comes back.</summary>
@@ -182,6 +243,7 @@ public class SceneGame : SceneClass
     {
         GameMain.main.IsLevelEnd = true;
         PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.IsDecreasingLife), 0);
+        PlayerPrefs.SetInt(LocalDataString.GetString(StringIndex.IsResetOneCoinChallenge), 0);
         ReqPacketGameEnd req = new ReqPacketGameEnd();
         req.gid = MapData.main.gid;
         req.result = result;
@@ -200,9 +262,11 @@ public class SceneGame : SceneClass
         }
     }
 
+    /// <summary>The clear message, then the map the level came from: the challenge's or the lobby.</summary>
     IEnumerator ShowClearMessage()
     {
-        Popup popup = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGameMessageClear, true, () => MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby));
+        SceneType back = MapData.main.mapGameType == MapGameType.OneCoinClear ? SceneType.OneCoinChallenge : SceneType.Lobby;
+        Popup popup = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupGameMessageClear, true, () => MonoSingleton<SceneControlManager>.Instance.LoadScene(back));
         yield return new WaitForSeconds(ClearMessageTime);
         MonoSingleton<PopupManager>.Instance.Close(popup);
     }

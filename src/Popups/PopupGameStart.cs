@@ -49,7 +49,8 @@ public class PopupGameStart : Popup
     {
         SoundSFX.Play(SFXIndex.ButtonClick);
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
-        if (player.LifeCount <= 0 && !player.IsUnlimitLife())
+        MapGameType gameType = MapData.main.mapGameType;
+        if (gameType == MapGameType.Normal && player.LifeCount <= 0 && !player.IsUnlimitLife())
         {
             OnEventClose();
             MonoSingleton<UIManager>.Instance.OpenLifePopup();
@@ -57,20 +58,31 @@ public class PopupGameStart : Popup
         }
         GetComponent<PreBoosterSetter>().MarkPreBoosters();
         MonoSingleton<UIManager>.Instance.ShowLoading();
-        NetRequestGameStart.Request(MapData.main.gid, OnNetworkCompleteGameStart);
+        // Each kind of level starts through its own command.
+        if (gameType == MapGameType.OneCoinClear)
+        {
+            NetRequestOneCoinChallengeStart.Request(MapData.main.gid, MonoSingleton<ContentsEventManager>.Instance.occInfo.oid, res => OnNetworkCompleteGameStart(res != null && res.IsError(), null));
+        }
+        else if (gameType == MapGameType.DailyBonus)
+        {
+            NetRequestDailyBonusLevelStart.Request(MapData.main.gid, res => OnNetworkCompleteGameStart(res != null && res.IsError(), res == null ? null : res.m_GAME_DAILY_BONUS_START));
+        }
+        else
+        {
+            NetRequestGameStart.Request(MapData.main.gid, res => OnNetworkCompleteGameStart(res != null && res.IsError(), res == null ? null : res.m_GAME_START));
+        }
     }
 
     /// <summary>A refused start keeps the popup; without the server the level is played offline.</summary>
-    void OnNetworkCompleteGameStart(ResPacketGameStart res)
+    void OnNetworkCompleteGameStart(bool refused, PacketDataGameStart start)
     {
         MonoSingleton<UIManager>.Instance.HideLoading();
-        if (res != null && res.IsError())
+        if (refused)
         {
             return;
         }
-        if (res != null)
+        if (start != null)
         {
-            PacketDataGameStart start = res.m_GAME_START;
             MonoSingleton<PlayerDataManager>.Instance.myInfo = start.myinfo;
             MonoSingleton<PlayerDataManager>.Instance.SetCoin(start.myinfo.coin);
             AppEventManager.m_TempBox.prevGamePlayCount = Mathf.Max(0, start.og.try_count);

@@ -81,6 +81,11 @@ public partial class GameServer
             { "m_json_control.php", Control },
             { "m_json_exchange_item.php", ExchangeItem },
             { "m_json_tree_candy_open.php", TreeCandyOpen },
+            { "m_json_game_onecoin_start.php", OneCoinStart },
+            { "m_json_game_daily_bonus_start.php", DailyBonusStart },
+            { "m_json_game_daily_bonus_end.php", DailyBonusEnd },
+            { "m_json_amazon_event_info.php", AmazonInfo },
+            { "m_json_amazon_event_reward.php", AmazonReward },
             { "m_json_buy_coin.php", BuyCoin },
             { "m_json_subscription_reward.php", SubscriptionReward },
             { "m_json_coin_sale.php", CoinSale },
@@ -296,6 +301,7 @@ public partial class GameServer
         if (gid != p.playingGid) return Reply("m_GAME_END", Fail(3));
         p.playingGid = 0;
         ApplyLevelEnd(p, gid, (int)req["result"] == 1, (int)req["score"], 0);
+        if ((int)req["result"] == 1 && OccGids.Contains(gid)) OneCoinLevelCleared(p, gid);
         JObject end = Success();
         end["myinfo"] = MyInfo(p);
         return Reply("m_GAME_END", end);

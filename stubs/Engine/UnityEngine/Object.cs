@@ -162,6 +162,16 @@ namespace UnityEngine
                 if (!includeInactive && !go.activeInHierarchy && go != this) continue;
                 foreach (var c in go.components) if (!c.destroyed && c is T t) found.Add(t);
             }
+            // A placeholder asked for the components of its children has as many blank children carrying one as an array has elements.
+            if (found.Count == 0 && isPlaceholder && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract)
+            {
+                for (int i = 0; i < Placeholders.ArrayLength; i++)
+                {
+                    var child = new GameObject(typeof(T).Name + i) { isPlaceholder = true };
+                    child.transform.SetParent(transform, false);
+                    found.Add((T)(object)child.AddComponent(typeof(T)));
+                }
+            }
             return found.ToArray();
         }
 
@@ -406,12 +416,15 @@ namespace UnityEngine
         public const string SlotName = "";
         const int MaxDepth = 4;
         [ThreadStatic] static List<Type> filling;
+        [ThreadStatic] static List<MonoBehaviour> owners;
 
         internal static void Fill(MonoBehaviour owner)
         {
             filling = filling ?? new List<Type>();
+            owners = owners ?? new List<MonoBehaviour>();
             if (filling.Count >= MaxDepth || filling.Contains(owner.GetType())) return;
             filling.Add(owner.GetType());
+            owners.Add(owner);
             try
             {
                 for (var t = owner.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
@@ -437,13 +450,14 @@ namespace UnityEngine
                     }
                 }
             }
-            finally { filling.Remove(owner.GetType()); }
+            finally { filling.Remove(owner.GetType()); owners.Remove(owner); }
         }
 
         static Object Make(Type type, string name, MonoBehaviour owner)
         {
             if (type.IsAbstract || type == typeof(Object)) return null;
-            if (filling.Contains(type)) return null;
+            // A field of the type of an object being filled refers back to it, as a prefab's part does to its owner.
+            if (filling.Contains(type)) return owners[filling.IndexOf(type)];
             bool asset = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
