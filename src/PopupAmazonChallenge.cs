@@ -21,6 +21,8 @@ public class PopupAmazonChallenge : Popup {
 		bool lockStatus = (MonoSingleton<PlayerDataManager>.Instance.CurrentLevelNo <= 30 && MonoSingleton<AmazonMissionManager>.Instance.isNewMember == true);
 		for(int i = 0; i < items.Length; ++i)
 		{
+			// Each row is the mission of its place in the list (momentIDs).
+			items[i].itemIndex = i;
 			if(i == 0)
 			{
 				// Existing members never see mission 0.

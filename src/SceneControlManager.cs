@@ -52,6 +52,8 @@ public class SceneControlManager : MonoSingleton<SceneControlManager>
             MonoSingleton<UIManager>.Instance.ShowLoading();
         }
 
+        // The popups of the scene that is left go with it.
+        MonoSingleton<PopupManager>.Instance.CloseAllPopup(false);
         SceneClass previous = CurrentScene;
         if (previous)
         {
