@@ -73,15 +73,8 @@ public partial class GameServer
 
     JObject DailyBonusEnd(Player p, JObject req)
     {
-        int gid = (int)req["gid"];
-        if (gid != p.playingGid) return Reply("m_GAME_DAILY_BONUS_END", Fail(3));
-        p.playingGid = 0;
-        bool cleared = (int)req["result"] == 1;
-        ApplyLevelEnd(p, gid, cleared, (int)req["score"], 0);
-        p.dailyBonusCleared |= cleared;
-        JObject end = Success();
-        end["myinfo"] = MyInfo(p);
-        return Reply("m_GAME_DAILY_BONUS_END", end);
+        p.dailyBonusCleared |= (int)req["result"] == 1 && (int)req["gid"] == p.playingGid;
+        return EndLevel(p, req, "m_GAME_DAILY_BONUS_END");
     }
 
     JObject Amazon { get { return (JObject)data["amazon"]; } }

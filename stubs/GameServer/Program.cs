@@ -297,14 +297,20 @@ public partial class GameServer
     /// <summary>Ends the started level: result 1 clears it (the next level opens), anything else fails it.</summary>
     JObject GameEnd(Player p, JObject req)
     {
+        return EndLevel(p, req, "m_GAME_END");
+    }
+
+    /// <summary>Ends the started level (a normal, challenge or daily bonus level) under the reply's name.</summary>
+    JObject EndLevel(Player p, JObject req, string replyName)
+    {
         int gid = (int)req["gid"];
-        if (gid != p.playingGid) return Reply("m_GAME_END", Fail(3));
+        if (gid != p.playingGid) return Reply(replyName, Fail(3));
         p.playingGid = 0;
         ApplyLevelEnd(p, gid, (int)req["result"] == 1, (int)req["score"], 0);
         if ((int)req["result"] == 1 && OccGids.Contains(gid)) OneCoinLevelCleared(p, gid);
         JObject end = Success();
         end["myinfo"] = MyInfo(p);
-        return Reply("m_GAME_END", end);
+        return Reply(replyName, end);
     }
 
     void ApplyLevelEnd(Player p, int gid, bool cleared, int score, int star)
@@ -452,6 +458,17 @@ public partial class GameServer
         return Reply("m_TREE_CANDY_OPEN", result);
     }
 
+    /// <summary>The coins of the option named, granted once: taken marks them.</summary>
+    JObject FreeCoinOnce(Player p, ref bool taken, string option, string replyName)
+    {
+        if (taken) return Reply(replyName, Fail(14));
+        taken = true;
+        p.coin += (int)data["options"][option];
+        JObject result = Success();
+        result["myinfo"] = MyInfo(p);
+        return Reply(replyName, result);
+    }
+
     /// <summary>The control commands, by their func; an unknown one is refused.</summary>
     JObject Control(Player p, JObject req)
     {
@@ -459,24 +476,14 @@ public partial class GameServer
         {
             case "RateRewardFreeCoin":
                 // The coins for answering the rating prompt, once.
-                if (p.ratingRewarded) return Reply("m_RATE_REWARD_FREE_COIN", Fail(14));
-                p.ratingRewarded = true;
-                p.coin += (int)data["options"]["rateRewardFreeCoin"];
-                JObject result = Success();
-                result["myinfo"] = MyInfo(p);
-                return Reply("m_RATE_REWARD_FREE_COIN", result);
+                return FreeCoinOnce(p, ref p.ratingRewarded, "rateRewardFreeCoin", "m_RATE_REWARD_FREE_COIN");
             case "buyPackage":
                 return BuyPackage(p, req);
             case "buySubscription":
                 return BuySubscription(p, req);
             case "TutorialFreeCoin":
                 // The coins of the coin shop's tutorial, once.
-                if (p.tutorialCoinTaken) return Reply("m_TUTORIAL_FREE_COIN", Fail(14));
-                p.tutorialCoinTaken = true;
-                p.coin += (int)data["options"]["tutorialFreeCoin"];
-                JObject coin = Success();
-                coin["myinfo"] = MyInfo(p);
-                return Reply("m_TUTORIAL_FREE_COIN", coin);
+                return FreeCoinOnce(p, ref p.tutorialCoinTaken, "tutorialFreeCoin", "m_TUTORIAL_FREE_COIN");
             default:
                 return Reply("m_CONTROL", Fail(15));
         }
