@@ -106,11 +106,12 @@ public static class Program
             method.Invoke(component, values);
         }
         catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException ?? e); }
-        catch (Exception e) when (e is FormatException || e is ArgumentException) { Console.WriteLine("press: " + e.Message); }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException) { Console.WriteLine("press: " + e.Message); }
     }
 
     static object Convert(string text, Type type)
     {
+        if (text == "null" && !type.IsValueType) return null;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
     }

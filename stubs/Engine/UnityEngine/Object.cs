@@ -162,8 +162,8 @@ namespace UnityEngine
                 if (!includeInactive && !go.activeInHierarchy && go != this) continue;
                 foreach (var c in go.components) if (!c.destroyed && c is T t) found.Add(t);
             }
-            // A placeholder asked for the components of its children has as many blank children carrying one as an array has elements.
-            if (found.Count == 0 && isPlaceholder && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract)
+            // A placeholder asked for the components of a script's type in its children has as many blank children carrying one as an array has elements.
+            if (found.Count == 0 && isPlaceholder && typeof(MonoBehaviour).IsAssignableFrom(typeof(T)) && typeof(T) != typeof(MonoBehaviour) && !typeof(T).IsAbstract)
             {
                 for (int i = 0; i < Placeholders.ArrayLength; i++)
                 {
