@@ -16,22 +16,22 @@ public class UILevelBallButton : MonoBehaviour
     /// <summary>A ball of the lobby map: the level is its gid, with the stars the player has on it.</summary>
     public void SetLevelBall(int gid, int star, bool isLock)
     {
-        this.level = gid;
-        this.gid = gid;
-        this.isLock = isLock;
-        mapGameType = MapGameType.Normal;
-        TextLevel.text = gid.ToString();
+        SetLevelBall(gid, gid, isLock, MapGameType.Normal);
         TextStar.text = star.ToString();
-        ObjLock.SetActive(isLock);
     }
 
     /// <summary>A ball of the one-coin-challenge map.</summary>
     public void SetLevelBallOCC(int level, int gid, bool isLock)
     {
+        SetLevelBall(level, gid, isLock, MapGameType.OneCoinClear);
+    }
+
+    void SetLevelBall(int level, int gid, bool isLock, MapGameType type)
+    {
         this.level = level;
         this.gid = gid;
         this.isLock = isLock;
-        mapGameType = MapGameType.OneCoinClear;
+        mapGameType = type;
         TextLevel.text = level.ToString();
         ObjLock.SetActive(isLock);
     }
