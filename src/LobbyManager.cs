@@ -68,6 +68,7 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         RefreshSeasonEventIcons();
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
         player.NetworkLeagueResult(player.CheckAndOpenLeagueResultPopup);
+        StartLobbyTutorials(player);
         if (PlayerPrefs.GetInt(LAST_RATING_TICK, 0) == 0 && player.CanOpenRatingPopup(player.CurrentLevelNo))
         {
             PopupRating.type = RatingType.NEW_POPUP;
@@ -199,6 +200,27 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     public UILevelBallButton GetLevelBall(int index)
     {
         return levelBalls[Mathf.Clamp(index, 0, levelBalls.Length - 1)];
+    }
+
+    /// <summary>
+    /// The lobby's tutorials: the first game's for a new player before any level is started, and
+    /// the garden's once the garden opens, until its flag says it is done (then on the server too).
+    /// </summary>
+    void StartLobbyTutorials(PlayerDataManager player)
+    {
+        TutorialBlockerEvent tutorial = MonoSingleton<UIManager>.Instance.tutorialBlockerEvent;
+        if (player.IsFirstPlayer && player.CurrentLevelNo == 1 && AppEventManager.m_TempBox.sessionGamePlayCount == 0)
+        {
+            tutorial.StartBlockerEvent(TutorialBlockerType.GameFirstStart);
+        }
+        else if (SceneGretelsTree.IsEnableContents() && !CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool(SceneGretelsTree.TutorialKey, false))
+        {
+            tutorial.StartBlockerEvent(TutorialBlockerType.GretelsTreeFirst, () =>
+            {
+                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool(SceneGretelsTree.TutorialKey, true);
+                NetRequestSetUserExtraInfo.Request("is_tree_tutorial", 1);
+            });
+        }
     }
 
     /// <summary>The league button: the ranking opens through the week's result, as on the lobby's show.</summary>

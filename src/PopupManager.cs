@@ -27,6 +27,7 @@ public class PopupManager : MonoSingleton<PopupManager>
         { PopupType.PopupEventStepSpinReward, "PopupStepSpinReward" },
         { PopupType.PopupInductFacebookLogin, "PopupFacebookLogin" },
         { PopupType.PopupDorteriaCrossPromotion, "PopupCrossPromotion" },
+        { PopupType.PopupTutorialBlockerMessage, "PopupTutorial" },
     };
 
     readonly List<Popup> stack = new List<Popup>();
@@ -70,7 +71,7 @@ public class PopupManager : MonoSingleton<PopupManager>
     /// overOtherPopups shows this one over it.
     /// </summary>
     public Popup Open(PopupType type, bool showAnimation = true, Action closeEvent = null, Action yesEvent = null, Action noEvent = null,
-        bool lockBackClose = false, bool blackBlocker = false, bool whiteBlocker = false, bool noBlocker = false, bool overOtherPopups = false)
+        bool lockBackClose = false, bool blackBlocker = false, bool whiteBlocker = false, bool overOtherPopups = false, bool noBlocker = false)
     {
         Type popupClass = GetPopupClass(type);
         GameObject popupObject = new GameObject(type.ToString());

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>The scripts of the tutorials, a list of steps for each TutorialBlockerType.</summary>
+/// <summary>The scripts of the tutorials, a list of steps for each TutorialBlockerType, read from Resources/tutorial_list.</summary>
 public class TutorialList : MonoBehaviour
 {
+    public const string DataFile = "tutorial_list";
+
     public List<TutorialBlockerScript> listScriptGameFirstStart = new List<TutorialBlockerScript>();
     public List<TutorialBlockerScript> listScriptPreBooster = new List<TutorialBlockerScript>();
     public List<TutorialBlockerScript> listScriptBuyCoin = new List<TutorialBlockerScript>();
@@ -19,4 +21,13 @@ public class TutorialList : MonoBehaviour
     public List<TutorialBlockerScript> listScriptValentineEvent = new List<TutorialBlockerScript>();
     public List<TutorialBlockerScript> listScriptCommonSeasonalEvent = new List<TutorialBlockerScript>();
     public List<TutorialBlockerScript> listScriptGretelsTreeFirst = new List<TutorialBlockerScript>();
+
+    void Awake()
+    {
+        TextAsset data = Resources.Load<TextAsset>(DataFile);
+        if (data != null)
+        {
+            JsonUtility.FromJsonOverwrite(data.text, this);
+        }
+    }
 }

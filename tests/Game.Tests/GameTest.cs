@@ -46,9 +46,13 @@ public abstract class GameTest : IDisposable
         server.Start();
     }
 
+    /// <summary>Whether the player logs in as a new player, whose first lobby starts the first game's tutorial.</summary>
+    protected bool firstPlayer;
+
     /// <summary>Starts the server and runs the title until the lobby is loaded.</summary>
     protected void LogIn(Action<Newtonsoft.Json.Linq.JObject> editData = null)
     {
+        if (!firstPlayer) PlayerPrefs.SetInt("FirstPlay", 0);
         StartServer(editData);
         MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
         RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);

@@ -12,6 +12,7 @@ public class LeagueTests : GameTest
     {
         RunUntil(() => MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetVerified);
         Player.CurrentLevelNo = MonoSingleton<ServerDataTable>.Instance.leagueStartLevel;
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool(SceneGretelsTree.TutorialKey, true);
         MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
         Engine.Run(1f);
     }

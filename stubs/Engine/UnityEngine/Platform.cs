@@ -143,6 +143,7 @@ namespace UnityEngine
     {
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json); }
         public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj); }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite); }
     }
 
     public class TextAsset : Object
