@@ -63,12 +63,7 @@ public partial class GameServer
         int gid = (int)req["gid"];
         if (gid < 100000 || gid > 100006 || p.dailyBonusDate == DateTime.UtcNow.Date) return Reply("m_GAME_DAILY_BONUS_START", Fail(12));
         p.dailyBonusDate = DateTime.UtcNow.Date;
-        p.playingGid = gid;
-        JObject level = LevelRecord(p, gid);
-        JObject start = Success();
-        start["myinfo"] = MyInfo(p);
-        start["og"] = new JObject(level.Properties().Where(x => x.Name != "gid"));
-        return Reply("m_GAME_DAILY_BONUS_START", start);
+        return StartLevel(p, gid, "m_GAME_DAILY_BONUS_START");
     }
 
     JObject DailyBonusEnd(Player p, JObject req)

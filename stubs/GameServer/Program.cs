@@ -285,13 +285,19 @@ public partial class GameServer
     {
         int gid = (int)req["gid"];
         if (gid < 1 || gid > p.gid) return Reply("m_GAME_START", Fail(2));
-        p.playingGid = gid;
         JObject level = LevelRecord(p, gid);
         level["try_count"] = (int)level["try_count"] + 1;
+        return StartLevel(p, gid, "m_GAME_START");
+    }
+
+    /// <summary>Starts the level (a normal or daily bonus level): the reply carries the player and the level's record.</summary>
+    JObject StartLevel(Player p, int gid, string replyName)
+    {
+        p.playingGid = gid;
         JObject start = Success();
         start["myinfo"] = MyInfo(p);
-        start["og"] = new JObject(level.Properties().Where(x => x.Name != "gid"));
-        return Reply("m_GAME_START", start);
+        start["og"] = new JObject(LevelRecord(p, gid).Properties().Where(x => x.Name != "gid"));
+        return Reply(replyName, start);
     }
 
     /// <summary>Ends the started level: result 1 clears it (the next level opens), anything else fails it.</summary>
