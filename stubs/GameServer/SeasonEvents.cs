@@ -37,7 +37,7 @@ public partial class GameServer
     /// <summary>The running season event as the client's event list carries it, with the player's own counts.</summary>
     JArray EventList(Player p)
     {
-        if (p.freeCoin < 0) p.freeCoin = (int?)Season["free_coin"] ?? 0;
+        InitFreeCoin(p);
         int end = (int)new DateTimeOffset(eventStart.AddDays((int)Season["days"])).ToUnixTimeSeconds();
         JObject info = new JObject
         {
@@ -74,6 +74,15 @@ public partial class GameServer
         }
         return rewards;
     }
+
+    /// <summary>The event's free coins are the player's until first counted.</summary>
+    void InitFreeCoin(Player p)
+    {
+        if (p.freeCoin < 0) p.freeCoin = (int?)Season["free_coin"] ?? 0;
+    }
+
+    /// <summary>A slot of the paid wheel that holds coupons, drawn by its chance.</summary>
+    JToken DrawCouponSlot() { return Draw(Season["spin_info"].Where(r => (int)r["spin_type"] == 1 && (int)r["amount"] > 0), "chance"); }
 
     static void GrantEventItem(Player p, int item, int count)
     {
@@ -134,10 +143,10 @@ public partial class GameServer
     /// <summary>The Black Friday spin: a free coin while any is left ("y"), else 3 coins; it wins coupons.</summary>
     JObject BlackFridaySpin(Player p, JObject req)
     {
-        EventList(p);
+        InitFreeCoin(p);
         if ((string)req["free_yn"] == "y" ? !Pay(ref p.freeCoin, 1) : !Pay(ref p.coin, 3))
             return Reply("m_EVENT_SPIN", Fail(10));
-        JToken row = Draw(Season["spin_info"].Where(r => (int)r["spin_type"] == 1 && (int)r["amount"] > 0), "chance");
+        JToken row = DrawCouponSlot();
         p.coupon += (int)row["amount"];
         p.eventSpinCount++;
         JObject result = Success();
@@ -153,7 +162,7 @@ public partial class GameServer
         int multiple = (int)req["multiple"];
         int price = multiple == 1 ? (int)TierRow("spin_price_gauge")["coin_price"] : multiple == 2 ? (int)TierRow("spin_price")["multiple_2_price"] : multiple == 10 ? (int)TierRow("spin_price")["multiple_10_price"] : -1;
         if (price < 0 || !Pay(ref p.coin, price)) return Reply("m_EVENT_SPIN", Fail(10));
-        JToken row = Draw(Season["spin_info"].Where(r => (int)r["spin_type"] == 1 && (int)r["amount"] > 0), "chance");
+        JToken row = DrawCouponSlot();
         p.coupon += (int)row["amount"] * multiple;
         JObject result = Success();
         result["multiple"] = multiple;

@@ -131,7 +131,7 @@ public partial class GameServer
     JObject CoinSale(Player p, JObject req)
     {
         JObject result = Success();
-        result["remain_time"] = (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds;
+        result["remain_time"] = SecondsToTomorrow();
         JToken[] coins = data["spec"]["coin"].ToArray();
         for (int i = 1; i <= 5; i++)
         {
