@@ -22,7 +22,7 @@ public class QuestManager : MonoSingleton<QuestManager>
         public int progress;
         public bool isRecvReward;
 
-        PacketDataSpecQuest Spec
+        internal PacketDataSpecQuest Spec
         {
             get
             {
@@ -154,8 +154,8 @@ public class QuestManager : MonoSingleton<QuestManager>
         bool changed = false;
         foreach (QuestUserData quest in m_QuestUserData)
         {
-            PacketDataSpecQuest spec;
-            if (quest.isRecvReward || !MonoSingleton<ServerDataTable>.Instance.m_dicTableQuest.TryGetValue(quest.index, out spec) || spec.questType != type)
+            PacketDataSpecQuest spec = quest.Spec;
+            if (quest.isRecvReward || spec == null || spec.questType != type)
             {
                 continue;
             }
