@@ -15,6 +15,7 @@ public class FB_Friends_Data
     }
 
     public string id;
+    public string name;
     public string first_name;
     public Picture picture;
 }

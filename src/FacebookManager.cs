@@ -38,55 +38,103 @@ public class FacebookManager : MonoSingleton<FacebookManager>
                 return;
             }
             fbAccessToken = AccessToken.CurrentAccessToken.TokenString;
-            FBFullName = FB.TestUserName;
-            FBName = FBFullName.Split(' ')[0];
             MonoSingleton<PlayerDataManager>.Instance.FbID = AccessToken.CurrentAccessToken.UserId;
-            Debug.Log("[Facebook] logged in from " + fromWhere + " as " + FBFullName);
-
-            SceneMapTool mapTool = MonoSingleton<SceneControlManager>.Instance.CurrentScene as SceneMapTool;
-            if (mapTool)
+            FB.API("/me?fields=id,name,first_name", HttpMethod.GET, me =>
             {
-                mapTool.OnEventFacebookLoginCompleted();
-                return;
-            }
-            NetRequestFacebookLogin.Request(res =>
-            {
-                if (res != null && !res.IsError())
+                if (me.Error == null)
                 {
-                    MonoSingleton<PlayerDataManager>.Instance.RefreshServerPlayerInfoData();
+                    FB_Friends_Data user = JsonFx.Json.JsonReader.Deserialize<FB_Friends_Data>(me.RawResult);
+                    FBFullName = user.name;
+                    FBName = user.first_name;
                 }
+                Debug.Log("[Facebook] logged in from " + fromWhere + " as " + FBFullName);
+                LoadFriends(() => AfterLogin());
             });
         });
     }
 
-    /// <summary>Asks for the friends permission; the local test user has granted it.</summary>
+    /// <summary>The map tool goes on by itself; the game links the account on the game server and syncs the player again.</summary>
+    void AfterLogin()
+    {
+        SceneMapTool mapTool = MonoSingleton<SceneControlManager>.Instance.CurrentScene as SceneMapTool;
+        if (mapTool)
+        {
+            mapTool.OnEventFacebookLoginCompleted();
+            return;
+        }
+        NetRequestFacebookLogin.Request(res =>
+        {
+            if (res != null && !res.IsError())
+            {
+                MonoSingleton<PlayerDataManager>.Instance.RefreshServerPlayerInfoData();
+            }
+            else
+            {
+                MonoSingleton<UIManager>.Instance.HideLoading();
+            }
+        });
+    }
+
+    [System.Serializable]
+    class FriendsPage
+    {
+        public List<FB_Friends_Data> data;
+    }
+
+    /// <summary>The player's Facebook friends who play: their ids, names and picture addresses.</summary>
+    void LoadFriends(System.Action done)
+    {
+        FB.API("/me/friends?fields=id,name,first_name,picture", HttpMethod.GET, res =>
+        {
+            PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
+            if (res.Error == null)
+            {
+                player.InitFriendInfo();
+                foreach (FB_Friends_Data friend in JsonFx.Json.JsonReader.Deserialize<FriendsPage>(res.RawResult).data)
+                {
+                    player.dicFriendsInfo[friend.id] = new PacketDataAppFriend { uid = friend.id, fb_fname = friend.first_name };
+                    player.dicFriendName[friend.id] = friend.first_name;
+                    player.dicFriendProfileUrl[friend.id] = friend.picture.data.url;
+                }
+            }
+            done();
+        });
+    }
+
+    /// <summary>Asks for the friends permission, which signing in asks for.</summary>
     public void GetPermission_UserFriends(AppEventManager.GetPermissionAccessedBy accessedBy)
     {
         CallFBLogin(AppEventManager.FacebookLoginFromWhere.Message_Center);
     }
 
-    /// <summary>The invite dialog of Facebook: no friend can be invited from here.</summary>
+    /// <summary>Facebook's request dialog, inviting the player's friends to the game.</summary>
     public void OpenAPIInvitableFriendsList(AppEventManager.InvitePopupAccessedBy accessedBy)
     {
-        Debug.Log("[Facebook] invitable friends list asked by " + accessedBy);
+        FB.AppRequest(MonoSingleton<ServerDataTable>.Instance.GetLangValue("Facebook_Invite_Message"), null, null, null, null, "invite", "", res =>
+            Debug.Log("[Facebook] invited from " + accessedBy + ": " + (res.To == null ? "none" : string.Join(",", res.To))));
     }
 
-    /// <summary>Posts that the player passed friends on the map.</summary>
+    /// <summary>Posts (open graph) that the player passed friends on the map.</summary>
     public void OpenGraph_UpFriends(string name, int neighborOg, int friendsCount)
     {
         isUpScore = false;
-        Debug.Log("[Facebook] open graph: " + name + " passed " + friendsCount + " friends");
+        FB.API("me/objects/game.level", HttpMethod.POST, res => Debug.Log("[Facebook] open graph: " + name + " passed " + neighborOg + " of " + friendsCount + " friends"),
+            new Dictionary<string, string> { { "passed", neighborOg.ToString() } });
     }
 
+    /// <summary>The picture of a Facebook friend as Facebook's friends list gave it (empty when it has none).</summary>
     public string GetPictureURL(string uid, int width, int height, string type = null, bool isHttps = true)
     {
-        string url = (isHttps ? "https" : "http") + "://graph.facebook.com/" + uid + "/picture?width=" + width + "&height=" + height;
-        return type == null ? url : url + "&type=" + type;
+        return MonoSingleton<PlayerDataManager>.Instance.GetFriendProfileURL(uid);
     }
 
-    /// <summary>Downloads the picture into the image; a later reservation for the same image replaces it.</summary>
+    /// <summary>Downloads the picture into the image (none without an address); a later reservation for the same image replaces it.</summary>
     public void ReserveDownloadProfileImage(string uid, string url, RawImage image)
     {
+        if (string.IsNullOrEmpty(url))
+        {
+            return;
+        }
         reservedDownloads[image] = url;
         StartCoroutine(DownloadProfileImage(url, image));
     }

@@ -15,6 +15,35 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     public class RightSubMenu : MonoBehaviour
     {
         public GameObject ObjPanel;
+        public UILobbyPanelMessage panelMessage;
+        public UILobbyPanelRanking panelRanking;
+
+        /// <summary>
+        /// Opens the menu on the message center or on the friends ranking: a player signed in with
+        /// Facebook, or who agreed to lovely friends, sees its list; a guest who has not, the
+        /// agreement.
+        /// </summary>
+        public void Open(bool isRanking)
+        {
+            ObjPanel.SetActive(true);
+            panelMessage.gameObject.SetActive(!isRanking);
+            panelRanking.gameObject.SetActive(isRanking);
+            bool hasFriends = MonoSingleton<FacebookManager>.Instance.IsLogin || MonoSingleton<PlayerDataManager>.Instance.userExtraInfo.is_agree_friend > 0;
+            if (isRanking && hasFriends) panelRanking.InitWhenLogin();
+            else if (isRanking) panelRanking.InitWhenLogout();
+            else if (hasFriends) panelMessage.InitWhenLogin();
+            else panelMessage.InitWhenLogout();
+        }
+
+        public void OnPressMessageTab()
+        {
+            Open(false);
+        }
+
+        public void OnPressRankingTab()
+        {
+            Open(true);
+        }
 
         public void OnPressClose()
         {
@@ -99,6 +128,10 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         if (!UILobbyPanelMap.IsInitialize)
         {
             RefreshLevelBalls();
+            foreach (PacketDataFriend friend in MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list.Values)
+            {
+                AddLovelyFriendProfile(friend);
+            }
             UILobbyPanelMap.IsInitialize = true;
         }
         int count = MonoSingleton<PlayerDataManager>.Instance.MessageCount;
@@ -221,6 +254,12 @@ public class LobbyManager : MonoSingleton<LobbyManager>
                 NetRequestSetUserExtraInfo.Request("is_tree_tutorial", 1);
             });
         }
+    }
+
+    /// <summary>The message button (the one with the badge) opens the right sub menu on the message center.</summary>
+    public void OnPressMessageCenter()
+    {
+        lobbyRightSubMenu.Open(false);
     }
 
     /// <summary>The league button: the ranking opens through the week's result, as on the lobby's show.</summary>

@@ -1120,6 +1120,8 @@ public float GetInterstitialRemainTimeSec()
 					TotalStarPoint += starPoint;
 
 					MonoSingleton<FacebookManager>.Instance.isUpScore = true;
+					if (MonoSingleton<FacebookManager>.Instance.IsLogin)
+						NetRequestOpenGraphFriends.Request(NeighborFriendsCount, WaitNetworkGameInfo);
 					dicPlayedLevelInfo[gid].best_score = score;
 					dicPlayedLevelInfo[gid].star_point = starPoint;
 					LobbyManager.CanRewardHardLevel = true;

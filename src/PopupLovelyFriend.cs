@@ -743,6 +743,7 @@ public class LovelyFriendInfo
         desc_no = data.desc_no;
         name = data.name;
         desc = data.desc;
+        status = data.status;
         login_type = data.login_type;
         gid = data.gid;
         life_req_time = data.life_req_time;

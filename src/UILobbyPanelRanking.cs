@@ -62,7 +62,7 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
                     }
                 }
             }
-            else if ((this.myRankingItems.uid == MonoSingleton<PlayerDataManager>.Instance.myInfo.uid) && (this.myRankingItems.transform.position.y >= this.MyBottomRankingInfo.transform.position.y))
+            else if ((this.myRankingItems.uid == this.MyBottomRankingInfo.uid) && (this.myRankingItems.transform.position.y >= this.MyBottomRankingInfo.transform.position.y))
             {
                 if (this.MyBottomRankingInfo.gameObject.activeSelf)
                 {
@@ -143,11 +143,10 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
                 // refreshes.
                 this.allUsers.Sort(new Comparison<RankingInfo>(this.CompareStarPoint));
             }
-            // Ranking is 1-based. If myInfo.uid is not found, for example when FbID differs from
-            // it, myRanking keeps its previous value.
+            // Ranking is 1-based: the player's row is the one of info3 (FbID when signed in).
             for (var i = 0; i < this.allUsers.Count; i++)
             {
-                if (this.allUsers[i].uid == MonoSingleton<PlayerDataManager>.Instance.myInfo.uid)
+                if (this.allUsers[i].uid == info3.uid)
                 {
                     this.myRanking = i + 1;
                     break;

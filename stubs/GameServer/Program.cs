@@ -90,6 +90,12 @@ public partial class GameServer
             { "m_json_subscription_reward.php", SubscriptionReward },
             { "m_json_coin_sale.php", CoinSale },
             { "event/black_friday/m_json_exchange_coupon.php", ExchangeCoupon },
+            { "meta/friend/m_json_friend_list.php", FriendList },
+            { "meta/friend/m_json_friend_status.php", FriendStatus },
+            { "meta/friend/m_json_friend_permission.php", FriendPermission },
+            { "m_json_fb_login.php", FacebookLogin },
+            { "m_json_gift_send.php", GiftSend },
+            { "m_json_og_friends.php", OpenGraphFriends },
         };
     }
 
@@ -226,7 +232,7 @@ public partial class GameServer
         }
     }
 
-    static JObject MyInfo(Player p)
+    JObject MyInfo(Player p)
     {
         return new JObject
         {
@@ -237,6 +243,9 @@ public partial class GameServer
             ["max_life"] = p.maxLife,
             ["star_point"] = p.starPoint,
             ["pay_cnt"] = p.payCount,
+            ["message"] = p.inbox.Count,
+            ["neighbor_count"] = NeighborCount(p),
+            ["neighbor_og"] = p.neighborOg,
             ["extra"] = p.extra.DeepClone(),
         };
     }
@@ -264,8 +273,11 @@ public partial class GameServer
             ["Spec"] = new JObject { ["item"] = data["booster_items"] },
             ["tutorial"] = new JObject { ["life"] = p.freeLifeUsed ? 1 : 0, ["move"] = 1 },
             ["subscription"] = SubscriptionOf(p),
-            ["friend_list"] = new JArray(),
-            ["App_Friends"] = new JArray(),
+            ["friend_list"] = LovelyFriendRows(p),
+            ["recommend_friend_list"] = Suggestions(p),
+            ["friend_accept_count"] = p.requestsFrom.Count + p.confirms.Count,
+            ["App_Friends"] = AppFriends(p, req),
+            ["my_guest_info"] = GuestInfo(p),
         };
         JObject info = Success();
         info["Spec"] = spec;

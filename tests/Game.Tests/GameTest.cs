@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,9 @@ public abstract class GameTest : IDisposable
     {
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataDir);
+        Environment.SetEnvironmentVariable("FACEBOOK_TEST_USERS", Path.Combine(dataDir, "facebook_test_users.json"));
+        Facebook.Unity.FB.LogOut();
+        FacebookManager.fbAccessToken = null;
         Engine.Reset();
         GlobalSetting.ConfigData.ServerUrl = "http://127.0.0.1:" + FreePort() + "/";
     }
@@ -56,6 +60,30 @@ public abstract class GameTest : IDisposable
         StartServer(editData);
         MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Title);
         RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+    }
+
+    /// <summary>Another player of the server on its own device: Send posts a command as its client would.</summary>
+    protected sealed class OtherPlayer
+    {
+        readonly GameServer server;
+        readonly string device, key;
+        public readonly string uid;
+
+        public OtherPlayer(GameServer server, string device)
+        {
+            this.server = server;
+            this.device = device;
+            key = (string)server.Handle("m_json_mobile_auth.php", new JObject { ["device_id"] = device })["m_AUTH"]["signed_key"];
+            uid = (string)Send("m_json_gameinfo.php")["m_GAME_INFO"]["User"]["Info"]["uid"];
+        }
+
+        public JObject Send(string path, JObject fields = null)
+        {
+            fields = fields ?? new JObject();
+            fields["device_id"] = device;
+            fields["signed_key"] = key;
+            return server.Handle(path, fields);
+        }
     }
 
     protected static void RunUntil(Func<bool> condition)

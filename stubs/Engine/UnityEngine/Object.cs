@@ -458,6 +458,9 @@ namespace UnityEngine
             if (type.IsAbstract || type == typeof(Object)) return null;
             // A field of the type of an object being filled refers back to it, as a prefab's part does to its owner.
             if (filling.Contains(type)) return owners[filling.IndexOf(type)];
+            // So does a field of a type that an object around the owner carries (a list row's field of its list).
+            for (var parent = owner.transform.parent; parent != null; parent = parent.parent)
+                foreach (var c in parent.gameObject.components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             bool asset = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {

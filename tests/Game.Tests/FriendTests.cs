@@ -1,0 +1,152 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FriendTests : GameTest
+{
+    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
+    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
+
+    static T Find<T>() where T : MonoBehaviour
+    {
+        return Engine.AllObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).FirstOrDefault();
+    }
+
+    OtherPlayer AgreedPlayer()
+    {
+        var other = new OtherPlayer(Server, "friend-device");
+        other.Send("meta/friend/m_json_friend_permission.php", new JObject { ["is_agree_friend"] = 1 });
+        return other;
+    }
+
+    /// <summary>The lobby's lovely friends button: the agreement first, then the friends popup.</summary>
+    static PopupLovelyFriend OpenLovelyFriends()
+    {
+        ((SceneLobby)MonoSingleton<SceneControlManager>.Instance.CurrentScene).OnPressLovelyFriend();
+        if (Popups.CurrentPopup is PopupLovelyFriendIntroduce introduce)
+        {
+            Engine.Frame();
+            introduce.OnPressAccept();
+        }
+        RunUntil(() => Popups.CurrentPopup is PopupLovelyFriend);
+        Engine.Frame();
+        RunUntil(() => !PopupLovelyFriend.isLoading);
+        return (PopupLovelyFriend)Popups.CurrentPopup;
+    }
+
+    static void ShowTab(PopupLovelyFriend popup, PopupLovelyFriendType tab)
+    {
+        popup.SetData(tab);
+        RunUntil(() => !PopupLovelyFriend.isLoading);
+    }
+
+    static void PressRow()
+    {
+        Find<ItemLovelyFriend>().OnClick();
+        RunUntil(() => !PopupLovelyFriend.isItemLoading);
+    }
+
+    [Fact]
+    public void ARequestAcceptedMakesBothFriendsWithTheFriendOnTheMap()
+    {
+        LogIn();
+        var other = AgreedPlayer();
+        var popup = OpenLovelyFriends();
+        ShowTab(popup, PopupLovelyFriendType.Request);
+        Assert.Equal(other.uid, Find<ItemLovelyFriend>().uid);
+        PressRow();
+
+        Assert.Equal("success", (string)other.Send("meta/friend/m_json_friend_status.php", new JObject { ["type"] = 1, ["friend_uid"] = Player.myInfo.uid })["m_META_FRIEND_STATUS"]["result"]);
+        ShowTab(popup, PopupLovelyFriendType.Receive);
+        Assert.Equal(ItemLovelyFriendType.Confirm, Find<ItemLovelyFriend>().type);
+        PressRow();
+
+        Assert.Equal(2, Player.lovelyFriend_list[other.uid].status);
+        Assert.NotNull(MonoSingleton<LobbyManager>.Instance.MapContent.GetComponentInChildren<UILobbyProfileFrame>());
+        var theirFriends = other.Send("meta/friend/m_json_friend_list.php", new JObject { ["r_type"] = 2 })["m_META_FRIEND_LIST"]["friend_list"];
+        Assert.Equal(Player.myInfo.uid, (string)theirFriends.Single()["uid"]);
+    }
+
+    [Fact]
+    public void ALifeSentToALovelyFriendReachesItsInboxOnceADay()
+    {
+        LogIn();
+        var other = AgreedPlayer();
+        var popup = OpenLovelyFriends();
+        other.Send("meta/friend/m_json_friend_status.php", new JObject { ["type"] = 0, ["friend_uid"] = Player.myInfo.uid });
+        ShowTab(popup, PopupLovelyFriendType.Receive);
+        PressRow();
+        Assert.True(Player.lovelyFriend_list.ContainsKey(other.uid));
+
+        ShowTab(popup, PopupLovelyFriendType.Friend);
+        Find<ItemLovelyFriend>().OnClick();
+        RunUntil(() => Player.lovelyFriend_list[other.uid].rlife_send_time == 1);
+        Assert.Equal(1, Player.lovelyFriend_list[other.uid].rlife_send_time);
+        Assert.Equal(1, (int)other.Send("m_json_gameinfo.php")["m_GAME_INFO"]["User"]["Info"]["message"]);
+
+        ResPacketGiftSend again = null;
+        NetRequestGiftSend.Request(other.uid, "send", "rlife", res => again = res);
+        RunUntil(() => again != null);
+        Assert.True(again.IsError());
+        Assert.Equal(1, (int)other.Send("m_json_gameinfo.php")["m_GAME_INFO"]["User"]["Info"]["message"]);
+    }
+
+    [Fact]
+    public void SigningInFromTheHeartShopLinksTheTestUserAndRanksTheFacebookFriends()
+    {
+        LogIn();
+        var other = new OtherPlayer(Server, "friend-device");
+        File.WriteAllText(System.Environment.GetEnvironmentVariable("FACEBOOK_TEST_USERS"), "{\"2001\": \"Bob Tester\"}");
+        other.Send("m_json_fb_login.php", new JObject { ["access_token"] = "standin-token-2001" });
+        other.Send("m_json_add_star.php", new JObject { ["gid"] = 1, ["star_point"] = 3 });
+
+        MonoSingleton<UIManager>.Instance.OnPopupShopLife();
+        Engine.Frame();
+        ((PopupShopLife)Popups.CurrentPopup).OnPressButtonLogin();
+        RunUntil(() => Player.dicFriendsInfo.ContainsKey("2001") && !string.IsNullOrEmpty(FacebookManager.FBName));
+        Assert.Equal("Test", FacebookManager.FBName);
+
+        var menu = MonoSingleton<LobbyManager>.Instance.lobbyRightSubMenu;
+        menu.Open(true);
+        RunUntil(() => menu.panelRanking.MyBottomRankingInfo.ranking == 2);
+        Assert.Equal(Player.FbID, menu.panelRanking.MyBottomRankingInfo.uid);
+        Assert.Equal("Bob", Find<ItemsLobbyRanking>().TextName.text);
+    }
+
+    [Fact]
+    public void AGuestsRankingListsItsLovelyFriendsByStars()
+    {
+        LogIn();
+        var other = AgreedPlayer();
+        OpenLovelyFriends();
+        other.Send("meta/friend/m_json_friend_status.php", new JObject { ["type"] = 0, ["friend_uid"] = Player.myInfo.uid });
+        other.Send("m_json_add_star.php", new JObject { ["gid"] = 1, ["star_point"] = 3 });
+        ResPacketFriendStatus accepted = null;
+        NetRequestFriendStatus.Request(1, other.uid, res => accepted = res);
+        RunUntil(() => accepted != null);
+        Player.RefreshServerPlayerInfoData();
+        RunUntil(() => Player.lovelyFriend_list.ContainsKey(other.uid));
+        Popups.CloseAllPopup(false);
+
+        var menu = MonoSingleton<LobbyManager>.Instance.lobbyRightSubMenu;
+        menu.Open(true);
+        RunUntil(() => menu.panelRanking.MyBottomRankingInfo.ranking == 2);
+        Assert.Equal(Player.myInfo.uid, menu.panelRanking.MyBottomRankingInfo.uid);
+        Assert.Equal(other.uid, Find<ItemsLobbyRanking>().uid);
+    }
+
+    [Fact]
+    public void AGuestAgreesToLovelyFriendsFromTheRankingPanel()
+    {
+        LogIn();
+        var menu = MonoSingleton<LobbyManager>.Instance.lobbyRightSubMenu;
+        menu.Open(true);
+        Assert.True(menu.panelRanking.permissionAgreeUI.activeSelf);
+        menu.panelRanking.OnPressButtonAgreePermission();
+        RunUntil(() => Popups.CurrentPopupType == PopupType.PopupLovelyFriend);
+        Assert.Equal(1, Player.userExtraInfo.is_agree_friend);
+        Assert.False(menu.ObjPanel.activeSelf);
+    }
+}
