@@ -98,6 +98,12 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
         player.NetworkLeagueResult(player.CheckAndOpenLeagueResultPopup);
         StartLobbyTutorials(player);
+        // The alien's visit comes to the message center once the wait since the last one has passed, until its last round.
+        if (!UILobbyPanelMessage.showMessageViral && !player.isViralMessageOn && player.viralCount < MonoSingleton<ServerDataTable>.Instance.maxViralCount && player.GetViralConditionRemainTimeSec() == 0)
+        {
+            UILobbyPanelMessage.showMessageViral = true;
+            player.MessageCount++;
+        }
         if (PlayerPrefs.GetInt(LAST_RATING_TICK, 0) == 0 && player.CanOpenRatingPopup(player.CurrentLevelNo))
         {
             PopupRating.type = RatingType.NEW_POPUP;

@@ -121,6 +121,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
 	private TimeSpan waterRemainTimeSpan;
 	private bool loadedWater;
 	public int LastBonusLevelKeyTick;
+	public List<PacketDataBonusKeyInfo> BonusLevelKeys = new List<PacketDataBonusKeyInfo>();
 	private TimeSpan lifeRemainTimeSpan;
 	private TimeSpan bonusLevelKeyRemainTimeSpan;
 	public bool IsIPad;
@@ -1974,9 +1975,13 @@ public float GetInterstitialRemainTimeSec()
 		}
 	}
 	
+	/// <summary>The player's bonus-level keys as the server holds them (each for a bonus level, from a friend), and when its keys were last processed.</summary>
 	public void SetBonusLevelKeyInfo(PacketDataGamePlayInfo userInfoData, List<PacketDataBonusKeyInfo> bonusKeyInfo)
 	{
-
+		if (userInfoData != null && userInfoData.key_process_time > 0)
+			LastBonusLevelKeyTick = userInfoData.key_process_time;
+		if (bonusKeyInfo != null)
+			BonusLevelKeys = new List<PacketDataBonusKeyInfo>(bonusKeyInfo);
 	}
 	
 	void WaitNetworkGameInfo(ResPacketOpenGraphFriends res)

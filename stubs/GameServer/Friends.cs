@@ -151,26 +151,40 @@ public partial class GameServer
             .Select(o => new JObject { ["uid"] = o.fbId, ["fb_fname"] = "", ["gid"] = o.gid, ["star_point"] = o.starPoint, ["life_req_time"] = 0, ["life_send_time"] = 0, ["rlife_send_time"] = LifeSentToday(p, o) ? 1 : 0 }));
     }
 
-    /// <summary>
-    /// Sends a life (action send) or asks for one (action req) to each friend of s_uid, a server uid
-    /// or a Facebook id; a life goes to a friend once a day.
-    /// </summary>
+    /// <summary>Sends a life (action send) or asks for one (action req) to each friend of s_uid.</summary>
     JObject GiftSend(Player p, JObject req)
     {
+        return SendToFriends(p, req, "m_GIFT_SEND", null);
+    }
+
+    /// <summary>
+    /// Puts a message of send_type and action_type (with the fields of extra) in the inbox of each
+    /// friend of s_uid, a server uid or a Facebook id; a sent item answers the friend's request for
+    /// it, and a life goes to a friend once a day.
+    /// </summary>
+    JObject SendToFriends(Player p, JObject req, string replyName, JObject extra)
+    {
         string action = (string)req["action_type"], type = (string)req["send_type"];
+        bool isLife = type == "life" || type == "rlife";
         JArray sent = new JArray();
         foreach (string id in ((string)req["s_uid"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
         {
             Player o = FindPlayer(id);
-            if (o == null || o == p || (action == "send" && LifeSentToday(p, o))) continue;
-            if (action == "send") p.lifeSentAt[o.uid] = DateTime.UtcNow;
-            lock (o) o.inbox.Add(new JObject { ["type"] = type, ["action"] = action, ["from"] = Id(p) });
+            if (o == null || o == p || (action == "send" && isLife && LifeSentToday(p, o))) continue;
+            if (action == "send")
+            {
+                if (isLife) p.lifeSentAt[o.uid] = DateTime.UtcNow;
+                TakeMessages(p, type, "req", id);
+            }
+            JObject message = new JObject { ["type"] = type, ["action"] = action, ["from"] = Id(p) };
+            if (extra != null) message.Merge(extra);
+            lock (o) o.inbox.Add(message);
             sent.Add(id);
         }
         JObject result = sent.Count > 0 ? Success() : Fail(12);
         result["s_uid"] = sent;
         result["type"] = type;
-        return Reply("m_GIFT_SEND", result);
+        return Reply(replyName, result);
     }
 
     /// <summary>The Facebook friends that play.</summary>

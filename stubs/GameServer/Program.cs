@@ -96,6 +96,14 @@ public partial class GameServer
             { "m_json_fb_login.php", FacebookLogin },
             { "m_json_gift_send.php", GiftSend },
             { "m_json_og_friends.php", OpenGraphFriends },
+            { "m_json_message_center.php", MessageCenter },
+            { "m_json_gift_get.php", GiftGet },
+            { "m_json_key_get.php", KeyGet },
+            { "m_json_key_send.php", KeySend },
+            { "m_json_level_send.php", HelpLevelSend },
+            { "m_json_level_del.php", HelpLevelDelete },
+            { "m_json_game_help_start.php", HelpGameStart },
+            { "m_json_notice_check.php", NoticeCheck },
         };
     }
 
@@ -243,7 +251,7 @@ public partial class GameServer
             ["max_life"] = p.maxLife,
             ["star_point"] = p.starPoint,
             ["pay_cnt"] = p.payCount,
-            ["message"] = p.inbox.Count,
+            ["message"] = p.inbox.Count + CsRewardsOf(p).Count,
             ["neighbor_count"] = NeighborCount(p),
             ["neighbor_og"] = p.neighborOg,
             ["extra"] = p.extra.DeepClone(),
@@ -277,6 +285,7 @@ public partial class GameServer
             ["recommend_friend_list"] = Suggestions(p),
             ["friend_accept_count"] = p.requestsFrom.Count + p.confirms.Count,
             ["App_Friends"] = AppFriends(p, req),
+            ["bonus_key"] = p.bonusKeys.DeepClone(),
             ["my_guest_info"] = GuestInfo(p),
         };
         JObject info = Success();
@@ -326,6 +335,8 @@ public partial class GameServer
         p.playingGid = 0;
         ApplyLevelEnd(p, gid, (int)req["result"] == 1, (int)req["score"], 0);
         if ((int)req["result"] == 1 && OccGids.Contains(gid)) OneCoinLevelCleared(p, gid);
+        if ((int)req["result"] == 1) HelpLevelCleared(p, gid);
+        p.helpingFriend = null;
         JObject end = Success();
         end["myinfo"] = MyInfo(p);
         return Reply(replyName, end);

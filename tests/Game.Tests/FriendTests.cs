@@ -84,13 +84,13 @@ public class FriendTests : GameTest
         Find<ItemLovelyFriend>().OnClick();
         RunUntil(() => Player.lovelyFriend_list[other.uid].rlife_send_time == 1);
         Assert.Equal(1, Player.lovelyFriend_list[other.uid].rlife_send_time);
-        Assert.Equal(1, (int)other.Send("m_json_gameinfo.php")["m_GAME_INFO"]["User"]["Info"]["message"]);
+        Assert.Equal(1, other.Send("m_json_message_center.php")["m_MESSAGE_CENTER"]["msg"].Single()["rlife"]["send_uid"].Count());
 
         ResPacketGiftSend again = null;
         NetRequestGiftSend.Request(other.uid, "send", "rlife", res => again = res);
         RunUntil(() => again != null);
         Assert.True(again.IsError());
-        Assert.Equal(1, (int)other.Send("m_json_gameinfo.php")["m_GAME_INFO"]["User"]["Info"]["message"]);
+        Assert.Equal(1, other.Send("m_json_message_center.php")["m_MESSAGE_CENTER"]["msg"].Single()["rlife"]["send_uid"].Count());
     }
 
     [Fact]

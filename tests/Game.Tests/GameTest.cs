@@ -22,6 +22,8 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("FACEBOOK_TEST_USERS", Path.Combine(dataDir, "facebook_test_users.json"));
         Facebook.Unity.FB.LogOut();
         FacebookManager.fbAccessToken = null;
+        UILobbyPanelMessage.showMessageInviteFriends = UILobbyPanelMessage.showMessageRequestLifeFriends = UILobbyPanelMessage.showMessageLuckyLetter = true;
+        UILobbyPanelMessage.showMessageViral = false;
         Engine.Reset();
         GlobalSetting.ConfigData.ServerUrl = "http://127.0.0.1:" + FreePort() + "/";
     }
