@@ -2,6 +2,7 @@
 // --maptool the map tool's scene of the map-tool build), runs the frame loop in
 // real time and reads typed lines on standard input, one command each:
 //   press Class.Method [args]   calls that handler on the active object that carries Class
+//                               (Class.field/Other.Method: on the Other that Class's field holds)
 //                               (Class[N].Method: on the N-th such object, from 0)
 //   wait SECONDS                runs frames
 //   screen                      prints the open scene, the popup stack and each active object with its Text
@@ -79,20 +80,48 @@ public static class Program
     {
         int dot = target.LastIndexOf('.');
         string className = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        // Owner.field/Class names the Class on the object that Owner's field holds, as a prefab's button carries its script.
+        int slash = className.IndexOf('/');
+        string fieldName = null, fieldClass = null;
+        if (slash > 0)
+        {
+            fieldClass = className.Substring(slash + 1);
+            fieldName = className.Substring(className.IndexOf('.') + 1, slash - className.IndexOf('.') - 1);
+            className = className.Substring(0, className.IndexOf('.'));
+        }
         // Class[N] names the N-th such object, counted from 0 in the order the objects were made.
         int index = 0, bracket = className.IndexOf('[');
         if (bracket > 0 && className.EndsWith("]") && int.TryParse(className.Substring(bracket + 1, className.Length - bracket - 2), out index))
             className = className.Substring(0, bracket);
-        var component = Engine.AllObjects()
-            .Where(go => go.activeInHierarchy)
-            .SelectMany(go => go.GetComponents<MonoBehaviour>())
-            .Where(c => c.enabled && c.GetType().Name == className)
-            .Skip(index).FirstOrDefault();
+        var component = Find(className, index);
         if (component == null)
         {
             Console.WriteLine("press: no active object carries " + className);
             return;
         }
+        if (fieldName == null)
+        {
+            Invoke(component, methodName, args);
+            return;
+        }
+        var field = component.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        var type = typeof(SceneTitle).Assembly.GetTypes().FirstOrDefault(t => t.Name == fieldClass);
+        if (field == null || type == null) Console.WriteLine("press: no field " + fieldName + " or class " + fieldClass);
+        else Invoke(((field.GetValue(component) as GameObject) ?? ((Component)field.GetValue(component)).gameObject).GetComponent(type), methodName, args);
+    }
+
+    static MonoBehaviour Find(string className, int index)
+    {
+        return Engine.AllObjects()
+            .Where(go => go.activeInHierarchy)
+            .SelectMany(go => go.GetComponents<MonoBehaviour>())
+            .Where(c => c.enabled && c.GetType().Name == className)
+            .Skip(index).FirstOrDefault();
+    }
+
+    static void Invoke(Component component, string methodName, string[] args)
+    {
+        string className = component.GetType().Name;
         var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
         if (method == null)

@@ -15,7 +15,7 @@ public partial class AppEventManager : MonoSingleton<AppEventManager>
     #region Types
 
     public enum AdAccessedBy { AD_Help_Popup, AD_Package_Popup, Coin_ADReward_Popup, Coin_Store_Automatic_Popup, Coin_Store_Popup, Life_Icon_from_Lobby, OneCoin_RewardAD_Retry_popup, StepSpinPopup, StepSpinTutorialPopup }
-    public enum AdCompletedStepReached { None, Popup_Opened, Completed }
+    public enum AdCompletedStepReached { None, Popup_Opened, Ad_Started, Completed }
     public enum ButtonLocation { Top, LeftTop, LeftBottom }
     public enum ChristmasPlayerCouponScoreType { None, Christmas_Coupon_1, Christmas_Coupon_1_1, Christmas_Coupon_2, Christmas_Coupon_3, Christmas_Coupon_4, Christmas_Coupon_5, GiftBox_Open, Plus5Move, Retry_Gacha, Spin_X2, Spin_X10 }
     public enum CoinCategory { Null, Life, GretelsTree, BlackFridayShop, BlackFridaySpin, ValentineDaySpin }

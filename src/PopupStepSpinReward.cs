@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-public class PopupStepSpinReward : Popup
+public class PopupStepSpinReward : Popup, IAppEventAdWatchingFunnel
 {
 	private static readonly int MaxItem = 8;
 

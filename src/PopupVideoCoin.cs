@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PopupVideoCoin : Popup
+public class PopupVideoCoin : Popup, IAppEventAdWatchingFunnel
 {
 	private AppEventManager.AdCompletedStepReached  adCompletedStepReached;
 	[Header( "Ad")]

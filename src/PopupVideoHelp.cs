@@ -6,7 +6,7 @@ using System;
 /// Reward-video popup for help. It keeps the furthest ad-funnel step reached and reports it on
 /// close, unless the flow never started or already finished.
 /// </summary>
-public class PopupVideoHelp : Popup
+public class PopupVideoHelp : Popup, IAppEventAdWatchingFunnel
 {
     public enum VideoHelpType {
         Begging,

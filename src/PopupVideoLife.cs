@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Same funnel tracking as the help popup, for the life reward opened from the lobby life icon.
 /// </summary>
-public class PopupVideoLife : Popup
+public class PopupVideoLife : Popup, IAppEventAdWatchingFunnel
 {
     AppEventManager.AdCompletedStepReached adCompletedStepReached;
 

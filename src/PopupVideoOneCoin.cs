@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PopupVideoOneCoin : Popup
+public class PopupVideoOneCoin : Popup, IAppEventAdWatchingFunnel
 {
     /// <summary>
     /// This is static, so it can be read without a popup reference. Start resets it, so a previous

@@ -6,7 +6,7 @@ using System;
 /// Funnel tracking for the package ad popup. Closing also updates the win streak and the package
 /// view count.
 /// </summary>
-public class PopupVideoPackage : Popup
+public class PopupVideoPackage : Popup, IAppEventAdWatchingFunnel
 {
     AppEventManager.AdCompletedStepReached adCompletedStepReached;
 

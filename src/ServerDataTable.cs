@@ -291,6 +291,7 @@ public class ServerDataTable : MonoSingleton<ServerDataTable>
         foreach (PacketDataOption option in spec.tail_option)
         {
             SetOption(option.option_id, option.option_value);
+            MonoSingleton<AdNetworkManager>.Instance.SetServerOption(option.option_id, option.option_value);
         }
         if (!isLocal)
         {

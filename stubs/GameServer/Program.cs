@@ -57,7 +57,9 @@ public partial class GameServer
             { "m_json_use_item.php", UseItem },
             { "m_json_add_star.php", AddStar },
             { "m_json_add_special_time.php", (p, req) => Reply("m_ADD_SPECIAL_TIME", Success()) },
-            { "m_json_ad_check.php", (p, req) => Reply("m_AD_CHECK", Success()) },
+            { "m_json_ad_check.php", AdCheck },
+            { "m_json_ad_reward.php", AdReward },
+            { "m_json_freekey_get.php", FreeKeyGet },
             { "m_json_app_event.php", AppEvent },
             { "m_json_set_user_extra_info.php", SetUserExtraInfo },
             { "m_json_reward.php", RewardItem },
@@ -262,7 +264,7 @@ public partial class GameServer
     {
         JObject spec = new JObject
         {
-            ["tail_option"] = new JArray(((JObject)data["options"]).Properties().Select(o => new JObject { ["option_id"] = o.Name, ["option_value"] = o.Value.ToString() })),
+            ["tail_option"] = new JArray(((JObject)data["options"]).Properties().Select(o => new JObject { ["option_id"] = o.Name, ["option_value"] = o.Value.ToString() }).Concat(AdOptions(p))),
             ["event_list"] = EventList(p),
             ["daily_reward"] = data["daily_reward"],
             ["daily_spin_reward"] = data["daily_spin_reward"],
@@ -284,6 +286,7 @@ public partial class GameServer
             ["friend_list"] = LovelyFriendRows(p),
             ["recommend_friend_list"] = Suggestions(p),
             ["friend_accept_count"] = p.requestsFrom.Count + p.confirms.Count,
+            ["ads_count"] = p.adsWatched,
             ["App_Friends"] = AppFriends(p, req),
             ["bonus_key"] = p.bonusKeys.DeepClone(),
             ["my_guest_info"] = GuestInfo(p),
@@ -435,11 +438,14 @@ public partial class GameServer
         if (item == 1) p.coin += count;
     }
 
-    /// <summary>Spins the step spin at the requested step: a reward drawn by reward_chance among the step's rows; a spin before the wait that the last one started is refused.</summary>
+    /// <summary>Spins the step spin at the requested step: a reward drawn by reward_chance among the step's rows; a spin before the wait that the last one started, or an ad spin without its video, is refused.</summary>
     JObject StepSpin(Player p, JObject req)
     {
         int step = (int)req["step"];
         if (DateTime.UtcNow < p.stepSpinReadyAt) return Reply("m_STEP_SPIN", Fail(8));
+        // From adSpinStartStep on, a step spin is earned by watching a video.
+        if (step % 100 >= (int)data["options"]["adSpinStartStep"] && !p.spinAdWatched) return Reply("m_STEP_SPIN", Fail(16));
+        p.spinAdWatched = false;
         JToken reward = Draw(data["spec"]["step_spin_reward"].Where(r => (int)r["step"] == step), "reward_chance");
         if (reward == null) return Reply("m_STEP_SPIN", Fail(9));
         Grant(p, (int)reward["item_idx"], (int)reward["reward_count"]);

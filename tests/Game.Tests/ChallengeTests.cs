@@ -129,4 +129,19 @@ public class ChallengeTests : GameTest
         RunUntil(() => again != null);
         Assert.True(again.IsError());
     }
+
+    [Fact]
+    public void TheRetryVideoReloadsTheChallengesMap()
+    {
+        LogIn();
+        FindTokens(3);
+        PressEntranceOK();
+        RunUntil(() => Scenes.CurrentScene is SceneOneCoinChallenge);
+        PlayCurrentChallengeLevel();
+        var video = Popups.Open(PopupType.PopupVideoOneCoin);
+        Engine.Frame();
+        video.GetComponentInChildren<AdRewardButton>().OnPress();
+        RunUntil(() => Scenes.CurrentScene is SceneOneCoinChallenge);
+        Assert.True(PopupVideoOneCoin.isAdCompleted);
+    }
 }

@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
         Facebook.Unity.FB.LogOut();
         FacebookManager.fbAccessToken = null;
         UILobbyPanelMessage.showMessageInviteFriends = UILobbyPanelMessage.showMessageRequestLifeFriends = UILobbyPanelMessage.showMessageLuckyLetter = true;
-        UILobbyPanelMessage.showMessageViral = false;
+        UILobbyPanelMessage.showMessageViral = PopupStepSpinReward.isAfterSpinAd = AdServerOptionData.viralTimeAdsShown = false;
         Engine.Reset();
         GlobalSetting.ConfigData.ServerUrl = "http://127.0.0.1:" + FreePort() + "/";
     }

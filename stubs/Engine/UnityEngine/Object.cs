@@ -213,6 +213,13 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
+
+        public T GetComponentInParent<T>()
+        {
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject.components) if (!c.destroyed && c is T found) return found;
+            return default(T);
+        }
     }
 
     public class Behaviour : Component
