@@ -220,8 +220,10 @@ public class LobbyManager : MonoSingleton<LobbyManager>
         iconStepSpin.SetStepSpinImage();
     }
 
+    /// <summary>The wheel has closed: the spin that a video earned lasts while it is open.</summary>
     public void AfterStepSpinClose()
     {
+        PopupStepSpinReward.isAfterSpinAd = false;
         iconStepSpin.AfterStepSpinClose();
     }
 
