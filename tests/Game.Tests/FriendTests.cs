@@ -149,4 +149,28 @@ public class FriendTests : GameTest
         Assert.Equal(1, Player.userExtraInfo.is_agree_friend);
         Assert.False(menu.ObjPanel.activeSelf);
     }
+
+    [Fact]
+    public void ABetterScorePostsTheFacebookFriendsPassed()
+    {
+        SignInWithAFriend();
+        Player.RefreshServerPlayerInfoData();
+        RunUntil(() => Player.NeighborFriendsCount == 1);
+        for (int score = 1000; score <= 2000; score += 1000)
+        {
+            MonoSingleton<LobbyManager>.Instance.GetLevelBall(0).OnPressButton();
+            var start = (PopupGameStart)Popups.CurrentPopup;
+            Engine.Frame();
+            start.OnEventButtonGamePlay();
+            RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentScene is SceneGame);
+            Engine.Frame();
+            ((SceneGame)MonoSingleton<SceneControlManager>.Instance.CurrentScene).OnBoardCleared(score, 3);
+            RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby);
+            Engine.Run(1f);
+            Popups.CloseAllPopup(false);
+        }
+        Assert.False(MonoSingleton<FacebookManager>.Instance.isUpScore);
+        Player.RefreshServerPlayerInfoData();
+        RunUntil(() => Player.NeighborFriendsPart == 1);
+    }
 }

@@ -88,6 +88,23 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>Logs in and signs in with Facebook beside a Facebook friend, who signed in first (test user 2001).</summary>
+    protected OtherPlayer SignInWithAFriend(Action<JObject> editData = null)
+    {
+        LogIn(editData);
+        var friend = new OtherPlayer(Server, "friend-device");
+        File.WriteAllText(Environment.GetEnvironmentVariable("FACEBOOK_TEST_USERS"), "{\"2001\": \"Bob Tester\"}");
+        friend.Send("m_json_fb_login.php", new JObject { ["access_token"] = "standin-token-2001" });
+        MonoSingleton<FacebookManager>.Instance.CallFBLogin(AppEventManager.FacebookLoginFromWhere.Message_Center);
+        RunUntil(() => ((JArray)friend.Send("m_json_gameinfo.php", new JObject { ["app_users"] = AccessTokenUser() })["m_GAME_INFO"]["User"]["App_Friends"]).Count == 1);
+        return friend;
+    }
+
+    static string AccessTokenUser()
+    {
+        return Facebook.Unity.AccessToken.CurrentAccessToken?.UserId ?? "";
+    }
+
     protected static void RunUntil(Func<bool> condition)
     {
         Assert.True(Engine.RunUntil(condition, 20f), "the condition did not come true in time");

@@ -10,18 +10,6 @@ public class MessageTests : GameTest
     static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
     static LobbyManager.RightSubMenu Menu => MonoSingleton<LobbyManager>.Instance.lobbyRightSubMenu;
 
-    /// <summary>The player signs in with Facebook beside a friend who did (the service rewards and the alien show to a signed-in player).</summary>
-    OtherPlayer SignInWithAFriend(System.Action<JObject> editData = null)
-    {
-        LogIn(editData);
-        var friend = new OtherPlayer(Server, "friend-device");
-        File.WriteAllText(System.Environment.GetEnvironmentVariable("FACEBOOK_TEST_USERS"), "{\"2001\": \"Bob Tester\"}");
-        friend.Send("m_json_fb_login.php", new JObject { ["access_token"] = "standin-token-2001" });
-        MonoSingleton<FacebookManager>.Instance.CallFBLogin(AppEventManager.FacebookLoginFromWhere.Message_Center);
-        RunUntil(() => ((JArray)friend.Send("m_json_gameinfo.php", new JObject { ["app_users"] = Player.FbID })["m_GAME_INFO"]["User"]["App_Friends"]).Count == 1);
-        return friend;
-    }
-
     static void Send(OtherPlayer from, string path, string action, string type, JObject extra = null)
     {
         var req = new JObject { ["s_uid"] = Player.FbID, ["action_type"] = action, ["send_type"] = type };
