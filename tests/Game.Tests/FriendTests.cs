@@ -158,7 +158,9 @@ public class FriendTests : GameTest
         RunUntil(() => Player.NeighborFriendsCount == 1);
         for (int score = 1000; score <= 2000; score += 1000)
         {
-            MonoSingleton<LobbyManager>.Instance.GetLevelBall(0).OnPressButton();
+            var ball = MonoSingleton<LobbyManager>.Instance.GetLevelBall(0);
+            ball.gid = 1;
+            ball.OnPressButton();
             var start = (PopupGameStart)Popups.CurrentPopup;
             Engine.Frame();
             start.OnEventButtonGamePlay();
