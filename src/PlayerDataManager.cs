@@ -625,6 +625,7 @@ public float GetInterstitialRemainTimeSec()
 
 		LoadLuckyLetterConditionData();
 		LoadNewViralData();
+		LoadViralConditionData();
 
 		LoadBoosterData();
 

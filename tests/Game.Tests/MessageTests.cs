@@ -120,7 +120,7 @@ public class MessageTests : GameTest
     [Fact]
     public void TheAliensLastVisitGivesAHammerOnce()
     {
-        SignInWithAFriend(data => { data["options"]["viralWaitTick"] = 0; data["options"]["maxViralCount"] = 1; });
+        SignInWithAFriend(data => { data["options"]["viralWaitTick"] = data["options"]["viralConditionWaitTick"] = 0; data["options"]["maxViralCount"] = 1; });
         MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
         RunUntil(() => UILobbyPanelMessage.showMessageViral);
         int hammers = Player.BoosterCount[(int)Booster.BoosterType.Hammer];
