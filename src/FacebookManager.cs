@@ -48,7 +48,7 @@ public class FacebookManager : MonoSingleton<FacebookManager>
                     FBName = user.first_name;
                 }
                 Debug.Log("[Facebook] logged in from " + fromWhere + " as " + FBFullName);
-                LoadFriends(() => AfterLogin());
+                LoadFriends(AfterLogin);
             });
         });
     }
