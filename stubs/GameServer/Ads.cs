@@ -70,12 +70,6 @@ public partial class GameServer
     /// <summary>A bonus-level key for a video.</summary>
     JObject FreeKeyGet(Player p, JObject req)
     {
-        if (!CountAd(p, "FreeKey")) return Reply("m_KEY_GET", Fail(15));
-        p.bonusKeys.Add(new JObject { ["bid"] = (p.gid - 1) / 15 + 1, ["s_uid"] = "ad" });
-        JObject result = Success();
-        result["type"] = "key";
-        result["bonus_key"] = p.bonusKeys.DeepClone();
-        result["myinfo"] = MyInfo(p);
-        return Reply("m_KEY_GET", result);
+        return CountAd(p, "FreeKey") ? GiveKeys(p, new[] { "ad" }) : Reply("m_KEY_GET", Fail(15));
     }
 }

@@ -71,9 +71,15 @@ public partial class GameServer
             && !o.requestsFrom.Contains(p.uid) && !p.requestsFrom.Contains(o.uid)).OrderBy(o => o.uid).Select(o => FriendRow(p, o, 0)));
     }
 
+    /// <summary>The rows of the players that the uids name, in one status.</summary>
+    IEnumerable<JObject> FriendRows(Player p, IEnumerable<string> uids, int status)
+    {
+        return uids.Select(FindPlayer).Where(o => o != null).Select(o => FriendRow(p, o, status));
+    }
+
     JArray LovelyFriendRows(Player p)
     {
-        return new JArray(p.lovelyFriends.Select(FindPlayer).Where(o => o != null).Select(o => FriendRow(p, o, 3)));
+        return new JArray(FriendRows(p, p.lovelyFriends, 3));
     }
 
     JObject FriendCounts(Player p, JObject result)
@@ -90,8 +96,7 @@ public partial class GameServer
     {
         int type = (int)req["r_type"];
         JArray list = type == 0 ? Suggestions(p)
-            : type == 1 ? new JArray(p.requestsFrom.Select(FindPlayer).Where(o => o != null).Select(o => FriendRow(p, o, 1))
-                .Concat(p.confirms.Select(FindPlayer).Where(o => o != null).Select(o => FriendRow(p, o, 2))))
+            : type == 1 ? new JArray(FriendRows(p, p.requestsFrom, 1).Concat(FriendRows(p, p.confirms, 2)))
             : LovelyFriendRows(p);
         JObject result = Success();
         result["friend_list"] = list;

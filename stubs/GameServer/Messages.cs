@@ -27,10 +27,10 @@ public partial class GameServer
     /// <summary>The inbox: friends' messages grouped by kind with their senders, help requests one by one, and the service rewards.</summary>
     JObject MessageCenter(Player p, JObject req)
     {
-        JArray msg = new JArray(p.inbox.Where(m => !((string)m["type"] == "level" && (string)m["action"] == "req"))
+        JArray msg = new JArray(p.inbox.Where(m => !IsHelpRequest(m))
             .GroupBy(m => (string)m["type"] + "/" + (string)m["action"])
             .Select(g => new JObject { [(string)g.First()["type"]] = new JObject { ["type"] = g.First()["type"], ["action"] = g.First()["action"], ["send_uid"] = new JArray(g.Select(m => m["from"]).Distinct()) } }));
-        JArray help = new JArray(p.inbox.Where(m => (string)m["type"] == "level" && (string)m["action"] == "req")
+        JArray help = new JArray(p.inbox.Where(IsHelpRequest)
             .Select(m => new JObject { ["type"] = "level", ["action"] = "req", ["send_uid"] = m["from"], ["help"] = new JObject { ["gid"] = m["gid"], ["expire"] = m["expire"] } }));
         JArray cs = new JArray(CsRewardsOf(p).Select(r => new JObject { ["type"] = "cs", ["action"] = "rwd", ["send_uid"] = "cs", ["send_date"] = "", ["reward"] = r.DeepClone() }));
         JObject result = Success();
@@ -38,6 +38,11 @@ public partial class GameServer
         result["help"] = new JObject { ["level"] = help };
         result["cs"] = new JObject { ["rwd"] = cs };
         return Reply("m_MESSAGE_CENTER", result);
+    }
+
+    static bool IsHelpRequest(JObject m)
+    {
+        return (string)m["type"] == "level" && (string)m["action"] == "req";
     }
 
     /// <summary>Removes the messages of a kind (type and action) from the senders that s_uid lists; returns the senders found.</summary>
@@ -82,8 +87,13 @@ public partial class GameServer
     JObject KeyGet(Player p, JObject req)
     {
         List<string> from = TakeMessages(p, "key", (string)req["action_type"] == "rwd" ? "rwd" : "send", (string)req["s_uid"]);
-        if (from.Count == 0) return Reply("m_KEY_GET", Fail(13));
-        foreach (string uid in from) p.bonusKeys.Add(new JObject { ["bid"] = (p.gid - 1) / 15 + 1, ["s_uid"] = uid });
+        return from.Count == 0 ? Reply("m_KEY_GET", Fail(13)) : GiveKeys(p, from);
+    }
+
+    /// <summary>Gives the player a key for its episode from each sender; the reply holds all its keys.</summary>
+    JObject GiveKeys(Player p, IEnumerable<string> senders)
+    {
+        foreach (string uid in senders) p.bonusKeys.Add(new JObject { ["bid"] = (p.gid - 1) / 15 + 1, ["s_uid"] = uid });
         JObject result = Success();
         result["type"] = "key";
         result["bonus_key"] = p.bonusKeys.DeepClone();
@@ -112,9 +122,14 @@ public partial class GameServer
         return Reply("m_LEVEL_DEL", result);
     }
 
-    bool TakeHelpRequest(Player p, string friend, int gid)
+    static JObject HelpRequest(Player p, string friend, int gid)
     {
-        JObject m = p.inbox.FirstOrDefault(x => (string)x["type"] == "level" && (string)x["action"] == "req" && (string)x["from"] == friend && (int)x["gid"] == gid);
+        return p.inbox.FirstOrDefault(m => IsHelpRequest(m) && (string)m["from"] == friend && (int)m["gid"] == gid);
+    }
+
+    static bool TakeHelpRequest(Player p, string friend, int gid)
+    {
+        JObject m = HelpRequest(p, friend, gid);
         return m != null && p.inbox.Remove(m);
     }
 
@@ -123,7 +138,7 @@ public partial class GameServer
     {
         int gid = (int)req["gid"];
         string friend = (string)req["f_uid"];
-        if (gid > p.gid || !p.inbox.Any(m => (string)m["type"] == "level" && (string)m["action"] == "req" && (string)m["from"] == friend && (int)m["gid"] == gid))
+        if (gid > p.gid || HelpRequest(p, friend, gid) == null)
             return Reply("m_GAME_HELP_START", Fail(14));
         p.helpingFriend = friend;
         return StartLevel(p, gid, "m_GAME_HELP_START");
@@ -135,7 +150,6 @@ public partial class GameServer
         Player friend = p.helpingFriend == null ? null : FindPlayer(p.helpingFriend);
         if (friend != null && TakeHelpRequest(p, p.helpingFriend, gid))
             lock (friend) friend.inbox.Add(new JObject { ["type"] = "level", ["action"] = "rwd", ["from"] = Id(p) });
-        p.helpingFriend = null;
     }
 
     /// <summary>The player has seen its notice.</summary>
