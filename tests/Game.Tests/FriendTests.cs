@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -97,9 +96,7 @@ public class FriendTests : GameTest
     public void SigningInFromTheHeartShopLinksTheTestUserAndRanksTheFacebookFriends()
     {
         LogIn();
-        var other = new OtherPlayer(Server, "friend-device");
-        File.WriteAllText(System.Environment.GetEnvironmentVariable("FACEBOOK_TEST_USERS"), "{\"2001\": \"Bob Tester\"}");
-        other.Send("m_json_fb_login.php", new JObject { ["access_token"] = "standin-token-2001" });
+        var other = FacebookFriend();
         other.Send("m_json_add_star.php", new JObject { ["gid"] = 1, ["star_point"] = 3 });
 
         MonoSingleton<UIManager>.Instance.OnPopupShopLife();

@@ -92,11 +92,18 @@ public abstract class GameTest : IDisposable
     protected OtherPlayer SignInWithAFriend(Action<JObject> editData = null)
     {
         LogIn(editData);
+        var friend = FacebookFriend();
+        MonoSingleton<FacebookManager>.Instance.CallFBLogin(AppEventManager.FacebookLoginFromWhere.Message_Center);
+        RunUntil(() => ((JArray)friend.Send("m_json_gameinfo.php", new JObject { ["app_users"] = AccessTokenUser() })["m_GAME_INFO"]["User"]["App_Friends"]).Count == 1);
+        return friend;
+    }
+
+    /// <summary>Another player, signed in with Facebook as test user 2001 ("Bob Tester").</summary>
+    protected OtherPlayer FacebookFriend()
+    {
         var friend = new OtherPlayer(Server, "friend-device");
         File.WriteAllText(Environment.GetEnvironmentVariable("FACEBOOK_TEST_USERS"), "{\"2001\": \"Bob Tester\"}");
         friend.Send("m_json_fb_login.php", new JObject { ["access_token"] = "standin-token-2001" });
-        MonoSingleton<FacebookManager>.Instance.CallFBLogin(AppEventManager.FacebookLoginFromWhere.Message_Center);
-        RunUntil(() => ((JArray)friend.Send("m_json_gameinfo.php", new JObject { ["app_users"] = AccessTokenUser() })["m_GAME_INFO"]["User"]["App_Friends"]).Count == 1);
         return friend;
     }
 
