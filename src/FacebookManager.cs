@@ -30,9 +30,9 @@ public class FacebookManager : MonoSingleton<FacebookManager>
 
     public void CallFBLogin(AppEventManager.FacebookLoginFromWhere fromWhere)
     {
-        FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" }, success =>
+        FB.LogInWithReadPermissions(new[] { "public_profile", "user_friends" }, (ILoginResult result) =>
         {
-            if (!success)
+            if (result.Error != null || result.Cancelled)
             {
                 MonoSingleton<UIManager>.Instance.HideLoading();
                 return;

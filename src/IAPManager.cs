@@ -8,10 +8,10 @@ using UnityEngine.Purchasing;
 /// one with its success and failure callbacks, and the receipt that the game server verifies
 /// before it grants anything.
 /// </summary>
-public class IAPManager : MonoSingleton<IAPManager>
+public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 {
-    public const string ProductIdPrefix = "com.dorteria.sr.product";
-    public const int ProductCount = 70;
+    public static readonly string ProductIdPrefix = PopupUpdateNews.appBundleId + ".product";
+    public const int ProductCount = 85;
     const int SubscriptionOrderBase = 61;
 
     /// <summary>1 while the player's subscription is active in the store, else 0.</summary>
@@ -25,20 +25,27 @@ public class IAPManager : MonoSingleton<IAPManager>
     public override void Awake()
     {
         base.Awake();
-        List<KeyValuePair<string, decimal>> products = new List<KeyValuePair<string, decimal>>();
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
         for (int i = 0; i < ProductCount; i++)
         {
-            products.Add(new KeyValuePair<string, decimal>(ProductIdPrefix + i, 0.99m + i % 10));
+            builder.AddProduct(ProductIdPrefix + i, ProductType.Consumable);
         }
-        StandInStore store = new StandInStore(products);
-        store.Purchased += OnPurchased;
-        store.PurchaseFailed += OnPurchaseFailed;
-        m_Controller = store;
+        UnityPurchasing.Initialize(this, builder);
+    }
+
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        m_Controller = controller;
+    }
+
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        Debug.Log("[IAP] the store did not start: " + error);
     }
 
     public Product GetProduct(int orderIndex)
     {
-        return m_Controller.products.WithID(ProductIdPrefix + orderIndex);
+        return m_Controller == null ? null : m_Controller.products.WithID(ProductIdPrefix + orderIndex);
     }
 
     /// <summary>Starts the purchase of the product; false when the product can't be bought now.</summary>
@@ -61,7 +68,7 @@ public class IAPManager : MonoSingleton<IAPManager>
         return BuyProduct(SubscriptionOrderBase + subscriptionIndex, success, failure);
     }
 
-    void OnPurchased(PurchaseEventArgs e)
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         Action<PurchaseEventArgs> callback = onSuccess;
         onSuccess = null;
@@ -70,9 +77,10 @@ public class IAPManager : MonoSingleton<IAPManager>
         {
             callback(e);
         }
+        return PurchaseProcessingResult.Complete;
     }
 
-    void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
         Action<PurchaseFailureReason> callback = onFailure;
         onSuccess = null;

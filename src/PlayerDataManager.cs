@@ -721,10 +721,10 @@ public float GetInterstitialRemainTimeSec()
 			{
 				int funnelStep = (int)AppEventManager.InitialLaunchFunnelStep.Zero_Lives;
 				MonoSingleton<AppEventManager>.Instance.SendAppEventInitialLaunchFunnel(funnelStep, AppEventManager.InitialLaunchFunnelParameter.Level, gid);
-				MonoSingleton<AppEventManager>.Instance.AppsFlyerAppEvent(AFInAppEventsCustom.NoMoreLives, new Dictionary<string, string>());
+				MonoSingleton<AppEventManager>.Instance.AppsFlyerAppEvent("no_more_lives", new Dictionary<string, string>());
 				if (AppEventCommonParameters.GetDurationAfterAccountCreated() == 0)
 				{
-					MonoSingleton<AppEventManager>.Instance.AppsFlyerAppEvent(AFInAppEventsCustom.DZeroNoMoreLives, new Dictionary<string, string>());
+					MonoSingleton<AppEventManager>.Instance.AppsFlyerAppEvent("d0_no_more_lives", new Dictionary<string, string>());
 					MonoSingleton<AppEventManager>.Instance.SendFBPredefinedAppEvent("fb_mobile_level_achieved");
 				}
 

@@ -6,6 +6,7 @@ using DG.Tweening;
 using ServerConstDef;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Weekly league leaderboard. Only the first 12 rows are instantiated, and the dynamic scroll rect
@@ -174,12 +175,12 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         if (beforeRank != -1 && beforeRank - currentRank >= 1 && passedUserId != "-1")
         {
             content.transform.localPosition = new Vector3(0f, GetContenPosY(currentRank), 0f);
-            GameObject gameObject = UnityEngine.Object.Instantiate(leagueScorePassBgPrefab);
+            GameObject gameObject = Object.Instantiate(leagueScorePassBgPrefab);
             gameObject.transform.SetParent(base.transform);
             gameObject.transform.SetAsLastSibling();
             gameObject.transform.localScale = Vector3.one;
             gameObject.transform.localPosition = Vector3.zero;
-            GameObject gameObject2 = UnityEngine.Object.Instantiate(leagueScorePassPrefab);
+            GameObject gameObject2 = Object.Instantiate(leagueScorePassPrefab);
             gameObject2.transform.SetParent(base.transform);
             gameObject2.transform.SetAsLastSibling();
             gameObject2.transform.localScale = Vector3.one;
@@ -194,8 +195,8 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
     {
         // The banner and its background are destroyed after 2.8 seconds.
         yield return new WaitForSeconds(2.8f);
-        UnityEngine.Object.Destroy(bgObj);
-        UnityEngine.Object.Destroy(obj);
+        Object.Destroy(bgObj);
+        Object.Destroy(obj);
     }
 
     /// <summary>
@@ -391,7 +392,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         int num6 = Mathf.Min(12, allUsers.Count);
         for (int m = 0; m < num6; m++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(PrefabItemsFriendRanking);
+            GameObject gameObject = Object.Instantiate(PrefabItemsFriendRanking);
             gameObject.transform.SetParent(dynamicScrollRect.content.transform, false);
             gameObject.GetComponent<ItemsLeagueRanking>().SetItem(m + 1, allUsers[m].uid, allUsers[m].name, allUsers[m].cookie, allUsers[m].rewardType_1, allUsers[m].rewardCount_1, allUsers[m].isFbLogin);
             list.Add(gameObject);
@@ -464,7 +465,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         dynamicScrollRect.content.transform.localPosition = Vector3.zero;
         if (objLoading == null)
         {
-            objLoading = UnityEngine.Object.Instantiate(MonoSingleton<UIManager>.Instance.PrefabLoadingAnimation);
+            objLoading = Object.Instantiate(MonoSingleton<UIManager>.Instance.PrefabLoadingAnimation);
             objLoading.transform.SetParent(base.transform, false);
             objLoading.transform.localScale = new Vector3(0.8f, 0.8f, 1f);
             objLoading.transform.localPosition = new Vector3(12f, -7f, 0f);

@@ -459,7 +459,7 @@ public class PopupStepSpinReward : Popup, IAppEventAdWatchingFunnel
 			// here step 3.
 			if(MonoSingleton<PlayerDataManager>.Instance.stepSpinCount - 1 == 3)
 			{
-				MonoSingleton<AppEventManager>.Instance.AppsFlyerAppEvent(AFInAppEventsCustom.StepSpin03, new System.Collections.Generic.Dictionary<string, string>());
+				MonoSingleton<AppEventManager>.Instance.AppsFlyerAppEvent("step_spin_03", new System.Collections.Generic.Dictionary<string, string>());
 			}
 			
 			if (resultNetData.m_STEP_SPIN.step_spin_reward.reward_kind == 1)

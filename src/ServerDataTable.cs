@@ -80,7 +80,8 @@ public class ServerDataTable : MonoSingleton<ServerDataTable>
     public int QuestAllClearRewardCount = 100;
     public int ResetQuestCoolTimeHour = 24;
     public int ResetQuestLimitDay = 7;
-    public string rateStoreUrl = "https://play.google.com/store/apps/details?id=com.dorteria.sr";
+    public string rateStoreUrl = "";
+    public string crossPromotionStoreUrl = "";
     public string rateCsUrl = "";
     public int rateRewardFreeCoin = 50;
     public int sequenceWinCountForReducingMove = 3;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The cross-promotion of another game of the maker: Go opens its store page.</summary>
+/// <summary>The cross-promotion of another game of the maker: Go opens its store page, an address from the server's table.</summary>
 public class PopupCrossPromotion : Popup
 {
     public enum CrossPromotionType
@@ -21,7 +21,7 @@ public class PopupCrossPromotion : Popup
 
     public void OnPressGo()
     {
-        Application.OpenURL("https://play.google.com/store/apps/details?id=com.dorteria." + promotionType.ToString().ToLowerInvariant());
+        Application.OpenURL(MonoSingleton<ServerDataTable>.Instance.crossPromotionStoreUrl);
         OnEventClose();
     }
 }

@@ -17,21 +17,6 @@ namespace dorteria
             get { return SHA256.HashData(Encoding.UTF8.GetBytes(GlobalSetting.ConfigData.ProtocolKey)); }
         }
 
-        public static string EncryptString(string plain)
-        {
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = Key;
-                aes.GenerateIV();
-                byte[] data = Encoding.UTF8.GetBytes(plain);
-                byte[] cipher = aes.EncryptCbc(data, aes.IV);
-                byte[] result = new byte[aes.IV.Length + cipher.Length];
-                aes.IV.CopyTo(result, 0);
-                cipher.CopyTo(result, aes.IV.Length);
-                return Convert.ToBase64String(result);
-            }
-        }
-
         /// <summary>The plain text; empty when the text is not a cipher of this key.</summary>
         public static string DecryptString(string encrypted)
         {

@@ -151,12 +151,4 @@ public partial class GameServer
         if (friend != null && TakeHelpRequest(p, p.helpingFriend, gid))
             lock (friend) friend.inbox.Add(new JObject { ["type"] = "level", ["action"] = "rwd", ["from"] = Id(p) });
     }
-
-    /// <summary>The player has seen its notice.</summary>
-    JObject NoticeCheck(Player p, JObject req)
-    {
-        JObject result = Success();
-        result["myinfo"] = MyInfo(p);
-        return Reply("m_NOTICE_CHECK", result);
-    }
 }

@@ -56,7 +56,6 @@ public partial class GameServer
             { "m_json_game_rank.php", GameRank },
             { "m_json_use_item.php", UseItem },
             { "m_json_add_star.php", AddStar },
-            { "m_json_add_special_time.php", (p, req) => Reply("m_ADD_SPECIAL_TIME", Success()) },
             { "m_json_ad_check.php", AdCheck },
             { "m_json_ad_reward.php", AdReward },
             { "m_json_freekey_get.php", FreeKeyGet },
@@ -90,7 +89,6 @@ public partial class GameServer
             { "m_json_amazon_event_reward.php", AmazonReward },
             { "m_json_buy_coin.php", BuyCoin },
             { "m_json_subscription_reward.php", SubscriptionReward },
-            { "m_json_coin_sale.php", CoinSale },
             { "event/black_friday/m_json_exchange_coupon.php", ExchangeCoupon },
             { "meta/friend/m_json_friend_list.php", FriendList },
             { "meta/friend/m_json_friend_status.php", FriendStatus },
@@ -105,7 +103,6 @@ public partial class GameServer
             { "m_json_level_send.php", HelpLevelSend },
             { "m_json_level_del.php", HelpLevelDelete },
             { "m_json_game_help_start.php", HelpGameStart },
-            { "m_json_notice_check.php", NoticeCheck },
         };
     }
 
@@ -475,12 +472,6 @@ public partial class GameServer
         else if (req["episode"] != null) saved["map"][mid = "map-" + variant + "-" + (int)req["episode"]] = req["map_data"];
         else { saved["map"] = new JObject(); mid = "cleared-" + variant; }
         return new JObject { ["mid"] = mid };
-    }
-
-    /// <summary>What the map tool has saved under mid; null when nothing is.</summary>
-    public string GetMapToolSave(string mid)
-    {
-        lock (mapTool) return mapTool.Values.Select(v => (string)(v["game"][mid] ?? v["map"][mid])).FirstOrDefault(d => d != null);
     }
 
     /// <summary>Opens a ripe fruit's candy of the tree step id, paid in coins at the step's open cost.</summary>

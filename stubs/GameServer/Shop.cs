@@ -1,7 +1,7 @@
 // The game server stand-in's shop: items bought with coins (lives, with one free refill), the
 // packages, coin products and membership bought in the store (the store's receipt is checked: its
 // payload names the product and its transaction is taken once), the membership's daily reward,
-// the push coin offer and the Black Friday coupon exchange. Prices and contents are the spec
+// and the Black Friday coupon exchange. Prices and contents are the spec
 // tables of ServerData.json; the server keeps the coins and coupons, the client the other items.
 using System;
 using System.Collections.Generic;
@@ -125,20 +125,6 @@ public partial class GameServer
         JObject result = Success();
         result["myinfo"] = MyInfo(p);
         return Reply("m_BUY_COIN", result);
-    }
-
-    /// <summary>The push coin offer: the coin products with the offer's extra rate, and the time it has left today.</summary>
-    JObject CoinSale(Player p, JObject req)
-    {
-        JObject result = Success();
-        result["remain_time"] = SecondsToTomorrow();
-        JToken[] coins = data["spec"]["coin"].ToArray();
-        for (int i = 1; i <= 5; i++)
-        {
-            result["coin_" + i] = i <= coins.Length ? (int)coins[i - 1]["coin"] : 0;
-            result["rate_" + i] = i <= coins.Length ? (int)data["coin_sale"]["rate"] : 0;
-        }
-        return Reply("m_COIN_SALE", result);
     }
 
     /// <summary>The Black Friday shop: a bundle of its store_info for coupons, and coins too from a player who never paid.</summary>

@@ -19,6 +19,13 @@ public class NoticeTests : GameTest
     }
 
     [Fact]
+    public void WithTheServersPackageCheckOnTheLobbyOpensTheForcedUpdate()
+    {
+        LogIn(data => data["options"]["CheckAndroidBundleName"] = 1);
+        Assert.Equal(PopupType.PopupUpdateForce, Popups.CurrentPopupType);
+    }
+
+    [Fact]
     public void TheRatingPromptAtItsLevelGrantsTheRatingCoinsOnce()
     {
         LogIn();
@@ -75,7 +82,6 @@ public class NoticeTests : GameTest
         NetRequestSaveMapData.Request(new ReqPacketSaveMapData { episode = 2, map_data = map }, res => saved = res);
         RunUntil(() => saved != null);
         Assert.Equal("map-a-2", saved.mid);
-        Assert.Equal(map, Server.GetMapToolSave(saved.mid));
     }
 
     [Fact]

@@ -35,10 +35,16 @@ namespace Facebook.Unity
         IEnumerable<string> To { get; }
     }
 
+    public interface ILoginResult : IResult
+    {
+        bool Cancelled { get; }
+    }
+
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    class Result : IGraphResult, IAppRequestResult
+    class Result : IGraphResult, IAppRequestResult, ILoginResult
     {
+        public bool Cancelled { get; set; }
         public string Error { get; set; }
         public string RawResult { get; set; }
         public IEnumerable<string> To { get; set; }
@@ -92,14 +98,14 @@ namespace Facebook.Unity
             onInitComplete?.Invoke();
         }
 
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<bool> onResult)
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback = null)
         {
             string id = Environment.GetEnvironmentVariable("FACEBOOK_TEST_USER_ID") ?? "1000000000000001";
             AccessToken.CurrentAccessToken = new AccessToken { UserId = id, TokenString = "standin-token-" + id };
             JObject users = TestUsers();
             users[id] = Environment.GetEnvironmentVariable("FACEBOOK_TEST_USER_NAME") ?? "Test User";
             File.WriteAllText(TestUsersFile, users.ToString());
-            onResult?.Invoke(true);
+            callback?.Invoke(new Result { RawResult = new JObject { ["access_token"] = AccessToken.CurrentAccessToken.TokenString }.ToString(Formatting.None) });
         }
 
         public static void LogOut()

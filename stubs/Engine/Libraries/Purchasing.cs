@@ -1,13 +1,18 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing) and the store behind it. Billing is not
-// rebuilt: every purchase ends in a PurchaseFailureReason (unpaid), unless a test's own call to
+// rebuilt: the store starts with the products it is given, at prices of its own, and every
+// purchase ends in a PurchaseFailureReason (unpaid), unless a test's own call to
 // StandInStore.ApproveNextPurchase makes the next one pay.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum ProductType { Consumable, NonConsumable, Subscription }
 
     public class ProductMetadata
     {
@@ -33,7 +38,7 @@ namespace UnityEngine.Purchasing
     public class PurchaseEventArgs
     {
         public Product purchasedProduct;
-        public PurchaseEventArgs(Product product) { purchasedProduct = product; }
+        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
     }
 
     public class ProductCollection
@@ -48,25 +53,62 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
     }
 
-    /// <summary>The store: it knows the products it was given and answers each purchase, unpaid unless a test approved it.</summary>
+    public interface IExtensionProvider { }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+    }
+
+    public interface IPurchasingModule { }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<string> productIds = new List<string>();
+        public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
+        public ConfigurationBuilder AddProduct(string id, ProductType type) { productIds.Add(id); return this; }
+    }
+
+    public static class UnityPurchasing
+    {
+        /// <summary>Starts the store with the builder's products and tells the listener.</summary>
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            listener.OnInitialized(new StandInStore(listener, builder.productIds), new StandInStore.Extensions());
+        }
+    }
+
+    /// <summary>The store: its own prices for the products it was given; each purchase unpaid unless a test approved it.</summary>
     public class StandInStore : IStoreController
     {
+        internal class Extensions : IExtensionProvider { }
+
         static bool approveNext;
         readonly ProductCollection collection = new ProductCollection();
-
-        public event Action<PurchaseEventArgs> Purchased;
-        public event Action<Product, PurchaseFailureReason> PurchaseFailed;
+        readonly IStoreListener listener;
 
         public ProductCollection products { get { return collection; } }
 
-        public StandInStore(IEnumerable<KeyValuePair<string, decimal>> productPrices)
+        internal StandInStore(IStoreListener listener, List<string> productIds)
         {
-            foreach (var p in productPrices)
+            this.listener = listener;
+            for (int i = 0; i < productIds.Count; i++)
+            {
+                decimal price = 0.99m + i % 10;
                 collection.list.Add(new Product
                 {
-                    definition = new ProductDefinition { id = p.Key },
-                    metadata = new ProductMetadata { localizedPrice = p.Value, localizedPriceString = "$" + p.Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) },
+                    definition = new ProductDefinition { id = productIds[i] },
+                    metadata = new ProductMetadata { localizedPrice = price, localizedPriceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture) },
                 });
+            }
         }
 
         /// <summary>For a test only: the next purchase pays.</summary>
@@ -79,11 +121,11 @@ namespace UnityEngine.Purchasing
                 approveNext = false;
                 product.transactionID = Guid.NewGuid().ToString("N");
                 product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.definition.id + "\"}";
-                Purchased?.Invoke(new PurchaseEventArgs(product));
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
                 return;
             }
             Debug.Log("[Store] purchase of " + product.definition.id + " declined: billing is not available here");
-            PurchaseFailed?.Invoke(product, PurchaseFailureReason.PaymentDeclined);
+            listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
     }
 }

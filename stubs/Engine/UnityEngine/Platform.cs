@@ -41,7 +41,7 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static string identifier = "com.dorteria.sr";
+        public static string identifier = "org.example.standin";
 
         /// <summary>The folder named by the setting UNITY_PERSISTENT_DATA_PATH, else PersistentData beside the build.</summary>
         public static string persistentDataPath
