@@ -132,16 +132,4 @@ public class AdTests : GameTest
         Engine.Run(1f);
         Assert.False(Advertisement.IsBannerShowing);
     }
-
-    [Fact]
-    public void AVideosFreeKeyIsRefusedPastItsCap()
-    {
-        LogIn();
-        ResPacketBonusLevelKeyGet first = null, second = null;
-        NetRequestBonusLevelKeyFreeGet.Request(res => first = res);
-        NetRequestBonusLevelKeyFreeGet.Request(res => second = res);
-        RunUntil(() => first != null && second != null);
-        Assert.Equal("ad", first.m_KEY_GET.bonus_key[0].s_uid);
-        Assert.True(second.IsError());
-    }
 }

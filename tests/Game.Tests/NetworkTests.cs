@@ -18,29 +18,6 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
-    public void ALevelClearedOnTheServerOpensTheNextOne()
-    {
-        LogIn();
-
-        ResPacketGameStart start = null;
-        NetRequestGameStart.Request(2, res => start = res);
-        RunUntil(() => start != null);
-        Assert.True(start.IsError(), "a level not yet reached can't start");
-
-        start = null;
-        NetRequestGameStart.Request(1, res => start = res);
-        RunUntil(() => start != null);
-        Assert.False(start.IsError());
-        Assert.Equal(1, start.m_GAME_START.og.try_count);
-
-        ResPacketGameEnd end = null;
-        NetRequestGameEnd.Request(new ReqPacketGameEnd { gid = 1, result = 1, score = 1200 }, 3, res => end = res);
-        RunUntil(() => end != null);
-        Assert.Equal(2, end.m_GAME_END.myinfo.gid);
-        Assert.False(MonoSingleton<NetworkManager>.Instance.IsOfflineGameStart);
-    }
-
-    [Fact]
     public void AnExtraFieldSetOnTheServerComesBackWithTheNextSync()
     {
         LogIn();

@@ -82,15 +82,13 @@ namespace UnityEngine.Purchasing
         /// <summary>Starts the store with the builder's products and tells the listener.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            listener.OnInitialized(new StandInStore(listener, builder.productIds), new StandInStore.Extensions());
+            listener.OnInitialized(new StandInStore(listener, builder.productIds), null);
         }
     }
 
     /// <summary>The store: its own prices for the products it was given; each purchase unpaid unless a test approved it.</summary>
     public class StandInStore : IStoreController
     {
-        internal class Extensions : IExtensionProvider { }
-
         static bool approveNext;
         readonly ProductCollection collection = new ProductCollection();
         readonly IStoreListener listener;
