@@ -165,7 +165,7 @@ public static class Program
             return;
         }
         var text = go.GetComponents<Text>().FirstOrDefault();
-        string shown = text != null && text.text.Length > 0 ? ": \"" + text.text + "\"" : "";
+        string shown = text != null && !string.IsNullOrEmpty(text.text) ? ": \"" + text.text + "\"" : "";
         if (t.localPosition != Vector3.zero) shown += " @ " + t.localPosition;
         Console.WriteLine(new string(' ', depth * 2) + go.name + shown);
         foreach (Transform child in t) Print(child, depth + 1);

@@ -95,8 +95,10 @@ public class LobbyManager : MonoSingleton<LobbyManager>
     void Start()
     {
         RefreshSeasonEventIcons();
+        ShowLobbyIcon(LobbyIconType.SweetGarden, SceneGretelsTree.IsEnableContents());
         PlayerDataManager player = MonoSingleton<PlayerDataManager>.Instance;
         player.NetworkLeagueResult(player.CheckAndOpenLeagueResultPopup);
+        MonoSingleton<AmazonMissionManager>.Instance.NetworkAmazonRewardInfo(null);
         StartLobbyTutorials(player);
         // The alien's visit comes to the message center once the wait since the last one has passed, until its last round.
         if (!UILobbyPanelMessage.showMessageViral && !player.isViralMessageOn && player.viralCount < MonoSingleton<ServerDataTable>.Instance.maxViralCount && player.GetViralConditionRemainTimeSec() == 0)

@@ -2154,6 +2154,7 @@ public float GetInterstitialRemainTimeSec()
 			ObscuredPrefs.SetInt ("ABTestBlockImage", ABTestBlockImageIndex);
 			ObscuredPrefs.SetBool ("DoingABTestBlockImageV5", IsDoingABTestBlockImageV5);
 		} 
+		PlayerPrefs.SetInt(LobbyManager.UXTestKey, MonoSingleton<ServerDataTable>.Instance.EnableLobbyIconUXTest ? 1 : 0);
 	}
 
 	void UpdateBoosterData(Booster.BoosterType boosterType, int count)

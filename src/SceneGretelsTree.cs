@@ -129,6 +129,12 @@ public class SceneGretelsTree : SceneClass
         }
     }
 
+    public void OnPressButtonBack()
+    {
+        SoundSFX.Play(SFXIndex.ButtonClick);
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby, SceneChangeEffect.Color, default(Color));
+    }
+
     /// <summary>
     /// With no tree planted the tree list opens; a grown tree whose fruits are all opened is done
     /// and makes room for the next; otherwise the tree is watered one step.

@@ -98,6 +98,10 @@ public class SceneTitle : SceneClass
             yield break;
         }
 
+        if (MonoSingleton<PlayerDataManager>.Instance.IsFirstPlayer)
+        {
+            MonoSingleton<PlayerDataManager>.Instance.SetABTestData();
+        }
         // A new session starts the step spin over once the last one is long enough past.
         MonoSingleton<PlayerDataManager>.Instance.LoadStepSpinData();
         MonoSingleton<PlayerDataManager>.Instance.CheckAndInitStepSpin();

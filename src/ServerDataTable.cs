@@ -53,6 +53,7 @@ public class ServerDataTable : MonoSingleton<ServerDataTable>
     public int ABTestBlockImageAProb = 50;
     public int ABTestBlockImageBProb = 50;
     public bool EnableABTestBlockImage;
+    public bool EnableLobbyIconUXTest;
     public int adSpinStartStep = 3;
     public int adTimeStamp;
     public int bannerAdOn;

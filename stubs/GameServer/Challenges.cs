@@ -15,6 +15,8 @@ public partial class Player
     public DateTime dailyBonusDate;
     public bool dailyBonusCleared;
     public readonly HashSet<string> amazonRewarded = new HashSet<string>();
+    /// <summary>Whether the player first saw the Amazon challenge before reaching its new-player level.</summary>
+    public bool? amazonNewMember;
 }
 
 public partial class GameServer
@@ -89,7 +91,8 @@ public partial class GameServer
     JObject AmazonInfo(Player p, JObject req)
     {
         JObject result = Success();
-        result["is_new_member"] = 1;
+        p.amazonNewMember = p.amazonNewMember ?? p.gid <= (int)Amazon["newplayer_level"];
+        result["is_new_member"] = p.amazonNewMember == true ? 1 : 0;
         result["remain_time"] = SecondsLeft((int)Amazon["days"]);
         foreach (JProperty mission in ((JObject)Amazon["missions"]).Properties())
         {

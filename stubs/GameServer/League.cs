@@ -26,7 +26,7 @@ public partial class GameServer
     {
         // The others are guests: a guest's uid is the number of its built-in profile picture.
         List<JObject> members = LeagueData["members"].Select((m, i) => new JObject { ["uid"] = (i + 1).ToString(), ["cookie"] = m["cookie"], ["is_fb_login"] = 0, ["name"] = m["name"] }).ToList();
-        members.Add(new JObject { ["uid"] = p.uid, ["cookie"] = p.cookie, ["is_fb_login"] = 0, ["name"] = "" });
+        members.Add(new JObject { ["uid"] = p.uid, ["cookie"] = p.cookie, ["is_fb_login"] = p.fbId == null ? 0 : 1, ["name"] = "" });
         return members.OrderByDescending(m => (int)m["cookie"]).ThenBy(m => (string)m["uid"] == p.uid ? 0 : 1).ToList();
     }
 

@@ -14,6 +14,15 @@ public class AnalyticsTests : GameTest
     }
 
     [Fact]
+    public void WithTheServersUXTestOnANewPlayersLobbyIconsTakeTheTestGroupsPath()
+    {
+        firstPlayer = true;
+        LogIn(data => data["options"]["EnableLobbyIconUXTest"] = 1);
+        UnityEngine.Engine.Run(0.5f);
+        Assert.False(MonoSingleton<LobbyManager>.Instance.iconLife.UIEffect.activeSelf);
+    }
+
+    [Fact]
     public void ACoinRewardLogsTheBalancesBeforeAndAfterIt()
     {
         var player = MonoSingleton<PlayerDataManager>.Instance;

@@ -105,13 +105,11 @@ public class ChallengeTests : GameTest
     public void ADoneAmazonMissionIsClaimedOnceAndOpensItsPage()
     {
         LogIn();
-        Engine.Run(0.5f);
-        Player.CurrentLevelNo = MonoSingleton<ServerDataTable>.Instance.DailyBonusLevelStartLevel;
-        var amazon = (PopupAmazonChallenge)Popups.Open(PopupType.PopupAmazonChallenge);
-        Engine.Frame();
         RunUntil(() => MonoSingleton<AmazonMissionManager>.Instance.IsChallenging());
-        amazon.items[1].OnPressButtonTryNow();
-        ((PopupCombination)Popups.CurrentPopup).OnEventOK();
+        Engine.Frame();
+        Assert.Matches(@"^\d+:\d\d:\d\d$", MonoSingleton<LobbyManager>.Instance.iconAmazonChallenge.TextChallengeRemainTimeSec.text);
+        Player.CurrentLevelNo = MonoSingleton<ServerDataTable>.Instance.DailyBonusLevelStartLevel;
+        ((PopupCombination)Popups.Open(PopupType.PopupDailyBonusLevelStart)).OnEventOK();
         ((PopupGameStart)Popups.CurrentPopup).OnEventButtonGamePlay();
         RunUntil(() => Scenes.CurrentScene is SceneGame);
         Engine.Frame();
@@ -128,6 +126,16 @@ public class ChallengeTests : GameTest
         NetRequestAmazonReward.Request("dailybonuslevel", res => again = res);
         RunUntil(() => again != null);
         Assert.True(again.IsError());
+    }
+
+    [Fact]
+    public void AnExistingMembersChallengeHidesTheNewPlayerMissionAndLocksNoOther()
+    {
+        LogIn(data => data["amazon"]["newplayer_level"] = 0);
+        RunUntil(() => MonoSingleton<AmazonMissionManager>.Instance.IsChallenging());
+        var amazon = (PopupAmazonChallenge)Popups.Open(PopupType.PopupAmazonChallenge);
+        RunUntil(() => !amazon.items[0].gameObject.activeSelf);
+        Assert.False(amazon.items[1].ObjLock.activeSelf);
     }
 
     [Fact]

@@ -168,7 +168,7 @@ public class FriendTests : GameTest
             Engine.Run(1f);
             Popups.CloseAllPopup(false);
         }
-        Assert.False(MonoSingleton<FacebookManager>.Instance.isUpScore);
+        RunUntil(() => !MonoSingleton<FacebookManager>.Instance.isUpScore);
         Player.RefreshServerPlayerInfoData();
         RunUntil(() => Player.NeighborFriendsPart == 1);
     }

@@ -29,6 +29,23 @@ public class GardenTests : GameTest
     }
 
     [Fact]
+    public void TheLobbyShowsTheGardenFromItsLevelAndTheGardensBackButtonReturns()
+    {
+        LogIn();
+        Engine.Run(0.5f);
+        Assert.False(MonoSingleton<LobbyManager>.Instance.iconSweetGarden.gameObject.activeSelf);
+        Player.CurrentLevelNo = MonoSingleton<ServerDataTable>.Instance.GretelsTreeContentsOpenLevel;
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetBool(SceneGretelsTree.TutorialKey, true);
+        MonoSingleton<SceneControlManager>.Instance.LoadScene(SceneType.Lobby);
+        Engine.Run(0.5f);
+        MonoSingleton<LobbyManager>.Instance.iconSweetGarden.OnPressButtonGretelsTree();
+        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentScene is SceneGretelsTree);
+        Engine.Run(1f);
+        ((SceneGretelsTree)MonoSingleton<SceneControlManager>.Instance.CurrentScene).OnPressButtonBack();
+        RunUntil(() => MonoSingleton<SceneControlManager>.Instance.CurrentScene is SceneLobby);
+    }
+
+    [Fact]
     public void APlantedTreeSpendsStarCandyAndGrowsOnWater()
     {
         var garden = EnterGarden(3);

@@ -46,6 +46,18 @@ public class LeagueTests : GameTest
     }
 
     [Fact]
+    public void ASignedInPlayersOwnRowIsMarkedSignedIn()
+    {
+        SignInWithAFriend();
+        ReachTheLeague();
+        RunUntil(() => Popups.Popups.Count() == 3);
+        Popups.CloseAllPopup(false);
+        MonoSingleton<LobbyManager>.Instance.OnPressLeagueRanking();
+        RunUntil(() => Player.leagueRank == 5);
+        Assert.Equal("Me!", ((PopupLeagueRanking)Popups.CurrentPopup).MyBottomRankingInfo.TextName.text);
+    }
+
+    [Fact]
     public void AClosedWeeksResultGrantsItsRewardOnce()
     {
         LogIn(data => data["league"]["week_seconds"] = 2);

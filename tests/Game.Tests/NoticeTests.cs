@@ -50,19 +50,19 @@ public class NoticeTests : GameTest
     }
 
     [Fact]
-    public void TheGdprNoticeShowsOnceToAFirstPlayerInTheUnion()
+    public void TheGdprNoticeShowsInTheFirstLobbyInTheUnionUntilAgreed()
     {
         var culture = CultureInfo.CurrentCulture;
         try
         {
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            var gdpr = MonoSingleton<Dorteria.GDPR.PopupDorteriaGDPR>.Instance;
-            gdpr.CheckGDPR(false, "google", "1.0.0");
-            Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
-            gdpr.CheckGDPR(true, "google", "1.0.0");
-            ((PopupCombination)Popups.CurrentPopup).OnEventOK();
-            gdpr.CheckGDPR(true, "google", "1.0.0");
-            Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
+            firstPlayer = true;
+            LogIn();
+            RunUntil(() => Popups.Popups.Any(p => p.popupType == PopupType.PopupNoticeGDPR));
+            ((PopupCombination)Popups.Popups.First(p => p.popupType == PopupType.PopupNoticeGDPR)).OnEventOK();
+            MonoSingleton<Dorteria.GDPR.PopupDorteriaGDPR>.Instance.CheckGDPR(true, "google", GlobalSetting.ConfigData.AppVersion);
+            Engine.Run(0.5f);
+            Assert.DoesNotContain(PopupType.PopupNoticeGDPR, Popups.Popups.Select(p => p.popupType));
         }
         finally { CultureInfo.CurrentCulture = culture; }
     }

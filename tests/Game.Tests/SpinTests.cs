@@ -87,6 +87,26 @@ public class SpinTests : GameTest
     }
 
     [Fact]
+    public void TheCouponShopShowsEachBundlesPricesAndExchangesOne()
+    {
+        LogIn(data =>
+        {
+            data["season_event"]["event_type"] = (int)ServerTableIndex.BlackFriday;
+            data["season_event"]["store_info"][0]["price_coupon"] = 0;
+        });
+        var spin = (PopupEventSpin)Popups.Open(PopupType.PopupEventSpin);
+        Engine.Frame();
+        spin.OnClickEventShop();
+        var shop = (PopupShopEvent)Popups.CurrentPopup;
+        Engine.Frame();
+        Assert.Equal("120", shop.listNonPayerGoldPriceText[4].text);
+        Assert.Equal("30", shop.listNonPayerCouponPriceText[4].text);
+        shop.OnPressPurchaseButton(0);
+        RunUntil(() => Player.Coin == 470);
+        Assert.Equal(PopupType.PopupRewardItems, Popups.CurrentPopupType);
+    }
+
+    [Fact]
     public void TheChristmasCommandsPayAndGrantOnTheServer()
     {
         LogIn(data => data["season_event"]["event_type"] = (int)ServerTableIndex.Christmas);

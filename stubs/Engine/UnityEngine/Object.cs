@@ -299,8 +299,15 @@ namespace UnityEngine
             Transform current = this;
             foreach (var part in path.Split('/'))
             {
-                current = current.children.FirstOrDefault(c => !c.destroyed && c.name == part);
-                if (current == null) return null;
+                Transform child = current.children.FirstOrDefault(c => !c.destroyed && c.name == part);
+                // A placeholder has the parts its prefab would have: a blank child of the name asked for.
+                if (child == null && current.gameObject.isPlaceholder)
+                {
+                    child = new GameObject(part) { isPlaceholder = true }.transform;
+                    child.SetParent(current, false);
+                }
+                if (child == null) return null;
+                current = child;
             }
             return current;
         }
@@ -413,7 +420,8 @@ namespace UnityEngine
     /// Plays the part of scene and prefab data: each serialized field of an engine object type that
     /// is null when a component is added gets a blank placeholder, and each such array gets
     /// ArrayLength blank elements (an array that the script sized itself keeps its length and has
-    /// its empty elements filled). A field whose name says it holds a prefab gets an object that is
+    /// its empty elements filled), as is each such List that the script's code does not add to itself.
+    /// A field whose name says it holds a prefab gets an object that is
     /// not in the scene (an asset), as a prefab is.
     /// </summary>
     public static class Placeholders
@@ -454,10 +462,38 @@ namespace UnityEngine
                                 if ((Object)arr.GetValue(i) == null) arr.SetValue(Make(et, f.Name + i, owner), i);
                             f.SetValue(owner, arr);
                         }
+                        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]) && !AddsTo(t, ft))
+                        {
+                            var list = (IList)f.GetValue(owner) ?? (IList)Activator.CreateInstance(ft);
+                            for (int i = list.Count; i < ArrayLength; i++) list.Add(Make(ft.GetGenericArguments()[0], f.Name + i, owner));
+                            f.SetValue(owner, list);
+                        }
                     }
                 }
             }
             finally { filling.Remove(owner.GetType()); owners.Remove(owner); }
+        }
+
+        /// <summary>Whether the script's own code adds to a list of this type: its rows come at run time, not from scene data.</summary>
+        static bool AddsTo(Type script, Type listType)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (var type in script.GetNestedTypes(BindingFlags.NonPublic).Append(script))
+                foreach (var m in type.GetMethods(all))
+                {
+                    byte[] il = m.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+                    for (int i = 0; i + 4 < il.Length; i++)
+                    {
+                        if (il[i] != 0x6F) continue; // callvirt
+                        try
+                        {
+                            MethodBase called = script.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1));
+                            if (called.Name == "Add" && called.DeclaringType == listType) return true;
+                        }
+                        catch (Exception e) when (e is ArgumentException || e is BadImageFormatException) { }
+                    }
+                }
+            return false;
         }
 
         static Object Make(Type type, string name, MonoBehaviour owner)
