@@ -60,6 +60,9 @@ public partial class GameServer
             { "m_json_ad_reward.php", AdReward },
             { "m_json_freekey_get.php", FreeKeyGet },
             { "m_json_app_event.php", AppEvent },
+            { "m_json_event_time_spent.php", (p, req) => Logged(p, "time spent in an event", (string)req["eventData"]) },
+            { "m_json_event_session_time.php", (p, req) => Logged(p, "event session time", (string)req["eventData"]) },
+            { "m_json_set_user_goods.php", (p, req) => Logged(p, "goods backed up", (string)req["data"]) },
             { "m_json_set_user_extra_info.php", SetUserExtraInfo },
             { "m_json_reward.php", RewardItem },
             { "m_json_step_spin.php", StepSpin },
@@ -535,6 +538,13 @@ public partial class GameServer
         JObject result = Success();
         result["app_event"] = new JObject { ["event_type"] = eventType, ["count"] = count };
         return Reply("m_APP_EVENT", result);
+    }
+
+    /// <summary>The analytics and backup sinks: what the player sent goes to the server's log.</summary>
+    static JObject Logged(Player p, string what, string data)
+    {
+        Console.WriteLine("[GameServer] " + p.uid + " " + what + ": " + data);
+        return Success();
     }
 
     public static void Main(string[] args)

@@ -132,4 +132,24 @@ public class AdTests : GameTest
         Engine.Run(1f);
         Assert.False(Advertisement.IsBannerShowing);
     }
+
+    [Fact]
+    public void TheHelpVideoCountsItsWatch()
+    {
+        LogIn();
+        OpenVideo(PopupType.PopupVideoHelp).OnPress();
+        Assert.Equal(1, MonoSingleton<AdNetworkManager>.Instance.dicServerOptionData[AdRewardType.Help].ViewD1Count);
+    }
+
+    [Fact]
+    public void ThePackageVideoCountsItsViewWhenClosedAndEndsTheWinStreak()
+    {
+        LogIn();
+        PlayerDataManager.sequenceWinCount = 3;
+        OpenVideo(PopupType.PopupVideoPackage).OnPress();
+        Assert.Equal(0, MonoSingleton<AdNetworkManager>.Instance.dicServerOptionData[AdRewardType.Package].ViewD1Count);
+        Popups.CurrentPopup.OnEventClose();
+        Assert.Equal(1, MonoSingleton<AdNetworkManager>.Instance.dicServerOptionData[AdRewardType.Package].ViewD1Count);
+        Assert.Equal(0, PlayerDataManager.sequenceWinCount);
+    }
 }

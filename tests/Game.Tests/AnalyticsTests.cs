@@ -1,5 +1,5 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using Xunit;
 
 public class AnalyticsTests : GameTest
@@ -27,23 +27,22 @@ public class AnalyticsTests : GameTest
     {
         var player = MonoSingleton<PlayerDataManager>.Instance;
         player.SetCoin(150);
-        var log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            player.RewardServerItem(ServerItemIndex.Coin, 50, AppEventManager.ItemEarnedBy.Rating_Reward, 12);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        string line = Array.Find(log.ToString().Split('\n'), l => l.Contains("COIN_EARNED_M"));
+        string log = ConsoleDuring(() => player.RewardServerItem(ServerItemIndex.Coin, 50, AppEventManager.ItemEarnedBy.Rating_Reward, 12), "COIN_EARNED_M");
+        string line = Array.Find(log.Split('\n'), l => l.Contains("COIN_EARNED_M"));
         Assert.NotNull(line);
         Assert.Contains("COIN_EARNED_M 50 {", line);
         Assert.Contains("PLAYER_COIN_BALANCE_BEFORE_EVENT=100", line);
         Assert.Contains("PLAYER_COIN_BALANCE_AFTER_EVENT=150", line);
         Assert.Contains("EARNED_BY=Rating Reward", line);
         Assert.Contains("LEVEL_NUMBER=12", line);
+    }
+
+    [Fact]
+    public void TheEventTimeLogsReachTheServer()
+    {
+        LogIn();
+        var parameters = new Dictionary<string, object> { { "EVENT_NAME", "Christmas" }, { "SECONDS", 42 } };
+        Assert.Contains("time spent in an event: {\"EVENT_NAME\":\"Christmas\",\"SECONDS\":42}", ConsoleDuring(() => NetRequestEventTimeSpent.Request(parameters), "time spent"));
+        Assert.Contains("event session time: {\"EVENT_NAME\":\"Christmas\"", ConsoleDuring(() => NetRequestEventSessionTime.Request(parameters), "session time"));
     }
 }

@@ -87,6 +87,14 @@ public class ChallengeTests : GameTest
         Assert.Equal(PopupType.PopupOneCoinChallengeFail, Popups.CurrentPopupType);
         Assert.False(Occ.EnterDungeon);
         Assert.Equal(5, Player.LifeCount);
+
+        ((PopupOneCoinChallengeFail)Popups.CurrentPopup).OnPressButtonExit();
+        RunUntil(() => Scenes.CurrentScene is SceneLobby);
+        var exit = (PopupOneCoinChallengeExit)Popups.Open(PopupType.PopupOneCoinChallengeExit);
+        Engine.Frame();
+        Assert.True(exit.ObjOCCTimeIsOver.activeSelf);
+        exit.OnPressButtonOK();
+        Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
     }
 
     [Fact]

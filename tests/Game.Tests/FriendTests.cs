@@ -172,4 +172,15 @@ public class FriendTests : GameTest
         Player.RefreshServerPlayerInfoData();
         RunUntil(() => Player.NeighborFriendsPart == 1);
     }
+
+    [Fact]
+    public void TheMessageCentersInviteAsksTheFacebookFriends()
+    {
+        SignInWithAFriend();
+        UILobbyPanelMessage.showMessageLuckyLetter = false;
+        MonoSingleton<LobbyManager>.Instance.lobbyRightSubMenu.Open(false);
+        ItemsLobbyMessage invite = null;
+        RunUntil(() => (invite = Engine.AllObjects().SelectMany(o => o.GetComponents<ItemsLobbyMessage>()).FirstOrDefault(r => r.TextTitle.text == "UI_MessageCenter_InviteFriendsTitle")) != null);
+        Assert.Contains("invited from Message_Center: 2001", ConsoleDuring(invite.OnPressSendOrReceiveButton, "invited"));
+    }
 }

@@ -112,6 +112,21 @@ public abstract class GameTest : IDisposable
         return Facebook.Unity.AccessToken.CurrentAccessToken?.UserId ?? "";
     }
 
+    /// <summary>What the console shows while act runs, until it shows until.</summary>
+    protected static string ConsoleDuring(Action act, string until)
+    {
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(TextWriter.Synchronized(log));
+        try
+        {
+            act();
+            RunUntil(() => log.ToString().Contains(until));
+        }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     protected static void RunUntil(Func<bool> condition)
     {
         Assert.True(Engine.RunUntil(condition, 20f), "the condition did not come true in time");

@@ -166,4 +166,13 @@ public class MessageTests : GameTest
         RunUntil(() => InboxOf(friend)["msg"].Any());
         Assert.Equal("rwd", (string)InboxOf(friend)["msg"].Single()["level"]["action"]);
     }
+
+    [Fact]
+    public void AnAdLifeRowShowsTheServersLifeReward()
+    {
+        SignInWithAFriend();
+        ItemsLobbyMessage row = OpenMessageCenter()[0];
+        row.SetItem(new System.Collections.Generic.List<string>(), "", "ads_life");
+        Assert.Contains(row.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "+" + MonoSingleton<ServerDataTable>.Instance.messageLifeRewardCount);
+    }
 }

@@ -18,14 +18,12 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
-    public void AnExtraFieldSetOnTheServerComesBackWithTheNextSync()
+    public void ThePlayersGoodsAreBackedUpOnTheServer()
     {
         LogIn();
-        var player = MonoSingleton<PlayerDataManager>.Instance;
-        Assert.Equal(0, player.userExtraInfo.coppa_status);
-        NetRequestSetUserExtraInfo.Request("coppa_status", 2);
-        player.RefreshServerPlayerInfoData();
-        RunUntil(() => player.userExtraInfo.coppa_status == 2);
+        string backup = MonoSingleton<PlayerDataManager>.Instance.GetJsonSaveDataForBackup();
+        Assert.Contains("\"HeartCount\":5", backup);
+        Assert.Contains("goods backed up: " + backup, ConsoleDuring(() => NetRequestSetUserSavedata.Request(backup), "goods backed up"));
     }
 
     [Fact]

@@ -91,4 +91,33 @@ public class NoticeTests : GameTest
         Engine.Frame();
         Assert.StartsWith("Current Version : 1\nr1 ", log.TextDesc.text);
     }
+
+    [Fact]
+    public void TheStoryIntroTellsItsPagesThenLetsTheLobbyGoOn()
+    {
+        LogIn();
+        Engine.Run(0.5f);
+        LobbyManager.WaitStageClearLobbyEffect = true;
+        var story = (PopupStoryTellingMessage)Popups.Open(PopupType.PopupStoryTellingMessage);
+        Engine.Run(2f);
+        Assert.Equal("UI_StoryTelling_0", story.TextLeftDesc.text + story.TextRightDesc.text);
+        for (int tap = 0; tap < 10 && Popups.CurrentPopup == story; tap++)
+        {
+            Engine.Run(1f);
+            story.OnEventClose();
+        }
+        Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
+        Assert.False(LobbyManager.WaitStageClearLobbyEffect);
+    }
+
+    [Fact]
+    public void TheCoppaAnswerIsKeptOnTheServer()
+    {
+        LogIn();
+        ((PopupCoppa)Popups.Open(PopupType.PopupCoppa)).OnClickYes();
+        Player.userExtraInfo.coppa_status = 0;
+        Player.RefreshServerPlayerInfoData();
+        RunUntil(() => Player.userExtraInfo.coppa_status == 2);
+        Assert.Equal(PopupType.PopupNone, Popups.CurrentPopupType);
+    }
 }

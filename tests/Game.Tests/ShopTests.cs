@@ -65,6 +65,81 @@ public class ShopTests : GameTest
         Assert.Equal(500, ServerCoins());
     }
 
+    /// <summary>A pack's unpaid purchase ends in the purchase-failed popup with nothing granted.</summary>
+    static void AssertUnpaid(System.Action buy)
+    {
+        Engine.Frame();
+        buy();
+        RunUntil(() => Popups.CurrentPopupType == PopupType.PopupInAppPurchaseFailed);
+        Assert.Equal(500, ServerCoins());
+    }
+
+    [Fact]
+    public void TheLifePackIsUnpaidAndItsCloseOffersTheCrossPromotionFromTheServer()
+    {
+        LogIn();
+        var pack = (PopupShopLife2)Popups.Open(PopupType.PopupShopLife2);
+        pack.SetPopup();
+        Assert.Equal("$2.99", pack.PackageCost.text);
+        AssertUnpaid(pack.OnPressButtonPurchaseByCash);
+        Popups.CloseAllPopup(false);
+        Player.CheckedCanGetFreeLife = false;
+        pack = (PopupShopLife2)Popups.Open(PopupType.PopupShopLife2);
+        Engine.Frame();
+        pack.OnEventClose();
+        Assert.Equal(PopupType.PopupDorteriaCrossPromotion, Popups.CurrentPopupType);
+    }
+
+    [Fact]
+    public void TheUnlimitedLifePackIsUnpaid()
+    {
+        LogIn();
+        var pack = (PopupShopLifeUnlimited)Popups.Open(PopupType.PopupShopLifeUnlimited);
+        AssertUnpaid(pack.OnPressPackagePurchaseButton);
+        Assert.Equal(5, Player.LifeCount);
+    }
+
+    [Fact]
+    public void TheLobbysSeasonEventPackIsUnpaid()
+    {
+        LogIn(data =>
+        {
+            data["season_event"]["event_type"] = (int)ServerTableIndex.BlackFriday;
+            data["season_event"]["sale_info_1"]["sp_idx"] = 9;
+        });
+        ((SceneLobby)MonoSingleton<SceneControlManager>.Instance.CurrentScene).OnPressSeasonEventIcon();
+        AssertUnpaid(((PopupSeasonEventPack)Popups.CurrentPopup).OnPressButtonBuy);
+    }
+
+    [Fact]
+    public void TheBoosterPackIsUnpaid()
+    {
+        LogIn();
+        var pack = (PopupBoosterPack)Popups.Open(PopupType.PopupBoosterPack);
+        pack.SetPopup(Booster.BoosterType.Hammer);
+        AssertUnpaid(pack.OnPressButtonBuy);
+        Assert.Equal(0, (int)Player.BoosterCount[(int)Booster.BoosterType.Hammer]);
+    }
+
+    [Fact]
+    public void TheBuyBackPackIsUnpaid()
+    {
+        LogIn();
+        GameMain.main = new GameMain();
+        var pack = (PopupBuyBack)Popups.Open(PopupType.PopupBuyBack);
+        pack.SetPopup(false);
+        AssertUnpaid(pack.OnPressButtonBuy);
+    }
+
+    [Fact]
+    public void ThePushCoinOfferIsUnpaid()
+    {
+        LogIn();
+        var offer = (PopupShopSalesCoinByPush)Popups.Open(PopupType.PopupShopSalesCoinByPush);
+        offer.SetData(2);
+        AssertUnpaid(offer.OnPressPurchaseButton);
+    }
+
     [Fact]
     public void APaidCoinPurchaseIsGrantedOnceByTheServer()
     {

@@ -86,4 +86,32 @@ public class TutorialTests : GameTest
         RunUntil(() => !Tutorial.IsTutorialPlaying);
         Assert.True(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool(SceneGretelsTree.TutorialKey, false));
     }
+
+    [Fact]
+    public void ThePreBoosterTutorialGivesAndSelectsAFreePreBooster()
+    {
+        LogIn();
+        Engine.Run(0.5f);
+        MonoSingleton<LobbyManager>.Instance.PressCurrentLevelball();
+        int before = Player.BoosterCount[(int)Booster.BoosterType.PrePlusMove];
+        Tutorial.StartBlockerEvent(TutorialBlockerType.PreBooster);
+        Touch(TutorialBlockerEventType.WaitPreBoosterButton);
+        Assert.Equal(before + 1, (int)Player.BoosterCount[(int)Booster.BoosterType.PrePlusMove]);
+        ReadMessage();
+        RunUntil(() => !Tutorial.IsTutorialPlaying);
+    }
+
+    [Fact]
+    public void TheFreeCoinTutorialGivesTheServersFreeCoins()
+    {
+        LogIn();
+        Engine.Run(0.5f);
+        Tutorial.StartBlockerEvent(TutorialBlockerType.BuyCoin);
+        ReadMessage();
+        Touch(TutorialBlockerEventType.UICoinCurrency);
+        Touch(TutorialBlockerEventType.WaitGetCoinFree);
+        RunUntil(() => Player.Coin == 600);
+        ReadMessage();
+        RunUntil(() => !Tutorial.IsTutorialPlaying);
+    }
 }
