@@ -87,7 +87,8 @@ public class ShopTests : GameTest
         pack = (PopupShopLife2)Popups.Open(PopupType.PopupShopLife2);
         Engine.Frame();
         pack.OnEventClose();
-        Assert.Equal(PopupType.PopupDorteriaCrossPromotion, Popups.CurrentPopupType);
+        var promotion = (PopupCrossPromotion)Popups.CurrentPopup;
+        Assert.Contains("[OpenURL] https://store.example/apps/another-puzzle", ConsoleDuring(promotion.OnPressGo, "[OpenURL]"));
     }
 
     [Fact]
