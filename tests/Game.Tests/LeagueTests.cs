@@ -17,6 +17,17 @@ public class LeagueTests : GameTest
         Engine.Run(1f);
     }
 
+    /// <summary>In the league, past its first popups, the lobby's ranking button opens the ranking (the player fifth).</summary>
+    static PopupLeagueRanking OpenTheRanking()
+    {
+        ReachTheLeague();
+        RunUntil(() => Popups.Popups.Count() == 3);
+        Popups.CloseAllPopup(false);
+        MonoSingleton<LobbyManager>.Instance.OnPressLeagueRanking();
+        RunUntil(() => Player.leagueRank == 5);
+        return (PopupLeagueRanking)Popups.CurrentPopup;
+    }
+
     [Fact]
     public void TheFirstLobbyInTheLeagueOpensRankingTutorialAndStartInOrder()
     {
@@ -30,13 +41,7 @@ public class LeagueTests : GameTest
     public void TheRankingOrdersThePlayersByCookiesWithThePlayersOwnRow()
     {
         LogIn();
-        ReachTheLeague();
-        RunUntil(() => Popups.Popups.Count() == 3);
-        Popups.CloseAllPopup(false);
-        MonoSingleton<LobbyManager>.Instance.OnPressLeagueRanking();
-        RunUntil(() => Player.leagueRank == 5);
-        var ranking = (PopupLeagueRanking)Popups.CurrentPopup;
-        Assert.Equal("Me", ranking.MyBottomRankingInfo.TextName.text);
+        Assert.Equal("Me", OpenTheRanking().MyBottomRankingInfo.TextName.text);
 
         Player.RewardServerItem(ServerItemIndex.Cookie, 20, AppEventManager.ItemEarnedBy.League);
         Popups.CloseAllPopup(false);
@@ -49,12 +54,7 @@ public class LeagueTests : GameTest
     public void ASignedInPlayersOwnRowIsMarkedSignedIn()
     {
         SignInWithAFriend();
-        ReachTheLeague();
-        RunUntil(() => Popups.Popups.Count() == 3);
-        Popups.CloseAllPopup(false);
-        MonoSingleton<LobbyManager>.Instance.OnPressLeagueRanking();
-        RunUntil(() => Player.leagueRank == 5);
-        Assert.Equal("Me!", ((PopupLeagueRanking)Popups.CurrentPopup).MyBottomRankingInfo.TextName.text);
+        Assert.Equal("Me!", OpenTheRanking().MyBottomRankingInfo.TextName.text);
     }
 
     [Fact]
