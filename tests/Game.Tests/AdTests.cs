@@ -6,9 +6,6 @@ using Xunit;
 
 public class AdTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
-
     static AdRewardButton OpenVideo(PopupType type)
     {
         var popup = Popups.Open(type);

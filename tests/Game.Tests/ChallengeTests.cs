@@ -4,8 +4,6 @@ using Xunit;
 
 public class ChallengeTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
     static ContentsEventManager Occ => MonoSingleton<ContentsEventManager>.Instance;
     static SceneControlManager Scenes => MonoSingleton<SceneControlManager>.Instance;
 

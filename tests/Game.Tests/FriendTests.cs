@@ -5,9 +5,6 @@ using Xunit;
 
 public class FriendTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
-
     static T Find<T>() where T : MonoBehaviour
     {
         return Engine.AllObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).FirstOrDefault();

@@ -14,6 +14,8 @@ public abstract class GameTest : IDisposable
     GameServer server;
 
     protected GameServer Server => server;
+    protected static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
+    protected static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
 
     protected GameTest()
     {

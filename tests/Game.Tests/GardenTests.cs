@@ -4,9 +4,6 @@ using Xunit;
 
 public class GardenTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
-
     /// <summary>A player at the garden's level, with star candy and water, enters the garden.</summary>
     SceneGretelsTree EnterGarden(int water)
     {

@@ -4,9 +4,6 @@ using Xunit;
 
 public class LeagueTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
-
     /// <summary>The player reaches the league's start level and the lobby shows again.</summary>
     static void ReachTheLeague()
     {

@@ -4,7 +4,6 @@ using Xunit;
 public class LevelPlayTests : GameTest
 {
     static SceneControlManager Scenes => MonoSingleton<SceneControlManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
 
     /// <summary>From the lobby: the current ball, then Play, until the game scene is shown.</summary>
     static SceneGame StartCurrentLevel()

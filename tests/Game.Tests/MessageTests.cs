@@ -5,8 +5,6 @@ using Xunit;
 
 public class MessageTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
     static LobbyManager.RightSubMenu Menu => MonoSingleton<LobbyManager>.Instance.lobbyRightSubMenu;
 
     static void Send(OtherPlayer from, string path, string action, string type, JObject extra = null)

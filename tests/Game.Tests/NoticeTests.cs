@@ -5,9 +5,6 @@ using Xunit;
 
 public class NoticeTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
-
     [Fact]
     public void AForcedUpdateStopsTheTitleAtTheUpdatePopup()
     {

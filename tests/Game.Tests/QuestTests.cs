@@ -4,7 +4,6 @@ using Xunit;
 public class QuestTests : GameTest
 {
     static QuestManager Quests => MonoSingleton<QuestManager>.Instance;
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
 
     /// <summary>A player at the quest start level closes the empty list; the fortune cookie draws the quests.</summary>
     static void DrawQuests()

@@ -4,9 +4,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
-
     /// <summary>The player's coins as the server keeps them.</summary>
     static int ServerCoins()
     {

@@ -3,9 +3,6 @@ using Xunit;
 
 public class SpinTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
-
     [Fact]
     public void AStepSpinGivesTheServersDrawAndStartsTheNextStepsWait()
     {

@@ -3,8 +3,6 @@ using Xunit;
 
 public class TutorialTests : GameTest
 {
-    static PopupManager Popups => MonoSingleton<PopupManager>.Instance;
-    static PlayerDataManager Player => MonoSingleton<PlayerDataManager>.Instance;
     static TutorialBlockerEvent Tutorial => MonoSingleton<UIManager>.Instance.tutorialBlockerEvent;
 
     /// <summary>Runs until the tutorial stands at the step and its mask's button can be touched, then touches it.</summary>
