@@ -27,9 +27,10 @@ public class CharacterAnimationBase : MonoBehaviour
 
 	/// <summary>
 	/// Holds the child scales of each effect prefab, keyed by name, from its first spawn, before
-	/// any rescale.
+	/// any rescale. It is shared by every character, as the pools are, so a character made later
+	/// does not read an effect that another one has rescaled.
 	/// </summary>
-	protected Dictionary<string, List<Vector3>> dicEffectOriginalScale = new Dictionary<string, List<Vector3>>();
+	protected static Dictionary<string, List<Vector3>> dicEffectOriginalScale = new Dictionary<string, List<Vector3>>();
 	protected List<GameObject> listPlayingEffect = new List<GameObject>();
 
 	public virtual void Start()

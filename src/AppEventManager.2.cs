@@ -277,9 +277,8 @@ public partial class AppEventManager : MonoSingleton<AppEventManager>
         Dictionary<string, object> dic = new Dictionary<string, object>();
         AppEventCommonParameters.SetCommonParamList(dic, paramTypes);
 
-        // This label is spelled differently from the water event's label, so a query that groups
-        // both events by CONSUMED_FOR will see two separate values.
-        dic["CONSUMED_FOR"] = "Gorwing a Tree";
+        // The same label as the water event's, so both group under one CONSUMED_FOR value.
+        dic["CONSUMED_FOR"] = "Growing a Tree";
 
         dic["HOW_MANY_STARCANDY"] = spentStarCandy;
 

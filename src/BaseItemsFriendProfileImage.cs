@@ -34,12 +34,13 @@ public class BaseItemsFriendProfileImage: MonoBehaviour {
         return rectVisibleArea.Contains(transform.position);
     }
     IEnumerator SetProfile(string url) {
-        // A null or empty URL leaves the image hidden.
+        // A null or empty URL, or a failed download, leaves the image hidden.
         if(string.IsNullOrEmpty(url)) yield break;
         yield return StartCoroutine(Utils.WaitFor(IsVisibleArea, 0.5f));
 
         WWW www = new WWW(url);
         yield return www;
+        if(!string.IsNullOrEmpty(www.error)) yield break;
 
         ImageProfile.gameObject.SetActive(true);
         ImageProfile.texture = www.texture;

@@ -118,9 +118,11 @@ public class ItemLovelyFriend : MonoBehaviour {
 
 	private void OnNetworkCompleteSendLife(ResPacketGiftSend res)
 	{
+		PopupLovelyFriend.isItemLoading = false;
 		MonoSingleton<UIManager>.Instance.HideLoading();
-		// On failure the loading overlay is already hidden and the button stays available.
-		if (res.m_GIFT_SEND.result == "fail") {
+		// On failure, or with no reply, the loading overlay is already hidden and the button stays
+		// available.
+		if (res == null || res.m_GIFT_SEND == null || res.m_GIFT_SEND.result == "fail") {
 			return;
 		}
 

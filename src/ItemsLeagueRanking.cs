@@ -45,8 +45,7 @@ public class ItemsLeagueRanking : MonoBehaviour
             friendUpArrow.SetActive(false);
         }
 
-        // When the reward is not coins, the reward object keeps whatever state an earlier SetItem
-        // left it in.
+        // The reward object shows coins only; a reused row hides it for any other reward.
         if (rewardType_1 == ServerItemIndex.Coin)
         {
             if (rewardCount_1 == 0)
@@ -58,6 +57,10 @@ public class ItemsLeagueRanking : MonoBehaviour
                 itemReward_1.SetActive(true);
                 itemRewardText_1.text = "X" + rewardCount_1;
             }
+        }
+        else
+        {
+            itemReward_1.SetActive(false);
         }
 
         // Ranks 1 to 3 each have their own frame at the same index, and frame 0 is the plain frame

@@ -160,9 +160,8 @@ public class ItemsLobbyMessage : MonoBehaviour
 
         GameObject ads = GameObject.Instantiate(groupMessageAdsLifePref) as GameObject;
         ads.transform.SetParent(transform);
-        // Places the child at (1,1,1) in local space, one unit off the parent's origin on each
-        // axis.
-        ads.transform.localPosition = Vector3.one;
+        // Places the child at the parent's origin.
+        ads.transform.localPosition = Vector3.zero;
         ads.transform.localScale = Vector3.one;
 
         Text descText = ads.transform.Find("DescRoot").Find("DescText").GetComponent<Text>();
@@ -838,11 +837,11 @@ public class ItemsLobbyMessage : MonoBehaviour
             }
             else
             {
-                // With no start request pending, an expired help request just disappears;
-                // MessageCount is not lowered on this path.
+                // With no start request pending, an expired help request is removed and
+                // counted down.
                 if (doingNetworkHelpLevelStart == false)
                 {
-                    GameObject.Destroy(gameObject);
+                    RemoveMessageBox();
                     return;
                 }
 
@@ -1114,13 +1113,12 @@ public class ItemsLobbyMessage : MonoBehaviour
                 if(res.m_GIFT_GET != null)
                 {
                     {
-                        // The popup always names coins, but the grant below uses the stored item
-                        // id, so the two can differ when rewardID is not the coin index.
+                        // The popup names the stored item that the grant below gives.
                         var popup = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupRewardItems) as PopupRewardItems;
                         if (popup)
                         {
                             popup.SetData(
-                                ServerItemIndex.Coin,
+                                (ServerItemIndex)rewardID,
                                 rewardCount);
                         }
                     }

@@ -77,21 +77,21 @@ public class ItemsValentineSpinReward : MonoBehaviour {
                 return;
         }
 
-        // Rewards are taken in slot order, so a valid third reward behind an invalid second one is
-        // read as reward 2. For example, slots 1 and 3 valid gives rewardCnt 2, and the second
-        // entry shown uses slot 2.
+        // The valid rewards are taken in slot order, so slots 1 and 3 valid fill the two entries
+        // with slots 1 and 3.
         ValenteinSpinReward[] vSpinReward = new ValenteinSpinReward[rewardCnt];
+        int rewardNo = 0;
 
-        if (rewardCnt >= 1) {
-            vSpinReward [0] = new ValenteinSpinReward (spin_info.reward_index_1, spin_info.reward_amount_1);
+        if (spin_info.reward_index_1 > 0 && spin_info.reward_amount_1 > 0) {
+            vSpinReward [rewardNo++] = new ValenteinSpinReward (spin_info.reward_index_1, spin_info.reward_amount_1);
         }
 
-        if (rewardCnt >= 2) {
-            vSpinReward[1] = new ValenteinSpinReward(spin_info.reward_index_2, spin_info.reward_amount_2);
+        if (spin_info.reward_index_2 > 0 && spin_info.reward_amount_2 > 0) {
+            vSpinReward[rewardNo++] = new ValenteinSpinReward(spin_info.reward_index_2, spin_info.reward_amount_2);
         }
 
-        if (rewardCnt >= 3) {
-            vSpinReward[2] = new ValenteinSpinReward(spin_info.reward_index_3, spin_info.reward_amount_3);
+        if (spin_info.reward_index_3 > 0 && spin_info.reward_amount_3 > 0) {
+            vSpinReward[rewardNo++] = new ValenteinSpinReward(spin_info.reward_index_3, spin_info.reward_amount_3);
         }
 
         for (int i = 0; i < rewardCnt; i++) {

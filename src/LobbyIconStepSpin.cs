@@ -42,7 +42,8 @@ public class LobbyIconStepSpin : LobbyIcon
             // During the tutorial the button shows as ready even while time remains.
             if(remainTimeSec > 0 && !PopupStepSpinReward.isTutorial)
             {
-                isActiveNoti = false;
+                // A notice forced on by SetOnNoticeAndAnimation stays counted while it shows.
+                isActiveNoti = isOnNoticeAndAni;
                 TextStepSpinRemainTimeSec.text = Utils.GetTimeFormat(remainTimeSec);
             }
             else

@@ -589,10 +589,12 @@ public float GetInterstitialRemainTimeSec()
 			return;
 		}
 		
-		// Reward table keys are assumed to run 1..Count. The wait time is matched against the full
-		// count including any 100 offset.
+		// Reward table keys are taken as 1..Count; a key missing in that range is skipped. The wait
+		// time is matched against the full count including any 100 offset.
 		for (int i = 1; i <= MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward.Count; i++) 
 		{
+			if (!MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward.ContainsKey(i))
+				continue;
 			if (MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward[i].step == MonoSingleton<PlayerDataManager>.Instance.stepSpinCount)
 			{
 				stepSpinRemainTick = MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward[i].wait_time;
@@ -1428,9 +1430,9 @@ public float GetInterstitialRemainTimeSec()
 		{
 			localDailySpinRewardStatus = UnityEngine.JsonUtility.FromJson<LocalDataDailySpinReward>(timeGetJsonString);
 			localDailySpinRewardStatus.rewardDateTime = Utils.UnixTimeStampToDateTime(CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetDouble("daily_spin_reward_date", 0));
-			// The next spin time is rebuilt from left_time relative to now, so time spent closed
-			// does not shorten it.
-			localDailySpinRewardStatus.nextDateTime = DateTime.Now.AddSeconds(localDailySpinRewardStatus.left_time);
+			// The wait of left_time is counted again from now, so time spent closed does not
+			// shorten it.
+			localDailySpinRewardStatus.nextDateTime = DateTime.Now;
 
 			TimeSpan betweenTime = DateTime.Now - localDailySpinRewardStatus.rewardDateTime;
 			if(betweenTime.TotalSeconds >= localDailySpinRewardStatus.active_time)
@@ -1459,7 +1461,7 @@ public float GetInterstitialRemainTimeSec()
 			localDailySpinRewardStatus.active_time = dailySpinRewardStatus.active_time;
 			localDailySpinRewardStatus.left_time = dailySpinRewardStatus.left_time;
 			localDailySpinRewardStatus.reward_count = MonoSingleton<ServerDataTable>.Instance.GetDailySpinRewardBuffCountFromIID(data.rid);
-			SaveLocalDailySpinRewardStatus(DateTime.Now.AddSeconds(dailySpinRewardStatus.left_time), recvReward);
+			SaveLocalDailySpinRewardStatus(DateTime.Now, recvReward);
 		}
 	}
 	

@@ -76,6 +76,9 @@ public class PopupBoosterPack : Popup
                 break;
         }
 
+        // Without the package Start closes the popup, so nothing is read here.
+        if (!MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage.ContainsKey(packageIndex))
+            return;
         packageData = MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex];
         textDiscountRate.text = packageData.rate + "% off";
         // Server-table dollar price shown first. It is replaced below by the store's localized
@@ -93,8 +96,8 @@ public class PopupBoosterPack : Popup
         }
 
 		// In the push variant the label shows the bonus a_cnt of the first entry, which is added
-		// on top of r_cnt when granted.
-		if (isOpenedByPush)
+		// on top of r_cnt when granted; a package without entries shows none.
+		if (isOpenedByPush && packageData.list.Length >= 1)
 			textAddCount.text = packageData.list[0].a_cnt + " more";
 
 		Product product = MonoSingleton<IAPManager>.Instance.GetProduct(orderIndex);

@@ -44,6 +44,9 @@ public class PopupBuyBack : Popup, IAppEventPurchaseFunnel
 			orderIndex = 16;
         }
 
+		// Without the package Start closes the popup, so nothing is read here.
+		if (!MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage.ContainsKey(packageIndex))
+			return;
 		packageData = MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex];
 
 		// Dollar text first, then replaced by the store's localized price when the product is

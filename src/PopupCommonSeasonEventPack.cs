@@ -483,9 +483,9 @@ public class PopupCommonSeasonEventPack : Popup
         // from this popup's opening time. That start time must be set before the purchase
         // confirms.
         MonoSingleton<AppEventManager>.Instance.SendAppEventPurchaseFunnelConfirmed(purchaseTypeForEvent, beforeCoin, 0, GetPriceDollar(), (int)(DateTime.Now - AppEventManager.m_TempBox.PurchaseFunnelStepElapsedTime).TotalSeconds);
-        // A pay count of 0 in the stored reply triggers the first-purchase event. The cohort sale
-        // check below instead looks for a pay count of 1.
-        if (MonoSingleton<PlayerDataManager>.Instance.myInfo.pay_cnt == 0)
+        // The stored reply already counts this purchase, so a pay count of 1 marks the first one,
+        // as in the cohort sale check below.
+        if (MonoSingleton<PlayerDataManager>.Instance.myInfo.pay_cnt == 1)
             MonoSingleton<AppEventManager>.Instance.SendAppEventFirstTimePurchase(level, beforeCoin, getCoin, 0, GetPriceDollar(), orderIndex);
 
         // Marking the step as Purchased stops OnEventClose from sending the funnel event a second

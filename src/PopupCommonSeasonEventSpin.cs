@@ -262,8 +262,11 @@ public class PopupCommonSeasonEventSpin : Popup
 
         PacketDataEvent currentSeasonalEvent = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData();
 
+        // Without a running event the spin ends at once: the wheel stops and input is restored.
         if (currentSeasonalEvent == null)
         {
+            onNetwork = false;
+            SpinClose();
             return;
         }
 

@@ -222,7 +222,9 @@ public class PopupEventSpin : Popup
 		}
 		else
 		{
-			// On failure, back-close and the spin button are restored so the player can retry.
+			// On failure, back-close, the event shop and the spin button are restored so the player
+			// can retry.
+			PopupEventSpin.isSpin = false;
 			MonoSingleton<PopupManager>.Instance.EnableBackCloseEvent();
 			this.enableButton = true;
 			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost, true, null, null, null, false, false, false, false, false);

@@ -150,8 +150,8 @@ public class PopupGretelsRewardCandy : Popup
 	}
 
 	/// <summary>
-	/// Runs on any response. Coins are updated only on success, but the reward is granted and the
-	/// candy destroyed even on failure.
+	/// Runs on any response. On success the coins are updated, the reward granted and the candy
+	/// destroyed; on failure the candy stays and the connection-lost popup opens.
 	/// </summary>
 	private void waitNetworkClaimTreeCandyOpen(ResPacketTreeCandyOpen res)
 	{
@@ -159,6 +159,12 @@ public class PopupGretelsRewardCandy : Popup
 		if (res != null && res.m_TREE_CANDY_OPEN != null && res.m_TREE_CANDY_OPEN.myinfo != null && !res.IsError())
 		{
 			MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_TREE_CANDY_OPEN.myinfo.coin);
+		}
+		else
+		{
+			MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupConnectionLost);
+			OnEventClose();
+			return;
 		}
 		if ((bool)sceneGretelsTreeScript)
 		{

@@ -156,8 +156,9 @@ public class PopupLovelyFriend : Popup, IEventDynamicScrollRect
                 currentValue = eventPacket.event_info.lovely_friend_action_count;
                 totalValue = eventPacket.event_info.spin_price_gauge[eventPacket.event_info.user_tier - 1].gauge_max;
                 textGaugeDesc.text = string.Format(MonoSingleton<ServerDataTable>.Instance.GetLangValue("PopupLovelyFriend_Desc"), totalValue);
-                // Only a positive count animates; at zero the gauge snaps to empty so it does not
-                // lerp from a stale value.
+                // The gauge starts empty, though OnEnable has already set it, so a positive count
+                // animates up to its value; at zero it stays empty.
+                gaugeSlider.value = 0;
                 if (currentValue > 0)
                     FillGageStart((float)currentValue/totalValue);
                 else
@@ -227,8 +228,8 @@ public class PopupLovelyFriend : Popup, IEventDynamicScrollRect
             receiveToggle.transform.localPosition = new Vector3(-10f, 0f, 0f);
         }
         
-        // This brings requestToggle in front for every type, not only the selected one.
-        requestToggle.transform.SetAsLastSibling();
+        // The selected tab is brought in front, as ToggleValueChanged does.
+        (type == PopupLovelyFriendType.Request ? requestToggle : type == PopupLovelyFriendType.Receive ? receiveToggle : friendToggle).transform.SetAsLastSibling();
         
         for (int j = 0; j < SelectedRectTransforms.Length; j++)
         {
@@ -597,7 +598,7 @@ public class PopupLovelyFriend : Popup, IEventDynamicScrollRect
             objLoading.SetActive(true);
 
         // Without a verified connection no request is sent and the controls stay enabled; the
-        // loading object is still shown and the current list is left in place.
+        // loading object is hidden again and the current list is left in place.
         if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetVerified)
         {
             requestToggle.interactable = false;
@@ -612,6 +613,10 @@ public class PopupLovelyFriend : Popup, IEventDynamicScrollRect
             // The enum value is cast and passed as the list kind, so the enum order has to match
             // what the server expects.
             NetRequestFriendList.Request((int) currentToggleType, WaitNetworkFriendList);
+        }
+        else
+        {
+            objLoading.SetActive(false);
         }
     }
 

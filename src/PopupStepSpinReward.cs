@@ -169,6 +169,9 @@ public class PopupStepSpinReward : Popup, IAppEventAdWatchingFunnel
         int nextNormalStep = MonoSingleton<PlayerDataManager>.Instance.stepSpinCount % 100 + 1;
         for (int i = 1; i <= MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward.Count; i++)
 		{
+			// As in the check above, a key missing in 1..Count is skipped.
+			if (!MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward.ContainsKey(i))
+				continue;
 			if (MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward[i].step == MonoSingleton<PlayerDataManager>.Instance.stepSpinCount)
 			{
 				dataSpinReward = MonoSingleton<ServerDataTable>.Instance.m_dicTableStepSpinReward[i];

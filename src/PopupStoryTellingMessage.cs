@@ -70,7 +70,7 @@ public class PopupStoryTellingMessage : Popup {
 		// Text without a leading [tag], or with an unrecognised tag, uses index 2. That index is
 		// also the portrait and name for [gretel1].
 		int typeIndex = 2;
-		Match ma = Regex.Match(text, @"^[\[](.+)[\]]");
+		Match ma = Regex.Match(text, @"^[\[](.+?)[\]]");
 
 		// Stops the typing coroutine of the previous page so two pages never type into the text
 		// fields at the same time.

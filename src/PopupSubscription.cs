@@ -128,6 +128,11 @@ public class PopupSubscription : Popup
     void SetPriceInfo()
     {
         PacketDataSpecSubscription info = MonoSingleton<ServerDataTable>.Instance.GetSubscriptionData(subscriptionBuyIdx);
+        // As in SetRewordInfo, a tier without data leaves the price texts as they were.
+        if (info == null)
+        {
+            return;
+        }
         string strPrice = string.Empty;
         // The server price in US dollars is the fallback, e.g. price 4.99 shows "US $ 4.99". The
         // store's localized string replaces it once the product is loaded.

@@ -146,8 +146,9 @@ public class PopupValentineEventSpin : Popup
 		PacketDataEvent data = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData();
 		if( data == null )
 		{
-			// If event data is missing here, isSpin and enableButton stay set and the popup stays
-			// locked.
+			// Without event data the spin ends at once: the wheel stops and input is restored.
+			onNetwork = false;
+			SpinClose();
 			return;
 		}
 

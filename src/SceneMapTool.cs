@@ -53,6 +53,7 @@ public class SceneMapTool : SceneClass
         // Yielding the WWW waits for the download to finish before its texture is read.
         yield return url;
         ProfileImage.texture = url.texture;
+        url.Dispose();
     }
     
 }

@@ -1025,12 +1025,12 @@ public class TutorialBlockerEvent : MonoBehaviour
 			case TutorialBlockerEventType.BoosterCandyCraneWaitBuyingEffect:
 			case TutorialBlockerEventType.BoosterCandyPackWaitBuyingEffect:
 				// A step with no user action. It waits for the purchase effect, refreshes the
-				// booster counts and advances by itself. Because NextProcess starts the next step,
-				// the rest of this method still runs for this step afterwards.
+				// booster counts and advances by itself; NextProcess starts the next step, so
+				// this step draws no cut-out.
 				yield return new WaitForSeconds(currentBlockerEventScriptData.delay);
 				CPanelGameUI.Instance.UpdateTextBoosterCount();
 				NextProcess();
-				break;
+				yield break;
 			case TutorialBlockerEventType.WaitGoGretelsTreeInLobby:
 				GameObject goGretelsTreeBtn = GameObject.Find("SceneLobby/UILobby/BottomIcons/ButtonGretelsTree/Btn_bg");
 				if (goGretelsTreeBtn)
@@ -1599,6 +1599,7 @@ public class TutorialBlockerEvent : MonoBehaviour
 					{
 						MonoSingleton<UIManager>.Instance.SetCoinCurrencyMenuLayer(false);
 						Complete();
+						return;
 					}
 					else
 					{
@@ -1614,6 +1615,7 @@ public class TutorialBlockerEvent : MonoBehaviour
 					{
 						MonoSingleton<UIManager>.Instance.SetCoinCurrencyMenuLayer(false);
 						Complete();
+						return;
 					}
 					else
 					{
@@ -1720,20 +1722,20 @@ public class TutorialBlockerEvent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the tutorial. It clears the state before calling the callback, so onComplete can start
-	/// a new tutorial right away. It unlocks the orientation last.
+	/// Ends the tutorial. It clears the state and unlocks the orientation before calling the
+	/// callback, so onComplete can start a new tutorial, with its own lock, right away.
 	/// </summary>
 	public void Complete()
 	{
 		IsTutorialPlaying = false;
 		currentBlockerType = TutorialBlockerType.None;
 		this.gameObject.SetActive(false);
+		Utils.DeviceOrientationLock(false);
 
 		if (OnComplete != null)
 		{
 			OnComplete();
 		}
-		Utils.DeviceOrientationLock(false);
 	}
 
 	private void WaitNetworkBuyCoinTutorial(ResPacketControlBuyCoinTutorial res)

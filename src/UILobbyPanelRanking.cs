@@ -30,12 +30,12 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
     public GameObject GetReplaceObject(GameObject replaceObj, int index)
     {
         var component = replaceObj.GetComponent<ItemsLobbyRanking>();
-        if (component.uid == MonoSingleton<PlayerDataManager>.Instance.FbID)
+        if (component.uid == this.MyBottomRankingInfo.uid)
         {
             this.myRankingItems = null;
         }
         component.SetItem(index + 1, this.allUsers[index]);
-        if (this.allUsers[index].uid == MonoSingleton<PlayerDataManager>.Instance.FbID)
+        if (this.allUsers[index].uid == this.MyBottomRankingInfo.uid)
         {
             this.myRankingItems = component;
         }

@@ -17,9 +17,19 @@ public class AnalyticsTests : GameTest
     public void WithTheServersUXTestOnANewPlayersLobbyIconsTakeTheTestGroupsPath()
     {
         firstPlayer = true;
-        LogIn(data => data["options"]["EnableLobbyIconUXTest"] = 1);
+        LogIn(data =>
+        {
+            data["options"]["EnableLobbyIconUXTest"] = 1;
+            data["options"]["EnableABTestBlockImage"] = 1;
+        });
         UnityEngine.Engine.Run(0.5f);
         Assert.False(MonoSingleton<LobbyManager>.Instance.iconLife.UIEffect.activeSelf);
+
+        // The block image test's group is kept for the next start.
+        UnityEngine.Engine.Reset();
+        var restarted = MonoSingleton<PlayerDataManager>.Instance;
+        UnityEngine.Engine.Frame();
+        Assert.True(restarted.IsDoingABTestBlockImageV5);
     }
 
     [Fact]

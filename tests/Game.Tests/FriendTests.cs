@@ -80,6 +80,7 @@ public class FriendTests : GameTest
         Find<ItemLovelyFriend>().OnClick();
         RunUntil(() => Player.lovelyFriend_list[other.uid].rlife_send_time == 1);
         Assert.Equal(1, Player.lovelyFriend_list[other.uid].rlife_send_time);
+        Assert.False(PopupLovelyFriend.isItemLoading);
         Assert.Equal(1, other.Send("m_json_message_center.php")["m_MESSAGE_CENTER"]["msg"].Single()["rlife"]["send_uid"].Count());
 
         ResPacketGiftSend again = null;
@@ -129,6 +130,19 @@ public class FriendTests : GameTest
         RunUntil(() => menu.panelRanking.MyBottomRankingInfo.ranking == 2);
         Assert.Equal(Player.myInfo.uid, menu.panelRanking.MyBottomRankingInfo.uid);
         Assert.Equal(other.uid, Find<ItemsLobbyRanking>().uid);
+
+        // The pinned row, at the bottom of the view, hides while the player's own row is in view,
+        // also when a scroll has recycled the rows: the player's row object shows the friend and
+        // the friend's shows the player.
+        var panel = menu.panelRanking;
+        var rows = Engine.AllObjects().Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<ItemsLobbyRanking>()).Where(row => row != panel.MyBottomRankingInfo).ToList();
+        var mine = rows.Single(row => row.uid == Player.myInfo.uid);
+        var friends = rows.Single(row => row.uid == other.uid);
+        panel.MyBottomRankingInfo.transform.position = new Vector3(0, -1000, 0);
+        panel.GetReplaceObject(mine.gameObject, 0);
+        panel.GetReplaceObject(friends.gameObject, 1);
+        Engine.Frame();
+        Assert.False(panel.MyBottomRankingInfo.gameObject.activeSelf);
     }
 
     [Fact]

@@ -114,7 +114,7 @@ public abstract class GameTest : IDisposable
         return Facebook.Unity.AccessToken.CurrentAccessToken?.UserId ?? "";
     }
 
-    /// <summary>What the console shows while act runs, until it shows until.</summary>
+    /// <summary>What the console shows while act runs, until it shows until (when given).</summary>
     protected static string ConsoleDuring(Action act, string until)
     {
         var log = new StringWriter();
@@ -123,7 +123,7 @@ public abstract class GameTest : IDisposable
         try
         {
             act();
-            RunUntil(() => log.ToString().Contains(until));
+            if (until != null) RunUntil(() => log.ToString().Contains(until));
         }
         finally { Console.SetOut(console); }
         return log.ToString();

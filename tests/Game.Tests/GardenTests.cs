@@ -58,22 +58,38 @@ public class GardenTests : GameTest
         Assert.Equal("2", garden.TextWaterCount.text);
     }
 
-    [Fact]
-    public void ARipeFruitOpensThroughTheServerAndItsRewardReachesThePlayer()
+    /// <summary>Plants and grows the first tree, then opens the candy of its ripe fruit.</summary>
+    PopupGretelsRewardCandy OpenTheFirstFruit()
     {
         var garden = EnterGarden(3);
         PlantTheFirstTree(garden);
         garden.OnPressButtonTreePlantOrGrow();
-        TreeFruitReward fruit = Player.OpenedTreeFruitsRewards.Single();
-
         garden.ButtonFruits[0].GetComponent<ButtonFruitReward>().OnPressReward();
         var candy = (PopupGretelsRewardCandy)Popups.CurrentPopup;
         Engine.Frame();
+        return candy;
+    }
+
+    [Fact]
+    public void ARipeFruitOpensThroughTheServerAndItsRewardReachesThePlayer()
+    {
+        var candy = OpenTheFirstFruit();
+        TreeFruitReward fruit = Player.OpenedTreeFruitsRewards.Single();
         candy.OnPressOpen();
         RunUntil(() => Player.OpenedTreeFruitsRewards.Count == 0);
         if (fruit.rewardItemIndex == (int)ServerItemIndex.Coin) RunUntil(() => Player.Coin == 480 + fruit.rewardValue);
         else Assert.Equal(2 + fruit.rewardValue, Player.WaterCount);
         Assert.Equal(480, Player.Coin - (fruit.rewardItemIndex == (int)ServerItemIndex.Coin ? fruit.rewardValue : 0));
+    }
+
+    [Fact]
+    public void AFruitWhoseOpeningFailsStaysOnTheTree()
+    {
+        var candy = OpenTheFirstFruit();
+        Server.Stop();
+        candy.OnPressOpen();
+        RunUntil(() => Popups.CurrentPopupType == PopupType.PopupConnectionLost);
+        Assert.Single(Player.OpenedTreeFruitsRewards);
     }
 
     [Fact]

@@ -112,11 +112,16 @@ public class ShopTests : GameTest
     [Fact]
     public void TheBoosterPackIsUnpaid()
     {
-        LogIn();
+        LogIn(data => data["spec"]["package"][3]["list"] = new Newtonsoft.Json.Linq.JArray());
         var pack = (PopupBoosterPack)Popups.Open(PopupType.PopupBoosterPack);
         pack.SetPopup(Booster.BoosterType.Hammer);
         AssertUnpaid(pack.OnPressButtonBuy);
         Assert.Equal(0, (int)Player.BoosterCount[(int)Booster.BoosterType.Hammer]);
+
+        // The push offer of a package without entries shows its fallback count.
+        pack = (PopupBoosterPack)Popups.Open(PopupType.PopupBoosterPack);
+        pack.SetPopup(Booster.BoosterType.CandyCrane, true);
+        Assert.Equal("x10", pack.textRewardCount.text);
     }
 
     [Fact]
@@ -155,6 +160,9 @@ public class ShopTests : GameTest
     {
         LogIn();
         var membership = (PopupSubscription)Popups.Open(PopupType.PopupSubscription);
+        Player.subscriptionBuyIdx = 2;
+        membership.SetPopup();
+        Player.subscriptionBuyIdx = 1;
         membership.SetPopup();
         Engine.Frame();
         StandInStore.ApproveNextPurchase();

@@ -6,12 +6,12 @@ public class SpinTests : GameTest
     [Fact]
     public void AStepSpinGivesTheServersDrawAndStartsTheNextStepsWait()
     {
-        LogIn();
+        LogIn(data => data["spec"]["step_spin_reward"].Last["rid"] = 1000);
         Engine.Run(0.5f);
         MonoSingleton<QuestManager>.Instance.ResetQuest();
         MonoSingleton<LobbyManager>.Instance.iconStepSpin.OnPressButtonStepSpinReward();
         var popup = (PopupStepSpinReward)Popups.CurrentPopup;
-        Engine.Frame();
+        ConsoleDuring(Engine.Frame, "STEP_SPIN_POPUP_OPEN_M");
         popup.OnPressSpin();
         RunUntil(() => Popups.CurrentPopupType == PopupType.PopupRewardItems);
 
@@ -23,6 +23,14 @@ public class SpinTests : GameTest
         NetRequestStepSpin.Request(2, res => again = res);
         RunUntil(() => again != null);
         Assert.True(again.IsError());
+
+        // While the next spin waits, a notice forced on is reported with the press.
+        Popups.CloseAllPopup(false);
+        Player.CurrentLevelNo = MonoSingleton<ServerDataTable>.Instance.stepSpinStartLevel + 1;
+        var icon = MonoSingleton<LobbyManager>.Instance.iconStepSpin;
+        icon.SetOnNoticeAndAnimation();
+        Engine.Frame();
+        Assert.Contains("NOTICE_COUNT=1}", ConsoleDuring(icon.OnPressButtonStepSpinReward, "UX_LOBBY_BUTTON_CLICKED_M"));
     }
 
     /// <summary>Sends a command and runs frames until its reply (null for a failed request) arrives.</summary>
@@ -37,23 +45,47 @@ public class SpinTests : GameTest
 
     static SceneLobby Lobby => (SceneLobby)MonoSingleton<SceneControlManager>.Instance.CurrentScene;
 
+    static T OpenTheSpin<T>() where T : Popup
+    {
+        Lobby.OnPressCommonSeasonEventSpin();
+        var spin = (T)Popups.CurrentPopup;
+        Engine.Frame();
+        return spin;
+    }
+
+    /// <summary>Presses the spin once the event has ended while the wheel was open: the wheel closes.</summary>
+    static void SpinAfterTheEventEnded(Popup spin, System.Action press)
+    {
+        var info = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData().event_info;
+        int end = info.end_time;
+        info.end_time = 0;
+        press();
+        info.end_time = end;
+        Assert.NotSame(spin, Popups.CurrentPopup);
+    }
+
     [Fact]
     public void TheSeasonalSpinIsFreeOnceThenPaidInCouponsAndRefusedWithoutThem()
     {
-        LogIn();
+        LogIn(data =>
+        {
+            data["season_event"]["spin_info"][15]["reward_index_3"] = 1;
+            data["season_event"]["spin_info"][15]["reward_amount_3"] = 30;
+        });
         Engine.Run(0.5f);
         Assert.True(MonoSingleton<LobbyManager>.Instance.iconEventSpin.gameObject.activeSelf);
-        Lobby.OnPressCommonSeasonEventSpin();
-        var spin = (PopupCommonSeasonEventSpin)Popups.CurrentPopup;
-        Engine.Frame();
+        var spin = OpenTheSpin<PopupCommonSeasonEventSpin>();
+        Assert.Equal("x30", spin.rewardItems[7].TextRewardItemValues2[1].text);
+        SpinAfterTheEventEnded(spin, spin.OnPressSpin);
+        Assert.False(PopupCommonSeasonEventSpin.isSpin);
+
+        spin = OpenTheSpin<PopupCommonSeasonEventSpin>();
         spin.OnPressSpin();
         RunUntil(() => Popups.CurrentPopupType == PopupType.PopupRewardItems);
         Assert.InRange(Player.Coupon, 0, 10);
 
         Popups.CloseAllPopup(false);
-        Lobby.OnPressCommonSeasonEventSpin();
-        spin = (PopupCommonSeasonEventSpin)Popups.CurrentPopup;
-        Engine.Frame();
+        spin = OpenTheSpin<PopupCommonSeasonEventSpin>();
         spin.OnPressSpin();
         Assert.Equal(PopupType.PopupCommonSeasonEventPack, Popups.CurrentPopupType);
         Assert.True(Await<ResPacketCommonSeasonEventSpin>(done => NetRequestCommonSeasonEventSpin.Request(2, 5, 1, done)).IsError());
@@ -63,9 +95,10 @@ public class SpinTests : GameTest
     public void TheValentineSpinIsPaidInCoinsUntilTheFriendGaugeIsFull()
     {
         LogIn(data => data["season_event"]["event_type"] = SeasonEventData.ValentineEvent);
-        Lobby.OnPressCommonSeasonEventSpin();
-        var spin = (PopupValentineEventSpin)Popups.CurrentPopup;
-        Engine.Frame();
+        var spin = OpenTheSpin<PopupValentineEventSpin>();
+        SpinAfterTheEventEnded(spin, spin.OnPressSpin);
+        Assert.False(PopupValentineEventSpin.isSpin);
+        spin = OpenTheSpin<PopupValentineEventSpin>();
         spin.OnPressSpin();
         RunUntil(() => Popups.CurrentPopupType == PopupType.PopupRewardItems);
         Assert.Contains(Player.Coin, new[] { 400, 450, 500 });
@@ -133,6 +166,8 @@ public class SpinTests : GameTest
 
         Assert.False(Await<ResPacketDailySpinRewardClaim>(NetRequestDailySpinRewardClaim.Request).IsError());
         Assert.True(Await<ResPacketDailySpinRewardClaim>(NetRequestDailySpinRewardClaim.Request).IsError());
+        Player.SetDailySpinRewardStatus(new PacketDataUserDailySpinRewardStatus { left_time = 600 }, true);
+        Assert.InRange(Player.RemainDailySpinRewardNextTimeSec(), 599, 600);
     }
 
     [Fact]

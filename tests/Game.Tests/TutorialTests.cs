@@ -56,15 +56,33 @@ public class TutorialTests : GameTest
         Assert.False(Tutorial.IsTutorialPlaying);
     }
 
+    static void OpenTheHeartShopWithoutLives()
+    {
+        while (Player.LifeCount > 0) Player.DecreaseLife(AppEventManager.PlayerAction.Level_Failed, 1);
+        MonoSingleton<UIManager>.Instance.OnPopupShopLife();
+    }
+
     [Fact]
     public void TheHeartShopsTutorialGivesTheFreeRefill()
     {
         LogIn();
-        while (Player.LifeCount > 0) Player.DecreaseLife(AppEventManager.PlayerAction.Level_Failed, 1);
-        MonoSingleton<UIManager>.Instance.OnPopupShopLife();
+        OpenTheHeartShopWithoutLives();
         Touch(TutorialBlockerEventType.WaitGetLifeFree);
         RunUntil(() => Player.LifeCount == Player.MaxLifeCount);
         Assert.False(Tutorial.IsTutorialPlaying);
+    }
+
+    [Fact]
+    public void WhenTheServerAnswersWithErrorsTheHeartShopsTutorialEndsAtItsTouch()
+    {
+        LogIn();
+        MonoSingleton<IRVManager>.Instance.GetComponent<InternetReachabilityVerifier>().customMethodURL += "no-such-page";
+        RunUntil(() => MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetNotReachable);
+        OpenTheHeartShopWithoutLives();
+        string log = ConsoleDuring(() => Touch(TutorialBlockerEventType.WaitGetLifeFree), null);
+        Assert.False(Tutorial.IsTutorialPlaying);
+        Assert.DoesNotContain("couldn't be started", log);
+        Assert.Equal(0, Player.LifeCount);
     }
 
     [Fact]
