@@ -161,8 +161,6 @@ public class PopupLovelyFriend : Popup, IEventDynamicScrollRect
                 gaugeSlider.value = 0;
                 if (currentValue > 0)
                     FillGageStart((float)currentValue/totalValue);
-                else
-                    gaugeSlider.value = 0;
             }
             valentineDecosObj.SetActive(true);
         }
