@@ -489,7 +489,7 @@ public class PopupCommonSeasonEventSpin : Popup
         System.TimeSpan totalTime = endDateTime - System.DateTime.UtcNow;
         if (totalTime.TotalSeconds > 0)
         {
-            TextRemainTime.text = Utils.GetTimeFormat((int)(totalTime).TotalSeconds);
+            TextRemainTime.text = Utils.GetTimeFormat((int)totalTime.TotalSeconds);
 
         }
     }

@@ -53,13 +53,13 @@ public class PopupEventSpin : Popup
 		while (i <= PopupEventSpin.MaxItem)
 		{
 			string text = "x " + currentSeaonEventData.event_info.spin_info[i - 1].amount;
-			float num = 1f;
+			float textScale = 1f;
 			int couponImageGrade = this.GetCouponImageGrade(currentSeaonEventData.event_info.spin_info[i - 1].amount);
 			switch (couponImageGrade)
 			{
 			case 2:
 				// Grade 2 covers amounts 70 to 89, so this splits it at 89 into two text colours.
-				if (currentSeaonEventData.event_info.spin_info[i - 1].amount >= 0x59)
+				if (currentSeaonEventData.event_info.spin_info[i - 1].amount >= 89)
 				{
 					text = "<color=#e5e5e5>" + text + "</color>";
 				}
@@ -67,15 +67,15 @@ public class PopupEventSpin : Popup
 				{
 					text = "<color=#ff9373>" + text + "</color>";
 				}
-				num = 1.2f;
+				textScale = 1.2f;
 				break;
 			case 3:
 				text = "<color=#ffe400>" + text + "</color>";
-				num = 1.4f;
+				textScale = 1.4f;
 				break;
 			}
 			this.TextRewardItemValues[i - 1].text = text;
-			this.TextRewardItemValues[i - 1].transform.localScale = new Vector3(num, num, num);
+			this.TextRewardItemValues[i - 1].transform.localScale = new Vector3(textScale, textScale, textScale);
 			this.ImageRewardItems[i - 1].sprite = MonoSingleton<UIManager>.Instance.GetServerRewardBlackFridayCouponSprite(couponImageGrade);
 			this.ImageRewardItems[i - 1].SetNativeSize();
 			i++;
@@ -197,7 +197,7 @@ public class PopupEventSpin : Popup
 			this.enableButton = false;
 			// spin_no is 1-based from the server; index 0 means no extra offset past the full
 			// turns.
-			int num = res.m_EVENT_SPIN.spin_reward.spin_no - 1;
+			int slotIndex = res.m_EVENT_SPIN.spin_reward.spin_no - 1;
 			this.StopRouletteTween();
 			if (this.rouletteBody && this.selectBar)
 			{
@@ -209,11 +209,11 @@ public class PopupEventSpin : Popup
 				// The wheel turns numOfRotation full turns plus 45 degrees per slot, so with eight
 				// slots, spin_no 3 and 10 rotations it travels 3600 + 90 = 3690 degrees from the
 				// reset angle; doSpinResult runs only when this tween completes.
-				this.rouletteBody.transform.DOLocalRotate(new Vector3(0f, 0f, (float)(360 * this.numOfRotation + num * 45)), this.duration, RotateMode.LocalAxisAdd).SetEase(ease).OnComplete(new TweenCallback(this.doSpinResult));
+				this.rouletteBody.transform.DOLocalRotate(new Vector3(0f, 0f, 360 * this.numOfRotation + slotIndex * 45), this.duration, RotateMode.LocalAxisAdd).SetEase(ease).OnComplete(new TweenCallback(this.doSpinResult));
 				Sequence sequence = DOTween.Sequence();
-				// The bar ticks once per 45-degree slot passed, numOfRotation * 8 + num ticks in
+				// The bar ticks once per 45-degree slot passed, numOfRotation * 8 + slotIndex ticks in
 				// total, so it swings the same number of times the wheel passes a slot.
-				sequence.Append(this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, -36f), 0.0625f, RotateMode.LocalAxisAdd).SetLoops(this.numOfRotation * 8 + num));
+				sequence.Append(this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, -36f), 0.0625f, RotateMode.LocalAxisAdd).SetLoops(this.numOfRotation * PopupEventSpin.MaxItem + slotIndex));
 				sequence.SetEase(ease);
 				sequence.Append(this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, 36f), 0.0625f, RotateMode.LocalAxisAdd));
 				sequence.Play();
@@ -294,15 +294,15 @@ public class PopupEventSpin : Popup
 	private void DoRotateBoardTween()
 	{
 		this.StopRouletteTween();
-		int num = 8;
+		int turnsPerSecond = 8;
 		this.rouletteBody.transform.localRotation = Quaternion.identity;
 		// Idle spin: eight full turns per second, restarted by TweenLoopRotateCallback for as long
 		// as the request is pending.
-		this.tweenBody = this.rouletteBody.transform.DOLocalRotate(new Vector3(0f, 0f, (float)(360 * num)), 1f, RotateMode.LocalAxisAdd).OnComplete(new TweenCallback(this.TweenLoopRotateCallback)).SetEase(Ease.Linear).SetDelay(0.01f);
+		this.tweenBody = this.rouletteBody.transform.DOLocalRotate(new Vector3(0f, 0f, 360 * turnsPerSecond), 1f, RotateMode.LocalAxisAdd).OnComplete(new TweenCallback(this.TweenLoopRotateCallback)).SetEase(Ease.Linear).SetDelay(0.01f);
 		this.selectBar.transform.localRotation = Quaternion.identity;
 		// 64 yoyo ticks of 1/64 second each keep the bar swinging for the same one second as the
 		// wheel turn.
-		this.tweenSelectBar = this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, -36f), 1f / (float)(num * 8), RotateMode.Fast).SetLoops(num * 8, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(0.01f);
+		this.tweenSelectBar = this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, -36f), 1f / (turnsPerSecond * 8), RotateMode.Fast).SetLoops(turnsPerSecond * 8, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(0.01f);
 		this.loopSound = SoundSFX.Play("SR_Lobby_wheel_loop", false, 0f, null);
 	}
 
@@ -348,11 +348,11 @@ public class PopupEventSpin : Popup
 		// The R key plays a local random spin with no server call and no result.
 		if (Input.GetKeyDown(KeyCode.R))
 		{
-			int num = UnityEngine.Random.Range(0, 8);
+			int slotIndex = UnityEngine.Random.Range(0, PopupEventSpin.MaxItem);
 			Ease ease = Ease.OutCirc;
-			this.rouletteBody.transform.DOLocalRotate(new Vector3(0f, 0f, base.transform.localRotation.z + (float)(360 * this.numOfRotation + num * 45)), this.duration, RotateMode.LocalAxisAdd).SetEase(ease);
+			this.rouletteBody.transform.DOLocalRotate(new Vector3(0f, 0f, base.transform.localRotation.z + (360 * this.numOfRotation + slotIndex * 45)), this.duration, RotateMode.LocalAxisAdd).SetEase(ease);
 			Sequence sequence = DOTween.Sequence();
-			sequence.Append(this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, -36f), 0.0625f, RotateMode.LocalAxisAdd).SetLoops(this.numOfRotation * 8 + num));
+			sequence.Append(this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, -36f), 0.0625f, RotateMode.LocalAxisAdd).SetLoops(this.numOfRotation * PopupEventSpin.MaxItem + slotIndex));
 			sequence.SetEase(ease);
 			sequence.Append(this.selectBar.transform.DOLocalRotate(new Vector3(0f, 0f, 36f), 0.0625f, RotateMode.LocalAxisAdd));
 			sequence.Play();

@@ -105,7 +105,7 @@ public class PopupGretelsRewardCandy : Popup
 	/// </summary>
 	public void OnPressOpenForTutorial()
 	{
-		if ((bool)sceneGretelsTreeScript)
+		if (sceneGretelsTreeScript)
 		{
 			sceneGretelsTreeScript.ReceiveCompleteFruitsReward(rewardData);
 		}
@@ -166,7 +166,7 @@ public class PopupGretelsRewardCandy : Popup
 			OnEventClose();
 			return;
 		}
-		if ((bool)sceneGretelsTreeScript)
+		if (sceneGretelsTreeScript)
 		{
 			sceneGretelsTreeScript.ReceiveCompleteFruitsReward(rewardData);
 		}

@@ -121,10 +121,10 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         }
         if (res != null && !res.IsError() && res.m_LEAGUE_INFO != null && res.m_LEAGUE_INFO.league != null)
         {
-            int num = res.m_LEAGUE_INFO.league.info.remain_time;
+            int remainTime = res.m_LEAGUE_INFO.league.info.remain_time;
             // remain_time is in seconds from now and is stored as an absolute UTC closing
             // timestamp.
-            MonoSingleton<PlayerDataManager>.Instance.LeagueClosingTime = Utils.ConvertToTimestamp(DateTime.UtcNow) + num;
+            MonoSingleton<PlayerDataManager>.Instance.LeagueClosingTime = Utils.ConvertToTimestamp(DateTime.UtcNow) + remainTime;
             MonoSingleton<PlayerDataManager>.Instance.leagueRisingCondition = res.m_LEAGUE_INFO.league.info.rising_condition;
             MonoSingleton<PlayerDataManager>.Instance.Cookie = res.m_LEAGUE_INFO.league.info.cookie;
             MonoSingleton<PlayerDataManager>.Instance.myInfo = res.m_LEAGUE_INFO.myinfo;
@@ -157,12 +157,12 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
             leagueId = res.m_LEAGUE_INFO.league.info.lid;
             MonoSingleton<PlayerDataManager>.Instance.CurrentLeague = res.m_LEAGUE_INFO.league.info.lid;
             InitItems();
-            if ((bool)objLoading)
+            if (objLoading)
             {
                 objLoading.SetActive(false);
             }
         }
-        else if ((bool)objLoading)
+        else if (objLoading)
         {
             objLoading.SetActive(false);
         }
@@ -227,7 +227,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
             GameObject firstListItem = dynamicScrollRect.GetFirstListItem();
             // With no live row of the player, the pinned copy appears once the first visible row's
             // rank is at or below the player's rank.
-            if ((bool)firstListItem && myRanking >= firstListItem.GetComponent<ItemsLeagueRanking>().ranking)
+            if (firstListItem && myRanking >= firstListItem.GetComponent<ItemsLeagueRanking>().ranking)
             {
                 MyBottomRankingInfo.gameObject.SetActive(true);
             }
@@ -261,7 +261,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         // arrives.
         if (this == null || isDisable || allUsers == null || allUsers.Count <= 0)
         {
-            if ((bool)objLoading)
+            if (objLoading)
             {
                 objLoading.SetActive(false);
             }
@@ -271,7 +271,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         trophyCur.SetActive(true);
         trophyNext.SetActive(true);
         leagueNameText.gameObject.SetActive(true);
-        if (leagueId >= 1 && leagueId <= 7)
+        if (leagueId >= 1 && leagueId <= maxLeagueIndex)
         {
             MonoSingleton<ServerDataTable>.Instance.SetLangValue(leagueNameText, "League_Name_" + leagueId);
         }
@@ -280,22 +280,22 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         {
             trophyPrev.SetActive(false);
         }
-        if (leagueId >= 7)
+        if (leagueId >= maxLeagueIndex)
         {
             trophyNext.SetActive(false);
         }
-        int num = leagueId - 1;
-        int num2 = Mathf.Max(0, num - 1);
-        // For league 3, num is 2, so previous is icon 1 and next is icon 3. The next index is
+        int curIconIndex = leagueId - 1;
+        int prevIconIndex = Mathf.Max(0, curIconIndex - 1);
+        // For league 3, curIconIndex is 2, so previous is icon 1 and next is icon 3. The next index is
         // capped at 7, so trophyNextIcon needs 8 entries.
-        int num3 = Mathf.Min(7, num + 1);
+        int nextIconIndex = Mathf.Min(maxLeagueIndex, curIconIndex + 1);
         if (trophyPrev.activeInHierarchy)
         {
             for (int i = 0; i < trophyPrevIcon.Length; i++)
             {
                 trophyPrevIcon[i].SetActive(false);
             }
-            trophyPrevIcon[num2].SetActive(true);
+            trophyPrevIcon[prevIconIndex].SetActive(true);
         }
         if (trophyCur.activeInHierarchy)
         {
@@ -303,7 +303,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
             {
                 trophyCurIcon[j].SetActive(false);
             }
-            trophyCurIcon[num].SetActive(true);
+            trophyCurIcon[curIconIndex].SetActive(true);
         }
         if (trophyNext.activeInHierarchy)
         {
@@ -311,7 +311,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
             {
                 trophyNextIcon[k].SetActive(false);
             }
-            trophyNextIcon[num3].SetActive(true);
+            trophyNextIcon[nextIconIndex].SetActive(true);
         }
         LeagueRankingInfo leagueRankingInfo = new LeagueRankingInfo();
         if (allUsers != null && allUsers.Count > 0)
@@ -321,43 +321,43 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         List<PacketDataSpecLeagueReward> leagueRewardList = MonoSingleton<ServerDataTable>.Instance.GetLeagueRewardList(leagueId);
         // The rank saved last time, read before the loop overwrites it, so the rank-up effect can
         // compare old and new ranks.
-        int num4 = MonoSingleton<PlayerDataManager>.Instance.leagueRank;
+        int prevRank = MonoSingleton<PlayerDataManager>.Instance.leagueRank;
         string passedUserId = "-1";
         int isPassedUserLogin = 0;
-        bool flag = false;
+        bool prevRowIsMine = false;
         for (int l = 0; l < allUsers.Count; l++)
         {
-            bool flag2 = false;
+            bool hasRewardTier = false;
             if (leagueRewardList != null && leagueRewardList.Count > 0)
             {
-                int num5 = 0;
-                while (num5 < leagueRewardList.Count)
+                int tier = 0;
+                while (tier < leagueRewardList.Count)
                 {
                     // Reward tiers are in ascending grade order; the first tier whose grade is at
                     // least the rank applies. Players with zero cookies get no tier.
-                    if (l + 1 <= leagueRewardList[num5].grade)
+                    if (l + 1 <= leagueRewardList[tier].grade)
                     {
                         if (allUsers[l].cookie <= 0)
                         {
                             break;
                         }
-                        allUsers[l].rewardType_1 = (ServerItemIndex)leagueRewardList[num5].reward_kind_1;
-                        allUsers[l].rewardCount_1 = leagueRewardList[num5].reward_count_1;
-                        flag2 = true;
+                        allUsers[l].rewardType_1 = (ServerItemIndex)leagueRewardList[tier].reward_kind_1;
+                        allUsers[l].rewardCount_1 = leagueRewardList[tier].reward_count_1;
+                        hasRewardTier = true;
                         break;
                     }
-                    num5++;
+                    tier++;
                 }
             }
-            // flag is set on the player's own row, so the row after it, the player just passed, is
+            // prevRowIsMine is set on the player's own row, so the row after it, the player just passed, is
             // recorded here.
-            if (flag)
+            if (prevRowIsMine)
             {
                 passedUserId = allUsers[l].uid;
                 isPassedUserLogin = allUsers[l].isFbLogin;
-                flag = false;
+                prevRowIsMine = false;
             }
-            if (!flag2)
+            if (!hasRewardTier)
             {
                 // Rows without a tier show Coin with a count of 0.
                 allUsers[l].rewardType_1 = ServerItemIndex.Coin;
@@ -370,7 +370,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
             myRanking = l + 1;
             MonoSingleton<PlayerDataManager>.Instance.leagueRank = myRanking;
             leagueRankingInfo = allUsers[l];
-            flag = true;
+            prevRowIsMine = true;
         }
         myRankingItems = null;
         // uid stays null when the player is not in the list, which hides the pinned row.
@@ -384,13 +384,13 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         }
         if (leagueRankingInfo.cookie > 0)
         {
-            ShowRankUpEffect(num4, MonoSingleton<PlayerDataManager>.Instance.leagueRank, passedUserId, isPassedUserLogin);
+            ShowRankUpEffect(prevRank, MonoSingleton<PlayerDataManager>.Instance.leagueRank, passedUserId, isPassedUserLogin);
         }
         List<GameObject> list = new List<GameObject>();
         // At most 12 pooled rows are created; the scroll rect is told the full count and recycles
         // them.
-        int num6 = Mathf.Min(12, allUsers.Count);
-        for (int m = 0; m < num6; m++)
+        int pooledRowCount = Mathf.Min(12, allUsers.Count);
+        for (int m = 0; m < pooledRowCount; m++)
         {
             GameObject gameObject = Object.Instantiate(PrefabItemsFriendRanking);
             gameObject.transform.SetParent(dynamicScrollRect.content.transform, false);
@@ -402,7 +402,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
             }
         }
         dynamicScrollRect.Init(this, list, allUsers.Count, ItemSize, ItemSpacing);
-        if ((bool)objLoading)
+        if (objLoading)
         {
             objLoading.SetActive(false);
         }
@@ -412,8 +412,7 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
     {
         // Each row step is 105 units, and the player's row is placed two rows from the top: rank 5
         // gives 315.
-        float num = 105 * (index - 2);
-        return num;
+        return 105 * (index - 2);
     }
 
     private int CompareStarPoint(LeagueRankingInfo x, LeagueRankingInfo y)

@@ -32,7 +32,7 @@ public class PopupOneCoinChallengeEntrance : Popup
             // Progress is shown only when entry is refused; with 3 of 5 tokens the gauge reads
             // 0.6.
             TextToken.text = haveToken + " / " + needToken;
-            tokenGage.value = ((float)haveToken) / (float)needToken;
+            tokenGage.value = (float)haveToken / needToken;
         }
     }
 

@@ -88,7 +88,7 @@ public class PopupQuestList : Popup
 			{
 				obj.SetActive(false);
 				// The waits add up: rows appear at 0.04s, 0.32s and 0.84s.
-				yield return new WaitForSeconds((float)k * 0.24f + 0.04f);
+				yield return new WaitForSeconds(k * 0.24f + 0.04f);
 				obj.SetActive(true);
 				// From() slides the row in from x = -220 to its current anchored x.
 				obj.GetComponent<RectTransform>().DOAnchorPosX(-220f, 0.44f).SetEase(Ease.OutBack).From();
@@ -124,7 +124,7 @@ public class PopupQuestList : Popup
 			}
 		}
 		// The cooldown is in hours. At exactly the limit the button stays locked.
-		if ((DateTime.UtcNow - Utils.UnixTimeStampToDateTime(MonoSingleton<QuestManager>.Instance.lastResetTimestamp)).TotalHours > (double)MonoSingleton<ServerDataTable>.Instance.ResetQuestCoolTimeHour)
+		if ((DateTime.UtcNow - Utils.UnixTimeStampToDateTime(MonoSingleton<QuestManager>.Instance.lastResetTimestamp)).TotalHours > MonoSingleton<ServerDataTable>.Instance.ResetQuestCoolTimeHour)
 		{
 			ButtonReset.interactable = true;
 			ObjTextReset.SetActive(true);

@@ -34,7 +34,7 @@ public class PopupRatingReward : PopupCombination
 			currentEventSystem.enabled = false;
 		}
 
-		GameObject objCoinEffect = GameObject.Instantiate(PrefabGetCoinEffect) as GameObject;
+		GameObject objCoinEffect = GameObject.Instantiate(PrefabGetCoinEffect);
 		objCoinEffect.transform.SetParent(ObjReward.transform, false);
 		objCoinEffect.transform.localPosition = Vector3.zero;
 		SoundSFX.Play(SFXIndex.GetCoin);

@@ -224,7 +224,7 @@ public class PopupRemoveAd : Popup
 			return 0;
 		}
 		
-		return (float)packageInfo.price;
+		return packageInfo.price;
 	}
 
 	public void OnEnventCloseOnly()

@@ -65,42 +65,42 @@ public class PopupRewardLeague : Popup
 		this.upEffect.SetActive(false);
 		this.downEffect.SetActive(false);
 		// The trophy array is zero-based, so league 3 uses index 2.
-		int num = curLeague - 1;
+		int trophyIndex = curLeague - 1;
 		if (isRaising <= 0 && isRaising >= -1)
 		{
 			// Names the league below, never lower than 1: league 1 still shows League_Name_1.
-			int num2 = curLeague - 1;
-			this.leagueUpOrDownText.text = MonoSingleton<ServerDataTable>.Instance.GetLangValue("League_Name_" + ((num2 < 1) ? 1 : num2)) + " " + MonoSingleton<ServerDataTable>.Instance.GetLangValue("Popup_RewardLeague_LeagueDown");
+			int lowerLeague = curLeague - 1;
+			this.leagueUpOrDownText.text = MonoSingleton<ServerDataTable>.Instance.GetLangValue("League_Name_" + ((lowerLeague < 1) ? 1 : lowerLeague)) + " " + MonoSingleton<ServerDataTable>.Instance.GetLangValue("Popup_RewardLeague_LeagueDown");
 			MonoSingleton<ServerDataTable>.Instance.SetFont(this.leagueUpOrDownText);
 			this.upEffect.SetActive(false);
 			this.downEffect.SetActive(true);
-			int num3 = num - 1;
-			if (num >= 0 && num < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
+			int lowerTrophyIndex = trophyIndex - 1;
+			if (trophyIndex >= 0 && trophyIndex < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
 			{
-				this.downCurImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[num];
+				this.downCurImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[trophyIndex];
 			}
 			// An out-of-range index keeps the old sprite; league 1 gives -1 here.
-			if (num3 >= 0 && num3 < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
+			if (lowerTrophyIndex >= 0 && lowerTrophyIndex < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
 			{
-				this.downNextImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[num3];
+				this.downNextImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[lowerTrophyIndex];
 			}
 		}
 		else
 		{
 			// Capped at 7: rising from league 7 still shows League_Name_7.
-			int num4 = curLeague + 1;
-			this.leagueUpOrDownText.text = MonoSingleton<ServerDataTable>.Instance.GetLangValue("League_Name_" + ((num4 <= 7) ? num4 : 7)) + " " + MonoSingleton<ServerDataTable>.Instance.GetLangValue("Popup_RewardLeague_LeagueUp");
+			int upperLeague = curLeague + 1;
+			this.leagueUpOrDownText.text = MonoSingleton<ServerDataTable>.Instance.GetLangValue("League_Name_" + ((upperLeague <= 7) ? upperLeague : 7)) + " " + MonoSingleton<ServerDataTable>.Instance.GetLangValue("Popup_RewardLeague_LeagueUp");
 			MonoSingleton<ServerDataTable>.Instance.SetFont(this.leagueUpOrDownText);
 			this.upEffect.SetActive(true);
 			this.downEffect.SetActive(false);
-			int num5 = num + 1;
-			if (num >= 0 && num < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
+			int upperTrophyIndex = trophyIndex + 1;
+			if (trophyIndex >= 0 && trophyIndex < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
 			{
-				this.upCurImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[num];
+				this.upCurImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[trophyIndex];
 			}
-			if (num5 >= 0 && num5 < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
+			if (upperTrophyIndex >= 0 && upperTrophyIndex < MonoSingleton<UIManager>.Instance.leagueTrophy.Length)
 			{
-				this.upNextImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[num5];
+				this.upNextImage.sprite = MonoSingleton<UIManager>.Instance.leagueTrophy[upperTrophyIndex];
 			}
 		}
 	}
@@ -112,10 +112,6 @@ public class PopupRewardLeague : Popup
 
 	public void OnPressClaim()
 	{
-		bool flag = false;
-		if (!flag)
-		{
-			this.OnEventClose();
-		}
+		this.OnEventClose();
 	}
 }

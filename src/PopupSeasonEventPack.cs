@@ -435,7 +435,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		{
 			spriteRewards[i].transform.parent.gameObject.SetActive(false);
 		}
-		int num = 0;
+		int visibleRewardCount = 0;
 		// Rewards fill slots by their own position in the list. The list must therefore be no
 		// longer than spriteRewards and textRewardCount. A reward with no sprite leaves its slot
 		// hidden, but its count text is still written.
@@ -444,7 +444,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 			if (MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite(ListReward[j]) != null)
 			{
 				spriteRewards[j].transform.parent.gameObject.SetActive(true);
-				num++;
+				visibleRewardCount++;
 				// Reward r_idx 22 uses coupon artwork. Which artwork depends on the season event
 				// data index: 1, 2, or any other value.
 				if (ListReward[j].r_idx == 22)
@@ -474,10 +474,10 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 			}
 			textRewardCount[j].text = PlayerDataManager.GetRewardCountValue((ServerItemIndex)ListReward[j].r_idx, ListReward[j].r_cnt, false);
 		}
-		// num counts the visible slots. With more than two, slots 1 and up shrink to 0.9 and the
-		// background behind slot 1 is hidden. With two or fewer, they grow to 1.2 and that
+		// visibleRewardCount counts the visible slots. With more than two, slots 1 and up shrink to
+		// 0.9 and the background behind slot 1 is hidden. With two or fewer, they grow to 1.2 and that
 		// background is shown. Slot 0 is never rescaled.
-		if (num > 2)
+		if (visibleRewardCount > 2)
 		{
 			for (int k = 1; k < spriteRewards.Length; k++)
 			{
@@ -563,16 +563,16 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		// the coins gained. For example, 100 before and 600 after gives 500.
 		int coin = MonoSingleton<PlayerDataManager>.Instance.Coin;
 		MonoSingleton<PlayerDataManager>.Instance.SetCoin(res.m_BUY_PACKAGE.myinfo.coin);
-		int num = MonoSingleton<PlayerDataManager>.Instance.Coin - coin;
+		int gainedCoin = MonoSingleton<PlayerDataManager>.Instance.Coin - coin;
 		int stageId = ((MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Game) ? MapData.main.gid : (-1));
-		MonoSingleton<AppEventManager>.Instance.SendAppEventCoinPurchased(stageId, coin, num, 0, GetPriceDollar());
-		MonoSingleton<AppEventManager>.Instance.SendAppEventPurchased(stageId, coin, num, 0, GetPriceDollar());
-		MonoSingleton<AppEventManager>.Instance.SendAppEventCoinEarned(stageId, coin, num, MonoSingleton<PlayerDataManager>.Instance.Coin, itemEarnedBy);
+		MonoSingleton<AppEventManager>.Instance.SendAppEventCoinPurchased(stageId, coin, gainedCoin, 0, GetPriceDollar());
+		MonoSingleton<AppEventManager>.Instance.SendAppEventPurchased(stageId, coin, gainedCoin, 0, GetPriceDollar());
+		MonoSingleton<AppEventManager>.Instance.SendAppEventCoinEarned(stageId, coin, gainedCoin, MonoSingleton<PlayerDataManager>.Instance.Coin, itemEarnedBy);
 		// Reads the pay_cnt stored before the purchase, since myInfo is replaced further down. A
 		// value of 0 marks this as the player's first purchase.
 		if (MonoSingleton<PlayerDataManager>.Instance.myInfo.pay_cnt == 0)
 		{
-			MonoSingleton<AppEventManager>.Instance.SendAppEventFirstTimePurchase(stageId, coin, num, 0, GetPriceDollar(), orderIndex);
+			MonoSingleton<AppEventManager>.Instance.SendAppEventFirstTimePurchase(stageId, coin, gainedCoin, 0, GetPriceDollar(), orderIndex);
 		}
 		MonoSingleton<AppEventManager>.Instance.SendAppEventPurchaseFunnelConfirmed(purchaseTypeForEvent, coin, 0, GetPriceDollar(), (int)(DateTime.Now - AppEventManager.m_TempBox.PurchaseFunnelStepElapsedTime).TotalSeconds);
 		PacketDataEvent currentSeaonEventData = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData();
@@ -589,7 +589,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		if (MonoSingleton<SceneControlManager>.Instance.CurrentSceneType == SceneType.Lobby)
 		{
 			SceneLobby sceneLobby = MonoSingleton<SceneControlManager>.Instance.CurrentScene as SceneLobby;
-			if ((bool)sceneLobby)
+			if (sceneLobby)
 			{
 				sceneLobby.ObjSeasonEventLobbyIcon.SetActive(false);
 			}
@@ -603,7 +603,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		// The coin effect calls AfterShowEffect when it ends, which closes this popup and shows
 		// rewardItemData. The item array is filled later in this method, before the effect
 		// finishes.
-		ShowEffect(num);
+		ShowEffect(gainedCoin);
 		if (christmasPlayerCouponScoreType != AppEventManager.ChristmasPlayerCouponScoreType.None)
 		{
 			MonoSingleton<AppEventManager>.Instance.SendAppEventChristmasPlayerScore(christmasPlayerCouponScoreType);
@@ -647,7 +647,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		if (rewardItemData != null && rewardItemData.Length > 0)
 		{
 			PopupRewardItems popupRewardItems = MonoSingleton<PopupManager>.Instance.Open(PopupType.PopupRewardItems) as PopupRewardItems;
-			if ((bool)popupRewardItems)
+			if (popupRewardItems)
 			{
 				popupRewardItems.SetData(rewardItemData);
 			}
@@ -755,7 +755,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		}
 		// Fixed to 1, so reward r_idx 22 always uses SpriteRewardCoupons here, and the coin-set
 		// sprite branch is never taken.
-		int num = 1;
+		int seasonEventDataIndex = 1;
 		AppEventManager.m_TempBox.coinCategory = AppEventManager.CoinCategory.Null;
 		purchaseReachedStep = AppEventManager.PurchaseReachedStep.PopupOpened;
 		packageData = MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex];
@@ -774,20 +774,20 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		{
 			spriteRewards[i].transform.parent.gameObject.SetActive(false);
 		}
-		int num2 = 0;
+		int visibleRewardCount = 0;
 		for (int j = 0; j < ListReward.Length; j++)
 		{
 			if (MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite(ListReward[j]) != null)
 			{
 				spriteRewards[j].transform.parent.gameObject.SetActive(true);
-				num2++;
+				visibleRewardCount++;
 				if (ListReward[j].r_idx == 22)
 				{
-					if (num == 1)
+					if (seasonEventDataIndex == 1)
 					{
 						spriteRewards[j].sprite = MonoSingleton<UIManager>.Instance.SpriteRewardCoupons;
 					}
-					else if (num == 2)
+					else if (seasonEventDataIndex == 2)
 					{
 						spriteRewards[j].sprite = MonoSingleton<UIManager>.Instance.sprRewardChristmasCouponSetForSeasonEvent;
 					}
@@ -796,7 +796,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 						spriteRewards[j].sprite = MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite(ServerItemIndex.Coupon, true);
 					}
 				}
-				else if (num == 2 && ListReward[j].r_idx == 1)
+				else if (seasonEventDataIndex == 2 && ListReward[j].r_idx == 1)
 				{
 					spriteRewards[j].sprite = MonoSingleton<UIManager>.Instance.sprRewardCoinSetForSeasonEvent;
 				}
@@ -810,7 +810,7 @@ public class PopupSeasonEventPack : Popup, IAppEventPurchaseFunnel
 		}
 		// Same slot scaling rule as in SetPopup: more than two visible rewards gives 0.9 and hides
 		// the background behind slot 1, otherwise 1.2 with that background shown.
-		if (num2 > 2)
+		if (visibleRewardCount > 2)
 		{
 			for (int k = 1; k < spriteRewards.Length; k++)
 			{

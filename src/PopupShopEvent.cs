@@ -64,32 +64,32 @@ public class PopupShopEvent : Popup {
 
 	private void InitViewMain()
 	{
-		int	num = 0;
+		int	bundleIndex = 0;
 		PacketDataEvent data = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventData();
 
 		// Always builds exactly five bundles, so store_info, listItem and the three price-text
 		// lists must each hold at least five entries or indexing throws.
 		for(int i=0; i<5; ++i)
 		{
-			GameObject obj = listItem [num];
+			GameObject obj = listItem [bundleIndex];
 
 			// A user_tier above 1 shows the coupon-only price button; tier 0 or 1 shows the
 			// coin-plus-coupon button.
 			if (data.event_info.user_tier > 1)
 			{
-				listPayerButtonObj [num].gameObject.SetActive (true);
-				listNonPayerButtonObj [num].gameObject.SetActive (false);
+				listPayerButtonObj [bundleIndex].gameObject.SetActive (true);
+				listNonPayerButtonObj [bundleIndex].gameObject.SetActive (false);
 			}
 			else 
 			{
-				listPayerButtonObj [num].gameObject.SetActive (false);
-				listNonPayerButtonObj [num].gameObject.SetActive (true);
+				listPayerButtonObj [bundleIndex].gameObject.SetActive (false);
+				listNonPayerButtonObj [bundleIndex].gameObject.SetActive (true);
 			}
 
 
-			listPayerPriceText [num].text = data.event_info.store_info[i].price_coupon.ToString ();
-			listNonPayerGoldPriceText [num].text = data.event_info.store_info[i].price_coin.ToString ();
-			listNonPayerCouponPriceText [num].text = data.event_info.store_info[i].price_coupon.ToString ();
+			listPayerPriceText [bundleIndex].text = data.event_info.store_info[i].price_coupon.ToString ();
+			listNonPayerGoldPriceText [bundleIndex].text = data.event_info.store_info[i].price_coin.ToString ();
+			listNonPayerCouponPriceText [bundleIndex].text = data.event_info.store_info[i].price_coupon.ToString ();
 
 			int[] iid = new int[3];
 			int[] amount = new int[3];
@@ -112,7 +112,7 @@ public class PopupShopEvent : Popup {
 					
 					// Icons are instantiated into the bundle's grid each time this runs, so it
 					// must run once per popup instance, which Start provides.
-					GameObject item = Instantiate (rewardItemPrefab) as GameObject;
+					GameObject item = Instantiate (rewardItemPrefab);
 					item.gameObject.SetActive (true);
 					item.transform.SetParent (gridLayout.transform);
 					item.transform.Find("IconImage").GetComponent<Image> ().sprite = MonoSingleton<UIManager>.Instance.GetServerRewardItemTypeSprite ((ServerItemIndex)iid[j], true);
@@ -147,7 +147,7 @@ public class PopupShopEvent : Popup {
 				} 
 			}
 
-			num++;
+			bundleIndex++;
 		}
 	}
 

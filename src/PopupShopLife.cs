@@ -365,10 +365,10 @@ public class PopupShopLife : Popup, IAppEventAdWatchingFunnel
 	{
 		// Packs the flags into bits: login is 4, free life is 2, full life is 1; adding one skips
 		// the first LayoutType value, e.g. logged in with full lives gives 4+1+1 = 6.
-		int num1 = isLogin ? 1 : 0;
-		int num2 = isFreeLife ? 1 : 0;
-		int num3 = isFullLife ? 1 : 0;
-		int ret = (num1 << 2) + (num2 << 1) + num3;
+		int loginBit = isLogin ? 1 : 0;
+		int freeLifeBit = isFreeLife ? 1 : 0;
+		int fullLifeBit = isFullLife ? 1 : 0;
+		int ret = (loginBit << 2) + (freeLifeBit << 1) + fullLifeBit;
 		ChangeLayout((LayoutType)(ret + 1));
 	}
 
