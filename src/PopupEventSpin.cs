@@ -88,15 +88,15 @@ public class PopupEventSpin : Popup
 	/// </summary>
 	private int GetCouponImageGrade(int amount)
 	{
-		if (amount >= 0x5A)
+		if (amount >= 90)
 		{
 			return 3;
 		}
-		if (amount >= 0x46)
+		if (amount >= 70)
 		{
 			return 2;
 		}
-		if (amount >= 0x14)
+		if (amount >= 20)
 		{
 			return 1;
 		}
