@@ -73,16 +73,16 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
     /// </summary>
     public GameObject GetReplaceObject(GameObject replaceObj, int index)
     {
-        ItemsLeagueRanking component = replaceObj.GetComponent<ItemsLeagueRanking>();
+        ItemsLeagueRanking rankingItem = replaceObj.GetComponent<ItemsLeagueRanking>();
         if (allUsers[index].uid == MonoSingleton<PlayerDataManager>.Instance.myInfo.uid)
         {
             myRankingItems = null;
         }
         // Rank is index + 1 because allUsers is sorted by cookie, highest first.
-        component.SetItem(index + 1, allUsers[index].uid, allUsers[index].name, allUsers[index].cookie, allUsers[index].rewardType_1, allUsers[index].rewardCount_1, allUsers[index].isFbLogin);
+        rankingItem.SetItem(index + 1, allUsers[index].uid, allUsers[index].name, allUsers[index].cookie, allUsers[index].rewardType_1, allUsers[index].rewardCount_1, allUsers[index].isFbLogin);
         if (allUsers[index].uid == MonoSingleton<PlayerDataManager>.Instance.myInfo.uid)
         {
-            myRankingItems = component;
+            myRankingItems = rankingItem;
         }
         return replaceObj;
     }
@@ -175,19 +175,19 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         if (beforeRank != -1 && beforeRank - currentRank >= 1 && passedUserId != "-1")
         {
             content.transform.localPosition = new Vector3(0f, GetContenPosY(currentRank), 0f);
-            GameObject gameObject = Object.Instantiate(leagueScorePassBgPrefab);
-            gameObject.transform.SetParent(base.transform);
-            gameObject.transform.SetAsLastSibling();
-            gameObject.transform.localScale = Vector3.one;
-            gameObject.transform.localPosition = Vector3.zero;
-            GameObject gameObject2 = Object.Instantiate(leagueScorePassPrefab);
-            gameObject2.transform.SetParent(base.transform);
-            gameObject2.transform.SetAsLastSibling();
-            gameObject2.transform.localScale = Vector3.one;
-            gameObject2.transform.localPosition = Vector3.zero;
-            LeagueScorePass component = gameObject2.GetComponent<LeagueScorePass>();
-            component.SetImage(passedUserId, isPassedUserLogin, beforeRank, currentRank);
-            StartCoroutine(processShowRankUpEffect(gameObject2, gameObject));
+            GameObject scorePassBg = Object.Instantiate(leagueScorePassBgPrefab);
+            scorePassBg.transform.SetParent(base.transform);
+            scorePassBg.transform.SetAsLastSibling();
+            scorePassBg.transform.localScale = Vector3.one;
+            scorePassBg.transform.localPosition = Vector3.zero;
+            GameObject scorePass = Object.Instantiate(leagueScorePassPrefab);
+            scorePass.transform.SetParent(base.transform);
+            scorePass.transform.SetAsLastSibling();
+            scorePass.transform.localScale = Vector3.one;
+            scorePass.transform.localPosition = Vector3.zero;
+            LeagueScorePass leagueScorePass = scorePass.GetComponent<LeagueScorePass>();
+            leagueScorePass.SetImage(passedUserId, isPassedUserLogin, beforeRank, currentRank);
+            StartCoroutine(processShowRankUpEffect(scorePass, scorePassBg));
         }
     }
 
@@ -392,13 +392,13 @@ public class PopupLeagueRanking : Popup, IEventDynamicScrollRect
         int pooledRowCount = Mathf.Min(12, allUsers.Count);
         for (int m = 0; m < pooledRowCount; m++)
         {
-            GameObject gameObject = Object.Instantiate(PrefabItemsFriendRanking);
-            gameObject.transform.SetParent(dynamicScrollRect.content.transform, false);
-            gameObject.GetComponent<ItemsLeagueRanking>().SetItem(m + 1, allUsers[m].uid, allUsers[m].name, allUsers[m].cookie, allUsers[m].rewardType_1, allUsers[m].rewardCount_1, allUsers[m].isFbLogin);
-            list.Add(gameObject);
+            GameObject row = Object.Instantiate(PrefabItemsFriendRanking);
+            row.transform.SetParent(dynamicScrollRect.content.transform, false);
+            row.GetComponent<ItemsLeagueRanking>().SetItem(m + 1, allUsers[m].uid, allUsers[m].name, allUsers[m].cookie, allUsers[m].rewardType_1, allUsers[m].rewardCount_1, allUsers[m].isFbLogin);
+            list.Add(row);
             if (leagueRankingInfo.uid != null && allUsers[m].uid == leagueRankingInfo.uid)
             {
-                myRankingItems = gameObject.GetComponent<ItemsLeagueRanking>();
+                myRankingItems = row.GetComponent<ItemsLeagueRanking>();
             }
         }
         dynamicScrollRect.Init(this, list, allUsers.Count, ItemSize, ItemSpacing);
