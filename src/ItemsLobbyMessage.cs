@@ -158,7 +158,7 @@ public class ItemsLobbyMessage : MonoBehaviour
         ObjGroupLuckyLetter.SetActive(false);
         ObjGroupCSReward.SetActive(false);
 
-        GameObject ads = GameObject.Instantiate(groupMessageAdsLifePref) as GameObject;
+        GameObject ads = GameObject.Instantiate(groupMessageAdsLifePref);
         ads.transform.SetParent(transform);
         // Places the child at the parent's origin.
         ads.transform.localPosition = Vector3.zero;
@@ -467,15 +467,15 @@ public class ItemsLobbyMessage : MonoBehaviour
                     // built-in avatars.
                     if (MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list[profile_list[i]].login_type == 1)
                     {
-                        MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(profile_list[i], MonoSingleton<FacebookManager>.Instance.GetPictureURL(profile_list[i], 46, 46, (string)null, true), ProfileImages[i]);
+                        MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(profile_list[i], MonoSingleton<FacebookManager>.Instance.GetPictureURL(profile_list[i], 46, 46, null, true), ProfileImages[i]);
                     }
                     else
                     {
                         // The modulo keeps the index in 0..8, so UIManager.profileUser needs at
                         // least 9 entries, e.g. name_no 23 gives avatar 5. A negative name_no
                         // would give a negative index.
-                        var num = MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list[profile_list[i]].name_no % 9;
-                        ProfileImages[i].texture = MonoSingleton<UIManager>.Instance.profileUser[num].texture;
+                        var avatarIndex = MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list[profile_list[i]].name_no % 9;
+                        ProfileImages[i].texture = MonoSingleton<UIManager>.Instance.profileUser[avatarIndex].texture;
                     }
                 }
             }
@@ -743,7 +743,7 @@ public class ItemsLobbyMessage : MonoBehaviour
             {
                 MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(                    
                     list_uid[i], 
-                    MonoSingleton<FacebookManager>.Instance.GetPictureURL(list_uid[i], 46, 46, (string)null, true), 
+                    MonoSingleton<FacebookManager>.Instance.GetPictureURL(list_uid[i], 46, 46, null, true), 
                     ProfileImages[i]);
             }
             else if(MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.ContainsKey(list_uid[i]) == true
@@ -759,12 +759,12 @@ public class ItemsLobbyMessage : MonoBehaviour
                 PacketDataFriend f = MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list[list_uid[i]];
                 if (f.login_type == 1)
                 {
-                    MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(list_uid[i], MonoSingleton<FacebookManager>.Instance.GetPictureURL(list_uid[i], 46, 46, (string)null, true), ProfileImages[i]);
+                    MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(list_uid[i], MonoSingleton<FacebookManager>.Instance.GetPictureURL(list_uid[i], 46, 46, null, true), ProfileImages[i]);
                 }
                 else
                 {
-                    var num = f.name_no % 9;
-                    ProfileImages[i].texture = MonoSingleton<UIManager>.Instance.profileUser[num].texture;
+                    var avatarIndex = f.name_no % 9;
+                    ProfileImages[i].texture = MonoSingleton<UIManager>.Instance.profileUser[avatarIndex].texture;
                 }
             }
         }
@@ -933,15 +933,15 @@ public class ItemsLobbyMessage : MonoBehaviour
 
         // Joins the uids as a comma list, e.g. ["a","b"] gives "a,b". An empty list gives "".
         var fBIDs = new StringBuilder();
-        var num = 0;
+        var appendedCount = 0;
         for (var j = 0; j < listUserId.Count; j++)
         {
-            if (num > 0)
+            if (appendedCount > 0)
             {
                 fBIDs.Append(',');
             }
             fBIDs.Append(listUserId[j]);
-            num++;
+            appendedCount++;
         }
         var users = fBIDs.ToString();
         if (users == null)
@@ -1010,8 +1010,8 @@ public class ItemsLobbyMessage : MonoBehaviour
         {
             PlayerDataManager.existRecievingHeart = false;
 
-            var array = res.m_GIFT_GET.s_uid.Split(',');
-            for (var j = 0; j < array.Length; j++)
+            var senderUids = res.m_GIFT_GET.s_uid.Split(',');
+            for (var j = 0; j < senderUids.Length; j++)
             {
                 MonoSingleton<PlayerDataManager>.Instance.IncreaseLife(1, AppEventManager.ItemEarnedBy.Friends_Help, false);
             }
@@ -1304,9 +1304,9 @@ public class ItemsLobbyMessage : MonoBehaviour
     {
         // Read before EndNewViral, which may change viralCount, so the event reports the round
         // that just finished.
-        var num = MonoSingleton<PlayerDataManager>.Instance.viralCount;
+        var finishedViralCount = MonoSingleton<PlayerDataManager>.Instance.viralCount;
         MonoSingleton<PlayerDataManager>.Instance.EndNewViral(isEndForever);
-        MonoSingleton<AppEventManager>.Instance.SendAppEventViralMessageCompleted(num, MonoSingleton<PlayerDataManager>.Instance.LifeCount, !isEndForever);
+        MonoSingleton<AppEventManager>.Instance.SendAppEventViralMessageCompleted(finishedViralCount, MonoSingleton<PlayerDataManager>.Instance.LifeCount, !isEndForever);
         // Only the final-round Yes path sets isGetState; otherwise closing grants nothing.
         if (isGetState)
         {

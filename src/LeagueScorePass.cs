@@ -39,16 +39,16 @@ public class LeagueScorePass : MonoBehaviour
 		// the picture unchanged.
 		if (int.Parse(passedUserId) <= 9)
 		{
-			int num = int.Parse(passedUserId) - 1;
-			if (num >= 0 && num < MonoSingleton<UIManager>.Instance.profileUser.Length)
+			int profileIndex = int.Parse(passedUserId) - 1;
+			if (profileIndex >= 0 && profileIndex < MonoSingleton<UIManager>.Instance.profileUser.Length)
 			{
-				FriendPicInUpRank.texture = MonoSingleton<UIManager>.Instance.profileUser[num].texture;
+				FriendPicInUpRank.texture = MonoSingleton<UIManager>.Instance.profileUser[profileIndex].texture;
 			}
 			return;
 		}
 		// Larger ids wrap by 9, for example 23 gives 5. This assumes profileUser has at least 9
 		// entries.
-		int num2 = int.Parse(passedUserId) % 9;
-		FriendPicInUpRank.texture = MonoSingleton<UIManager>.Instance.profileUser[num2].texture;
+		int wrappedIndex = int.Parse(passedUserId) % 9;
+		FriendPicInUpRank.texture = MonoSingleton<UIManager>.Instance.profileUser[wrappedIndex].texture;
 	}
 }

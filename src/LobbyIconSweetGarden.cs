@@ -59,7 +59,7 @@ public class LobbyIconSweetGarden : LobbyIcon
     {
         GameObject HitEffectGo = Instantiate(PrefabGretelsTreeMenuHitEffect);
         // Uses Unity's object truth test, which is false for destroyed objects.
-        if ((bool)HitEffectGo)
+        if (HitEffectGo)
         {
             HitEffectGo.transform.SetParent(transform, false);
             // Placed 36 units above the icon's centre and removed after one second.

@@ -28,12 +28,12 @@ public class NetRequestGameStart : NetRequestBase
 	{
 		ReqPacketGameStart reqPacketGameStart = new ReqPacketGameStart();
 		reqPacketGameStart.gid = gid;
-		int num = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventDataIndex();
-		if (num == -1)
+		int eventType = MonoSingleton<ServerDataTable>.Instance.GetCurrentSeaonEventDataIndex();
+		if (eventType == -1)
 		{
-			num = 0;
+			eventType = 0;
 		}
-		reqPacketGameStart.event_type = num;
+		reqPacketGameStart.event_type = eventType;
 		MonoSingleton<NetworkManager>.Instance.IsOfflineGameStart = false;
 		NetworkManager instance = MonoSingleton<NetworkManager>.Instance;
 		string subUrl = "m_json_game_start.php";

@@ -2778,17 +2778,17 @@ public float GetInterstitialRemainTimeSec()
 	public bool NetworkLeagueResult( Action action = null )
 	{
 		this.leagueResultData = null;
-		var flag = false;
+		var isRequested = false;
 		if (this.IsEnableLeague() == true && MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.NetVerified)
 		{
 			if( action != null )
 				this.leagueResutCallBack = action;	
 
 			NetRequestLeagueResult.Request(WaitNetworkLeagueResult);
-			flag = true;
+			isRequested = true;
 		}
 
-		return flag;
+		return isRequested;
 	}
 	
 	void WaitNetworkLeagueInfoInLobby(ResPacketLeagueInfo res)

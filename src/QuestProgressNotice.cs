@@ -14,7 +14,7 @@ public class QuestProgressNotice : MonoBehaviour
 			GameObject objSlot = ObjBaseItem;
 
 			if (i > 0) {
-				objSlot = Instantiate (ObjBaseItem) as GameObject;
+				objSlot = Instantiate (ObjBaseItem);
 				objSlot.transform.SetParent (ObjBaseItem.transform.parent, false);
 				// Slots sit 183 units apart on x, so the third slot (i = 2) lands 366 right of the
 				// template.

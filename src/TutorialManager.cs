@@ -19,7 +19,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		// Only instantiates the prefab when no list was assigned, so a list set in the scene is
 		// kept and never duplicated.
 		if (m_tutorialList == null) {
-			GameObject asset = GameObject.Instantiate (tutorialList) as GameObject;
+			GameObject asset = GameObject.Instantiate (tutorialList);
 			// Parented under this manager so the list lives and dies with it.
 			asset.transform.SetParent (this.transform);
 			m_tutorialList = asset.GetComponent<TutorialList> ();

@@ -155,7 +155,7 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
                 this.listItem.Clear();
             }
             PacketDataMessage item;
-            PacketDataMessage message2;
+            PacketDataMessage message;
             var list = new List<PacketDataMessage>();
             // Rewards without a reward payload are skipped. Each kept reward becomes a
             // single-sender row with an empty help object.
@@ -165,21 +165,21 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
                 {
                     if (res.m_MESSAGE_CENTER.cs.rwd[i].reward != null)
                     {
-                        message2 = new PacketDataMessage
+                        message = new PacketDataMessage
                         {
                             send_uid = new List<string>()
                         };
-                        message2.send_uid.Add(res.m_MESSAGE_CENTER.cs.rwd[i].send_uid);
-                        message2.action = res.m_MESSAGE_CENTER.cs.rwd[i].action;
-                        message2.type = res.m_MESSAGE_CENTER.cs.rwd[i].type;
-                        message2.help = new PacketDataHelpMessage();
-                        message2.cs = new PacketDataMessageCenterCSReward
+                        message.send_uid.Add(res.m_MESSAGE_CENTER.cs.rwd[i].send_uid);
+                        message.action = res.m_MESSAGE_CENTER.cs.rwd[i].action;
+                        message.type = res.m_MESSAGE_CENTER.cs.rwd[i].type;
+                        message.help = new PacketDataHelpMessage();
+                        message.cs = new PacketDataMessageCenterCSReward
                         {
                             idx = res.m_MESSAGE_CENTER.cs.rwd[i].reward.idx,
                             value = res.m_MESSAGE_CENTER.cs.rwd[i].reward.value,
                             mid = res.m_MESSAGE_CENTER.cs.rwd[i].reward.mid
                         };
-                        this.listItem.Add(message2);
+                        this.listItem.Add(message);
                     }
                 }
             }
@@ -191,15 +191,15 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
             }
             if (MonoSingleton<PlayerDataManager>.Instance.isLuckyLetterMessageOn)
             {
-                message2 = new PacketDataMessage
+                message = new PacketDataMessage
                 {
                     send_uid = new List<string>()
                 };
-                message2.send_uid.Add(string.Empty);
-                message2.help = new PacketDataHelpMessage();
-                message2.cs = new PacketDataMessageCenterCSReward();
-                message2.type = "luckyLetter";
-                this.listItem.Add(message2);
+                message.send_uid.Add(string.Empty);
+                message.help = new PacketDataHelpMessage();
+                message.cs = new PacketDataMessageCenterCSReward();
+                message.type = "luckyLetter";
+                this.listItem.Add(message);
             }
             if (showMessageViral && !MonoSingleton<PlayerDataManager>.Instance.isViralMessageOn)
             {
@@ -207,15 +207,15 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
             }
             if (MonoSingleton<PlayerDataManager>.Instance.isViralMessageOn)
             {
-                message2 = new PacketDataMessage
+                message = new PacketDataMessage
                 {
                     send_uid = new List<string>()
                 };
-                message2.send_uid.Add(string.Empty);
-                message2.help = new PacketDataHelpMessage();
-                message2.cs = new PacketDataMessageCenterCSReward();
-                message2.type = "viral";
-                this.listItem.Add(message2);
+                message.send_uid.Add(string.Empty);
+                message.help = new PacketDataHelpMessage();
+                message.cs = new PacketDataMessageCenterCSReward();
+                message.type = "viral";
+                this.listItem.Add(message);
             }
             for (var j = 0; j < res.m_MESSAGE_CENTER.msg.Count; j++)
             {
@@ -245,87 +245,87 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
                 {
                     continue;
                 }
-                // Senders are split into rows of 5. For example, 12 senders give num7 = 2 full
-                // rows, and num8 = 12 % 10 = 2 left in a last row. 3 senders give num7 = 0 and a
-                // single row of 3. An empty sender list adds no row.
-                var num6 = 5;
-                var num7 = item.send_uid.Count / num6;
-                int num8;
-                if (num7 == 0)
+                // Senders are split into rows of 5. For example, 12 senders give fullRowCount = 2
+                // full rows, and remainderCount = 12 % 10 = 2 left in a last row. 3 senders give
+                // fullRowCount = 0 and a single row of 3. An empty sender list adds no row.
+                var rowSize = 5;
+                var fullRowCount = item.send_uid.Count / rowSize;
+                int remainderCount;
+                if (fullRowCount == 0)
                 {
-                    num8 = item.send_uid.Count;
+                    remainderCount = item.send_uid.Count;
                 }
                 else
                 {
-                    num8 = item.send_uid.Count % (num6 * num7);
+                    remainderCount = item.send_uid.Count % (rowSize * fullRowCount);
                 }
-                for (var num9 = 0; num9 < num7; num9++)
+                for (var row = 0; row < fullRowCount; row++)
                 {
-                    var item2 = new PacketDataMessage();
-                    item2.send_uid = new List<string>();
-                    item2.action = item.action;
-                    item2.type = item.type;
-                    for (var num10 = 0; num10 < num6; num10++)
+                    var rowMessage = new PacketDataMessage();
+                    rowMessage.send_uid = new List<string>();
+                    rowMessage.action = item.action;
+                    rowMessage.type = item.type;
+                    for (var slot = 0; slot < rowSize; slot++)
                     {
-                        item2.send_uid.Add(item.send_uid[(num6 * num9) + num10]);
+                        rowMessage.send_uid.Add(item.send_uid[(rowSize * row) + slot]);
                     }
-                    if (item2.send_uid.Count != 0)
+                    if (rowMessage.send_uid.Count != 0)
                     {
-                        this.listItem.Add(item2);
+                        this.listItem.Add(rowMessage);
                     }
                 }
-                // The remainder row is added only when num8 > 0, so exact multiples of 5 produce
-                // no empty trailing row. Grouped rows carry no help or cs, so binding uses the
-                // defaults.
-                var message4 = new PacketDataMessage();
-                message4.send_uid = new List<string>();
-                message4.action = item.action;
-                message4.type = item.type;
-                for (var l = 0; l < num8; l++)
+                // The remainder row is added only when remainderCount > 0, so exact multiples of 5
+                // produce no empty trailing row. Grouped rows carry no help or cs, so binding uses
+                // the defaults.
+                var remainderMessage = new PacketDataMessage();
+                remainderMessage.send_uid = new List<string>();
+                remainderMessage.action = item.action;
+                remainderMessage.type = item.type;
+                for (var l = 0; l < remainderCount; l++)
                 {
-                    message4.send_uid.Add(item.send_uid[(num6 * num7) + l]);
+                    remainderMessage.send_uid.Add(item.send_uid[(rowSize * fullRowCount) + l]);
                 }
-                if (message4.send_uid.Count != 0)
+                if (remainderMessage.send_uid.Count != 0)
                 {
-                    this.listItem.Add(message4);
+                    this.listItem.Add(remainderMessage);
                 }
             }
             if ((res.m_MESSAGE_CENTER.help != null) && (res.m_MESSAGE_CENTER.help.level != null))
             {
                 for (var n = 0; n < res.m_MESSAGE_CENTER.help.level.Count; n++)
                 {
-                    var message5 = new PacketDataMessage();
-                    message5.send_uid = new List<string>();
-                    message5.send_uid.Add(res.m_MESSAGE_CENTER.help.level[n].send_uid);
-                    message5.action = res.m_MESSAGE_CENTER.help.level[n].action;
-                    message5.type = res.m_MESSAGE_CENTER.help.level[n].type;
-                    message5.help = res.m_MESSAGE_CENTER.help.level[n].help;
-                    this.listItem.Add(message5);
+                    var helpMessage = new PacketDataMessage();
+                    helpMessage.send_uid = new List<string>();
+                    helpMessage.send_uid.Add(res.m_MESSAGE_CENTER.help.level[n].send_uid);
+                    helpMessage.action = res.m_MESSAGE_CENTER.help.level[n].action;
+                    helpMessage.type = res.m_MESSAGE_CENTER.help.level[n].type;
+                    helpMessage.help = res.m_MESSAGE_CENTER.help.level[n].help;
+                    this.listItem.Add(helpMessage);
                 }
             }
             if (!MonoSingleton<PlayerDataManager>.Instance.isLuckyLetterMessageOn && showMessageInviteFriends)
             {
-                message2 = new PacketDataMessage
+                message = new PacketDataMessage
                 {
                     send_uid = new List<string>()
                 };
-                message2.send_uid.Add(string.Empty);
-                message2.help = new PacketDataHelpMessage();
-                message2.cs = new PacketDataMessageCenterCSReward();
-                message2.type = "inviteFriends";
-                this.listItem.Add(message2);
+                message.send_uid.Add(string.Empty);
+                message.help = new PacketDataHelpMessage();
+                message.cs = new PacketDataMessageCenterCSReward();
+                message.type = "inviteFriends";
+                this.listItem.Add(message);
             }
             if (showMessageRequestLifeFriends)
             {
-                message2 = new PacketDataMessage
+                message = new PacketDataMessage
                 {
                     send_uid = new List<string>()
                 };
-                message2.send_uid.Add(string.Empty);
-                message2.help = new PacketDataHelpMessage();
-                message2.cs = new PacketDataMessageCenterCSReward();
-                message2.type = "requestLifeFriends";
-                this.listItem.Add(message2);
+                message.send_uid.Add(string.Empty);
+                message.help = new PacketDataHelpMessage();
+                message.cs = new PacketDataMessageCenterCSReward();
+                message.type = "requestLifeFriends";
+                this.listItem.Add(message);
             }
             if (this.objLoading)
             {
@@ -344,12 +344,12 @@ public class UILobbyPanelMessage : MonoSingleton<UILobbyPanelMessage>, IEventDyn
         this.content.gameObject.SetActive(true);
         for (var i = 0; i < Mathf.Min(12, this.listItem.Count); i++)
         {
-            var obj2 = UnityEngine.Object.Instantiate(PrefabItemsFriendRanking);
-            obj2.transform.SetParent(this.content.transform, false);
-            obj2.GetComponent<ItemsLobbyMessage>().SetItem(this.listItem[i].send_uid, this.listItem[i].action, this.listItem[i].type, (this.listItem[i].send_uid.Count <= 0) ? string.Empty : this.listItem[i].send_uid[0], (this.listItem[i].help != null) ? this.listItem[i].help.gid : 0, (this.listItem[i].help != null) ? this.listItem[i].help.expire : 0, (this.listItem[i].cs != null) ? this.listItem[i].cs.idx : -1, (this.listItem[i].cs != null) ? this.listItem[i].cs.value : 0, (this.listItem[i].cs != null) ? this.listItem[i].cs.mid : -1);
+            var itemObj = UnityEngine.Object.Instantiate(PrefabItemsFriendRanking);
+            itemObj.transform.SetParent(this.content.transform, false);
+            itemObj.GetComponent<ItemsLobbyMessage>().SetItem(this.listItem[i].send_uid, this.listItem[i].action, this.listItem[i].type, (this.listItem[i].send_uid.Count <= 0) ? string.Empty : this.listItem[i].send_uid[0], (this.listItem[i].help != null) ? this.listItem[i].help.gid : 0, (this.listItem[i].help != null) ? this.listItem[i].help.expire : 0, (this.listItem[i].cs != null) ? this.listItem[i].cs.idx : -1, (this.listItem[i].cs != null) ? this.listItem[i].cs.value : 0, (this.listItem[i].cs != null) ? this.listItem[i].cs.mid : -1);
             // Hides the permission prompt that InitWithoutPermission enables on the same prefab.
-            obj2.GetComponent<ItemsLobbyMessage>().friendPermissionUI.SetActive(false);
-            this.listObj.Add(obj2);
+            itemObj.GetComponent<ItemsLobbyMessage>().friendPermissionUI.SetActive(false);
+            this.listObj.Add(itemObj);
         }
         this.MakeItem_LovelyFriend();
         MonoSingleton<PlayerDataManager>.Instance.MessageCount = this.listItem.Count;

@@ -29,15 +29,15 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
     /// </summary>
     public GameObject GetReplaceObject(GameObject replaceObj, int index)
     {
-        var component = replaceObj.GetComponent<ItemsLobbyRanking>();
-        if (component.uid == this.MyBottomRankingInfo.uid)
+        var rankingItem = replaceObj.GetComponent<ItemsLobbyRanking>();
+        if (rankingItem.uid == this.MyBottomRankingInfo.uid)
         {
             this.myRankingItems = null;
         }
-        component.SetItem(index + 1, this.allUsers[index]);
+        rankingItem.SetItem(index + 1, this.allUsers[index]);
         if (this.allUsers[index].uid == this.MyBottomRankingInfo.uid)
         {
-            this.myRankingItems = component;
+            this.myRankingItems = rankingItem;
         }
         return replaceObj;
     }
@@ -102,40 +102,40 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
                     this.allUsers.Add(item);
                 }
             }
-            foreach (PacketDataFriend friend2 in res.m_GAME_INFO.User.friend_list)
+            foreach (PacketDataFriend lovelyFriend in res.m_GAME_INFO.User.friend_list)
             {
-                if (((friend2 != null) && !MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.ContainsKey(friend2.uid)) && MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list.ContainsKey(friend2.uid))
+                if (((lovelyFriend != null) && !MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.ContainsKey(lovelyFriend.uid)) && MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list.ContainsKey(lovelyFriend.uid))
                 {
-                    MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list[friend2.uid] = friend2;
-                    var info2 = new RankingInfo
+                    MonoSingleton<PlayerDataManager>.Instance.lovelyFriend_list[lovelyFriend.uid] = lovelyFriend;
+                    var lovelyFriendItem = new RankingInfo
                     {
-                        uid = friend2.uid,
-                        name = friend2.name,
-                        starPoint = friend2.star_point,
-                        name_no = friend2.name_no,
-                        loginType = friend2.login_type
+                        uid = lovelyFriend.uid,
+                        name = lovelyFriend.name,
+                        starPoint = lovelyFriend.star_point,
+                        name_no = lovelyFriend.name_no,
+                        loginType = lovelyFriend.login_type
                     };
-                    this.allUsers.Add(info2);
+                    this.allUsers.Add(lovelyFriendItem);
                 }
             }
-            var info3 = new RankingInfo();
+            var myRankingInfo = new RankingInfo();
             if (MonoSingleton<FacebookManager>.Instance.IsLogin)
             {
-                info3.uid = MonoSingleton<PlayerDataManager>.Instance.FbID;
-                info3.name = MonoSingleton<PlayerDataManager>.Instance.GetFacebookName(info3.uid);
-                info3.starPoint = MonoSingleton<PlayerDataManager>.Instance.TotalStarPoint;
-                info3.name_no = 0;
-                info3.loginType = 1;
-                this.allUsers.Add(info3);
+                myRankingInfo.uid = MonoSingleton<PlayerDataManager>.Instance.FbID;
+                myRankingInfo.name = MonoSingleton<PlayerDataManager>.Instance.GetFacebookName(myRankingInfo.uid);
+                myRankingInfo.starPoint = MonoSingleton<PlayerDataManager>.Instance.TotalStarPoint;
+                myRankingInfo.name_no = 0;
+                myRankingInfo.loginType = 1;
+                this.allUsers.Add(myRankingInfo);
             }
             else
             {
-                info3.uid = MonoSingleton<PlayerDataManager>.Instance.myInfo.uid;
-                info3.name = res.m_GAME_INFO.User.my_guest_info.name;
-                info3.starPoint = MonoSingleton<PlayerDataManager>.Instance.TotalStarPoint;
-                info3.name_no = res.m_GAME_INFO.User.my_guest_info.name_no;
-                info3.loginType = 0;
-                this.allUsers.Add(info3);
+                myRankingInfo.uid = MonoSingleton<PlayerDataManager>.Instance.myInfo.uid;
+                myRankingInfo.name = res.m_GAME_INFO.User.my_guest_info.name;
+                myRankingInfo.starPoint = MonoSingleton<PlayerDataManager>.Instance.TotalStarPoint;
+                myRankingInfo.name_no = res.m_GAME_INFO.User.my_guest_info.name_no;
+                myRankingInfo.loginType = 0;
+                this.allUsers.Add(myRankingInfo);
             }
             if (this.allUsers.Count > 0)
             {
@@ -143,32 +143,32 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
                 // refreshes.
                 this.allUsers.Sort(new Comparison<RankingInfo>(this.CompareStarPoint));
             }
-            // Ranking is 1-based: the player's row is the one of info3 (FbID when signed in).
+            // Ranking is 1-based: the player's row is the one of myRankingInfo (FbID when signed in).
             for (var i = 0; i < this.allUsers.Count; i++)
             {
-                if (this.allUsers[i].uid == info3.uid)
+                if (this.allUsers[i].uid == myRankingInfo.uid)
                 {
                     this.myRanking = i + 1;
                     break;
                 }
             }
             this.myRankingItems = null;
-            this.MyBottomRankingInfo.SetItem(this.myRanking, info3);
-            var materials = new List<GameObject>();
+            this.MyBottomRankingInfo.SetItem(this.myRanking, myRankingInfo);
+            var rowObjects = new List<GameObject>();
             // Only up to 18 row objects are created. DynamicScrollRect recycles them through
             // GetReplaceObject across all allUsers.Count entries.
-            for (var j = 0; j < Mathf.Min(0x12, this.allUsers.Count); j++)
+            for (var j = 0; j < Mathf.Min(18, this.allUsers.Count); j++)
             {
-                var obj2 = Instantiate(PrefabItemsFriendRanking);
-                obj2.transform.SetParent(this.dynamicScrollRect.content.transform, false);
-                obj2.GetComponent<ItemsLobbyRanking>().SetItem(j + 1, this.allUsers[j]);
-                materials.Add(obj2);
-                if (this.allUsers[j].uid == info3.uid)
+                var row = Instantiate(PrefabItemsFriendRanking);
+                row.transform.SetParent(this.dynamicScrollRect.content.transform, false);
+                row.GetComponent<ItemsLobbyRanking>().SetItem(j + 1, this.allUsers[j]);
+                rowObjects.Add(row);
+                if (this.allUsers[j].uid == myRankingInfo.uid)
                 {
-                    this.myRankingItems = obj2.GetComponent<ItemsLobbyRanking>();
+                    this.myRankingItems = row.GetComponent<ItemsLobbyRanking>();
                 }
             }
-            this.dynamicScrollRect.Init(this, materials, this.allUsers.Count, this.ItemSize, this.ItemSpacing, 1, 0f, 0f);
+            this.dynamicScrollRect.Init(this, rowObjects, this.allUsers.Count, this.ItemSize, this.ItemSpacing, 1, 0f, 0f);
             if (this.objLoading)
             {
                 this.objLoading.SetActive(false);
@@ -211,15 +211,15 @@ public class UILobbyPanelRanking : MonoBehaviour, IEventDynamicScrollRect
         }
         var builder = new StringBuilder();
         var data = new ReqPacketUsersInfo();
-        var num = 0;
+        var appendedCount = 0;
         foreach (PacketDataAppFriend friend in MonoSingleton<PlayerDataManager>.Instance.dicFriendsInfo.Values)
         {
-            if (num > 0)
+            if (appendedCount > 0)
             {
                 builder.Append(",");
             }
             builder.Append(friend.uid);
-            num++;
+            appendedCount++;
         }
         data.app_users = builder.ToString();
         if (MonoSingleton<IRVManager>.Instance.CurrentNetStatus == InternetReachabilityVerifier.Status.Offline)

@@ -32,7 +32,7 @@ public class UILobbyProfileFrame : MonoBehaviour
         this.PositionIndex = positionIndex;
         if (info.login_type == 1)
         {
-            MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(info.uid, MonoSingleton<FacebookManager>.Instance.GetPictureURL(info.uid, 0x2e, 0x2e, null, true), this.ImageProfile);
+            MonoSingleton<FacebookManager>.Instance.ReserveDownloadProfileImage(info.uid, MonoSingleton<FacebookManager>.Instance.GetPictureURL(info.uid, 46, 46, null, true), this.ImageProfile);
         }
         else
         {
