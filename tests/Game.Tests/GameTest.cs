@@ -40,12 +40,12 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>Starts the server stand-in on the port of the client's server URL; editData changes its data file first.</summary>
-    protected void StartServer(Action<Newtonsoft.Json.Linq.JObject> editData = null)
+    protected void StartServer(Action<JObject> editData = null)
     {
         string dir = AppContext.BaseDirectory, dataFile = Path.Combine(dir, "ServerData.json");
         if (editData != null)
         {
-            var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(dataFile));
+            var data = JObject.Parse(File.ReadAllText(dataFile));
             editData(data);
             dataFile = Path.Combine(dataDir, "ServerData.json");
             File.WriteAllText(dataFile, data.ToString());
@@ -58,7 +58,7 @@ public abstract class GameTest : IDisposable
     protected bool firstPlayer;
 
     /// <summary>Starts the server and runs the title until the lobby is loaded.</summary>
-    protected void LogIn(Action<Newtonsoft.Json.Linq.JObject> editData = null)
+    protected void LogIn(Action<JObject> editData = null)
     {
         if (!firstPlayer) PlayerPrefs.SetInt("FirstPlay", 0);
         StartServer(editData);
