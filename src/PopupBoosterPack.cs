@@ -76,10 +76,10 @@ public class PopupBoosterPack : Popup
                 break;
         }
 
+        packageData = MonoSingleton<ServerDataTable>.Instance.GetPackageData(packageIndex);
         // Without the package Start closes the popup, so nothing is read here.
-        if (!MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage.ContainsKey(packageIndex))
+        if (packageData == null)
             return;
-        packageData = MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex];
         textDiscountRate.text = packageData.rate + "% off";
         // Server-table dollar price shown first. It is replaced below by the store's localized
         // string whenever the store returns a product.

@@ -44,10 +44,10 @@ public class PopupBuyBack : Popup, IAppEventPurchaseFunnel
 			orderIndex = 16;
         }
 
+		packageData = MonoSingleton<ServerDataTable>.Instance.GetPackageData(packageIndex);
 		// Without the package Start closes the popup, so nothing is read here.
-		if (!MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage.ContainsKey(packageIndex))
+		if (packageData == null)
 			return;
-		packageData = MonoSingleton<ServerDataTable>.Instance.m_dicTablePackage[packageIndex];
 
 		// Dollar text first, then replaced by the store's localized price when the product is
 		// known.

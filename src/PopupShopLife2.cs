@@ -55,10 +55,10 @@ public class PopupShopLife2 : Popup
 
         // Store order index passed to IAPManager for both the product lookup and the purchase.
         orderIndex = 12;
+        packageData = ServerDataTable.Instance.GetPackageData(packageIndex);
         // Without the package Start closes the popup, so nothing is read here.
-        if (!ServerDataTable.Instance.m_dicTablePackage.ContainsKey(packageIndex))
+        if (packageData == null)
             return;
-        packageData = ServerDataTable.Instance.m_dicTablePackage[packageIndex];
 
         // Entry 0 is read as the coin reward and entry 1 as the life time in seconds, shown in
         // whole minutes (3600 becomes "60 mins"); shorter lists fall back to fixed text.
